@@ -1,0 +1,10 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum ChatFilter
+    {
+        Unread,
+        Read,
+        Future,
+        Inhouse
+    }
+}

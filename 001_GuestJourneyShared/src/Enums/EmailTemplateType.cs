@@ -1,0 +1,8 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum EmailTemplateType
+    {
+        Chat,
+        InitialEmail
+    }
+}

@@ -1,0 +1,12 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum GuestAppStep
+    {
+        GuestData,
+        Rooms,
+        Home,
+        Invoice,
+        GuestInformation,
+        Chat
+    }
+}

@@ -1,0 +1,12 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum GuestInformationSearchFilter
+    {
+        Highlights,
+        All,
+        AE,
+        FJ,
+        KS,
+        TZ,
+    }
+}

@@ -1,0 +1,10 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum InvoiceRecipientAccountType
+    {
+        GAST,
+        BESTELLER,
+        RECHNUNGSADRESSE,
+        NEUEADRESSE
+    }
+}

@@ -1,0 +1,7 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum Languages
+    {
+        Deutsch, Englisch
+    }
+}

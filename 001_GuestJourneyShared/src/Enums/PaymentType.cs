@@ -1,0 +1,5 @@
+namespace GuestJourney.Shared.Enums {
+    public enum PaymentType {
+        Adyen
+    }
+}

@@ -1,0 +1,15 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum RegistrationFieldType
+    {
+        Others,
+        ZipCode,
+        Mail,
+        Phonenumber,
+        DateOfBirth,
+        Url,
+        Checkbox,
+        Number,
+        Combobox
+    }
+}

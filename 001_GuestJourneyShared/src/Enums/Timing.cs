@@ -1,0 +1,11 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum Timing
+    {
+        BeforeArrival,
+        AfterArrival,
+        BeforeDeparture,
+        AfterDeparture,
+        AfterBooking
+    }
+}

@@ -1,0 +1,14 @@
+namespace GuestJourney.Shared.Enums
+{
+    public enum WidgetType
+    {
+        ReservationData,
+        Guide,
+        InformationHome,
+        Map,
+        Cancellation,
+        Weather,
+        InformationGuest,
+        QrCode
+    }
+}

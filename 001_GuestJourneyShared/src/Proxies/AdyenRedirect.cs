@@ -1,0 +1,8 @@
+namespace GuestJourney.Shared.Proxies
+{
+    public class AdyenRedirect
+    {
+        public string redirectResult { get; set; }
+
+    }
+}

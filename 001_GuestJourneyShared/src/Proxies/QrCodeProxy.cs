@@ -1,0 +1,31 @@
+using GuestJourney.Shared.Interfaces;
+using System;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+
+namespace GuestJourney.Shared.Proxies
+{
+    public class QrCodeProxy : IQrCodeProxy
+    {
+        private readonly HttpClient httpClient;
+
+        public QrCodeProxy(HttpClient httpClient)
+        {
+            this.httpClient = httpClient;
+        }
+
+        public async Task<byte[]> GetQrCode(string reservationNumber)
+        {
+            try
+            {
+                byte[] imgQr = await httpClient.GetFromJsonAsync<byte[]>($"/api/user/QrCode/{reservationNumber}");
+                return imgQr;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace GuestJourney.Client.Pages.Backend
+{
+    public partial class AutoMessageDetails
+    {
+    }
+}

@@ -1,0 +1,473 @@
+using GuestJourney.Client.Extension;
+using GuestJourney.Shared.DTOs.Backend;
+using GuestJourney.Shared.DTOs.User;
+using GuestJourney.Shared.Enums;
+using GuestJourney.Shared.Interfaces;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.Localization;
+using Radzen;
+using Radzen.Blazor;
+using SixLabors.ImageSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace GuestJourney.Client.Pages.Backend
+{
+    [Layout(typeof(GuestJourney.Client.Shared.MainLayoutLoggedIn))]
+    [Route("/guestinformation/{id:guid}")]
+    public class GuestInformationDetails : ComponentBase
+    {
+        [Inject] private IGuestInformationProxy GuestInformationProxy { get; set; }
+        [Inject] private IAccountProxy AccountProxy { get; set; }
+        [Inject] private IStringLocalizer<GuestJourney.Client.Resources.App> Localizer { get; set; }
+        [Inject] private Microsoft.AspNetCore.Components.NavigationManager navigationManager { get; set; }
+        [Parameter] public Guid id { get; set; }
+        public GuestInformationDTO guestInformation { get; set; }
+        private CurrentUserDTO account { get; set; }
+
+
+        bool showInfoSave = false;
+        bool isSaved = false;
+        bool showDeleteDialog = false;
+        Guid guestInformationId = new Guid();
+        System.Timers.Timer timer;
+        bool returnToList = false;
+        public Languages language { get; set; }
+
+        protected override async Task OnInitializedAsync()
+        {
+            showInfoSave = false;
+            account = await AccountProxy.CurrentUser();
+            if(account == null || !account.IsAuthenticated)
+            {
+                navigationManager.NavigateTo("/login/false", false);
+            }
+            else
+            {
+                if (id == Guid.Empty)
+                {
+                    guestInformationId = Guid.NewGuid();
+                    guestInformation = await GuestInformationProxy.GetItem(id, language, account.Id);
+                    guestInformation.GuestInformationId = guestInformationId;
+                }
+                else
+                {
+                    guestInformation = await GuestInformationProxy.GetItem(id, language, account.Id);
+                    guestInformationId = id;
+                }
+                timer = new System.Timers.Timer(5000);
+                timer.Elapsed += TimerEvent;
+            }            
+        }
+
+        async Task SaveBack()
+        {
+            returnToList = true;
+            await Save();            
+        }
+
+        private async Task Save()
+        {
+            if (id == Guid.Empty)
+            {
+                if ((await GuestInformationProxy.GetItem(guestInformationId, language, account.Id)).Id != Guid.Empty)
+                {
+                    guestInformationId = Guid.NewGuid();
+                    guestInformation.Id = guestInformationId;
+                }
+                isSaved = await GuestInformationProxy.PostItem(guestInformation);
+                if (isSaved)
+                    id = guestInformationId;
+            }
+            else if (guestInformation.Id == Guid.Empty)
+            {
+                guestInformation.Id = Guid.NewGuid();
+                isSaved = await GuestInformationProxy.PostItem(guestInformation);
+            }
+            else
+            {
+                isSaved = await GuestInformationProxy.PutItem(guestInformation.Id, guestInformation);
+            }
+            GuestInformationDTO reloadData = await GuestInformationProxy.GetItem(guestInformationId, language, account.Id);
+            guestInformation = reloadData;
+            showInfoSave = true;
+            timer.Enabled = true;
+        }
+
+        public void TimerEvent(Object source, System.Timers.ElapsedEventArgs e)
+        {
+            showInfoSave = false;
+            StateHasChanged();
+            timer.Enabled = false;
+            if (returnToList)
+            {
+                navigationManager.NavigateTo("/guestinformation", false);
+            }
+        }
+        public async Task ChangeLanguage(Languages _language)
+        {
+            string name = guestInformation.Name;
+            int order = guestInformation.Order;
+            bool highlight = guestInformation.IsHighlight;
+            byte[] picture = guestInformation.Picture;
+            string pictureType = guestInformation.PictureType;
+            if (id == Guid.Empty)
+            {
+                guestInformation = new GuestInformationDTO{ HotelId = account.Id, Language= _language, GuestInformationId = guestInformationId };
+            }
+            else
+            {
+                guestInformation = await GuestInformationProxy.GetItem(id, _language, account.Id);
+                guestInformation.Order = order;
+                guestInformation.Picture = picture;
+                guestInformation.Name = name;
+                guestInformation.IsHighlight = highlight;
+                guestInformation.PictureType = pictureType;
+            }
+            
+        }
+
+        private async Task UploadPicture(InputFileChangeEventArgs e)
+        {
+            try
+            {
+                IReadOnlyList<IBrowserFile> files = e.GetMultipleFiles(10);
+                foreach (var file in files)
+                {
+                    if (file.ContentType.ToUpper().Contains("IMAGE"))
+                    {
+                        IBrowserFile resizedFile = file;
+                        var image = await Image.LoadAsync(file.OpenReadStream(512000));
+                        if (image.Height > 480 && image.Width > 854 || image.Height > 854 && image.Width > 480)
+                        {
+                            if (image.Height > image.Width)
+                            {
+                                resizedFile = await file.RequestImageFileAsync(file.ContentType, 480, 854);
+                            }
+                            else
+                            {
+                                resizedFile = await file.RequestImageFileAsync(file.ContentType, 854, 480);
+                            }
+                        }
+
+                        byte[] buf = new byte[resizedFile.Size];
+                        using (var stream = resizedFile.OpenReadStream(512000))
+                        {
+                            int read = 0;
+                            while (read < buf.Length)
+                            {
+                                int count = await stream.ReadAsync(buf, read, buf.Length - read);
+                                if (count == 0)
+                                    break;
+                                read += count;
+                            }
+                        }
+
+                        guestInformation.Picture = buf;
+                        guestInformation.PictureType = file.ContentType;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+                throw;
+            }
+        }
+        public async Task OnPaste(HtmlEditorPasteEventArgs args)
+        {
+            args.Html = Functions.OnPasteText(args.Html);
+        }
+
+        private RadzenHtmlEditor myHtmlEditor;
+
+        private void RemovePicture()
+        {
+            showDeleteDialog = true;
+        }
+        private void Remove()
+        {
+            guestInformation.Picture = null;
+            guestInformation.PictureType = "";
+            CancelRemove();
+        }
+        private void CancelRemove()
+        {
+            showDeleteDialog = false;
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            if (guestInformation != null)
+            {
+                builder.OpenComponent<EditForm>(0);
+                builder.AddAttribute(1, "Model", guestInformation);
+                builder.AddAttribute(2, "ChildContent", (RenderFragment<EditContext>)(context => form =>
+                {
+                    form.OpenComponent<DataAnnotationsValidator>(3);
+                    form.CloseComponent();
+                    form.AddMarkupContent(4, "\r\n        ");
+                    form.OpenElement(5, "div");
+                    form.AddAttribute(6, "class", "backend-content");
+                    form.AddAttribute(7, "guestInformationDetails");
+
+                    form.OpenElement(8, "div");
+                    form.AddAttribute(9, "class", "header-fixed");
+                    form.AddAttribute(10, "guestInformationDetails");
+                    form.OpenElement(11, "label");
+                    form.AddAttribute(12, "guestInformationDetails");
+                    form.AddContent(13, Localizer["Gaestemappe"].Value);
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(14, "\r\n\r\n            ");
+
+                    form.OpenElement(15, "div");
+                    form.AddAttribute(16, "class", "content-footer");
+                    form.AddAttribute(17, "guestInformationDetails");
+
+                    form.OpenElement(18, "div");
+                    form.AddAttribute(19, "class", "content-container");
+                    form.AddAttribute(20, "guestInformationDetails");
+                    form.OpenElement(21, "label");
+                    form.AddAttribute(22, "class", "bold content-header");
+                    form.AddAttribute(23, "guestInformationDetails");
+                    form.AddContent(24, Localizer["Sprachauswahl"].Value);
+                    form.AddContent(25, " ");
+                    form.OpenElement(26, "span");
+                    form.AddAttribute(27, "data-tooltip", Localizer["HilfeSprache"].Value);
+                    form.AddAttribute(28, "data-tooltip-position", "bottom");
+                    form.AddAttribute(29, "guestInformationDetails");
+                    form.AddMarkupContent(30, "<span class=\"oi oi-info\" guestInformationDetails></span>");
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(31, "\r\n\r\n                    ");
+                    form.OpenElement(32, "div");
+                    form.AddAttribute(33, "class", "form-group d-flex");
+                    form.AddAttribute(34, "guestInformationDetails");
+                    form.OpenComponent<InputSelect<Languages>>(35);
+                    form.AddAttribute(36, "ValueExpression", (Expression<Func<Languages>>)(() => guestInformation.Language));
+                    form.AddAttribute(37, "Value", guestInformation.Language);
+                    form.AddAttribute(38, "ValueChanged", EventCallback.Factory.Create<Languages>(this, ChangeLanguage));
+                    form.AddAttribute(39, "ChildContent", (RenderFragment)(options =>
+                    {
+                        foreach (object item in Enum.GetValues(typeof(Languages)))
+                        {
+                            options.OpenElement(40, "option");
+                            options.AddAttribute(41, "name", item.ToString());
+                            options.AddAttribute(42, "guestInformationDetails");
+                            options.AddContent(43, Localizer[item.ToString()].Value);
+                            options.CloseElement();
+                        }
+                    }));
+                    form.CloseComponent();
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(44, "                \r\n                ");
+
+                    form.OpenElement(45, "div");
+                    form.AddAttribute(46, "class", "content-container");
+                    form.AddAttribute(47, "guestInformationDetails");
+                    form.OpenElement(48, "label");
+                    form.AddAttribute(49, "class", "bold content-header");
+                    form.AddAttribute(50, "guestInformationDetails");
+                    form.AddContent(51, Localizer["Einstellungen"].Value);
+                    form.CloseElement();
+                    form.AddMarkupContent(52, "\r\n\r\n                    ");
+
+                    form.OpenElement(53, "div");
+                    form.AddAttribute(54, "class", "form-group d-flex");
+                    form.AddAttribute(55, "guestInformationDetails");
+                    form.OpenElement(56, "label");
+                    form.AddAttribute(57, "guestInformationDetails");
+                    form.AddContent(58, Localizer["Bezeichnung"].Value);
+                    form.AddContent(59, " ");
+                    form.OpenElement(60, "span");
+                    form.AddAttribute(61, "data-tooltip", Localizer["HilfeBezeichnung"].Value);
+                    form.AddAttribute(62, "data-tooltip-position", "bottom");
+                    form.AddAttribute(63, "guestInformationDetails");
+                    form.AddMarkupContent(64, "<span class=\"oi oi-info\" guestInformationDetails></span>");
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(65, "\r\n                        ");
+                    form.OpenComponent<InputText>(66);
+                    form.AddAttribute(67, "Value", guestInformation.Name);
+                    form.AddAttribute(68, "ValueChanged", EventCallback.Factory.Create<string>(this, value => guestInformation.Name = value));
+                    form.AddAttribute(69, "ValueExpression", (Expression<Func<string>>)(() => guestInformation.Name));
+                    form.CloseComponent();
+                    form.CloseElement();
+                    form.AddMarkupContent(70, "\r\n                    ");
+
+                    form.OpenElement(71, "div");
+                    form.AddAttribute(72, "class", "form-group d-flex");
+                    form.AddAttribute(73, "guestInformationDetails");
+                    form.OpenElement(74, "label");
+                    form.AddAttribute(75, "guestInformationDetails");
+                    form.AddContent(76, Localizer["Titel"].Value);
+                    form.AddContent(77, " ");
+                    form.OpenElement(78, "span");
+                    form.AddAttribute(79, "data-tooltip", Localizer["HilfeTitel"].Value);
+                    form.AddAttribute(80, "data-tooltip-position", "bottom");
+                    form.AddAttribute(81, "guestInformationDetails");
+                    form.AddMarkupContent(82, "<span class=\"oi oi-info\" guestInformationDetails></span>");
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(83, "\r\n                        ");
+                    form.OpenComponent<InputText>(84);
+                    form.AddAttribute(85, "Value", guestInformation.Header);
+                    form.AddAttribute(86, "ValueChanged", EventCallback.Factory.Create<string>(this, value => guestInformation.Header = value));
+                    form.AddAttribute(87, "ValueExpression", (Expression<Func<string>>)(() => guestInformation.Header));
+                    form.CloseComponent();
+                    form.CloseElement();
+                    form.AddMarkupContent(88, "\r\n                    ");
+
+                    form.OpenElement(89, "div");
+                    form.AddAttribute(90, "class", "form-group d-flex");
+                    form.AddAttribute(91, "guestInformationDetails");
+                    form.OpenElement(92, "label");
+                    form.AddAttribute(93, "guestInformationDetails");
+                    form.AddContent(94, Localizer["Text"].Value);
+                    form.AddContent(95, " ");
+                    form.OpenElement(96, "span");
+                    form.AddAttribute(97, "data-tooltip", Localizer["HilfeGaestemappeText"].Value);
+                    form.AddAttribute(98, "data-tooltip-position", "bottom");
+                    form.AddAttribute(99, "guestInformationDetails");
+                    form.AddMarkupContent(100, "<span class=\"oi oi-info\" guestInformationDetails></span>");
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(101, "\r\n                        ");
+                    form.OpenComponent<RadzenHtmlEditor>(102);
+                    form.AddAttribute(103, "Paste", EventCallback.Factory.Create<HtmlEditorPasteEventArgs>(this, OnPaste));
+                    form.AddAttribute(104, "Style", "height:100%; min-height:500px");
+                    form.AddAttribute(105, "Value", guestInformation.Text);
+                    form.AddAttribute(106, "ValueChanged", EventCallback.Factory.Create<string>(this, value => guestInformation.Text = value));
+                    form.AddAttribute(107, "ValueExpression", (Expression<Func<string>>)(() => guestInformation.Text));
+                    form.AddAttribute(108, "ChildContent", (RenderFragment)(tools =>
+                    {
+                        tools.OpenComponent<RadzenHtmlEditorUndo>(109);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(110, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorRedo>(111);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(112, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorSeparator>(113);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(114, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorBold>(115);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(116, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorItalic>(117);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(118, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorUnderline>(119);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(120, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorStrikeThrough>(121);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(122, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorSeparator>(123);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(124, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorUnorderedList>(125);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(126, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorOrderedList>(127);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(128, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorSeparator>(129);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(130, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorLink>(131);
+                        tools.CloseComponent();
+                        tools.AddMarkupContent(132, "\r\n                            ");
+                        tools.OpenComponent<RadzenHtmlEditorUnlink>(133);
+                        tools.CloseComponent();
+                    }));
+                    form.AddComponentReferenceCapture(134, editor => myHtmlEditor = (RadzenHtmlEditor)editor);
+                    form.CloseComponent();
+                    form.CloseElement();
+                    form.AddMarkupContent(135, "\r\n                    <hr guestInformationDetails>");
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.AddMarkupContent(136, "\r\n\r\n            ");
+
+                    form.OpenElement(137, "div");
+                    form.AddAttribute(138, "class", "footer");
+                    form.AddAttribute(139, "guestInformationDetails");
+                    form.OpenElement(140, "div");
+                    form.AddAttribute(141, "guestInformationDetails");
+                    form.OpenElement(142, "button");
+                    form.AddAttribute(143, "type", "submit");
+                    form.AddAttribute(144, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Save));
+                    form.AddAttribute(145, "guestInformationDetails");
+                    form.AddContent(146, Localizer["Speichern"].Value);
+                    form.CloseElement();
+                    form.AddMarkupContent(147, "\r\n                    ");
+                    form.OpenElement(148, "button");
+                    form.AddAttribute(149, "type", "submit");
+                    form.AddAttribute(150, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, SaveBack));
+                    form.AddAttribute(151, "guestInformationDetails");
+                    form.AddContent(152, Localizer["SpeichernZurueck"].Value);
+                    form.CloseElement();
+                    form.CloseElement();
+                    form.CloseElement();
+
+                    if (showInfoSave)
+                    {
+                        form.OpenElement(153, "div");
+                        form.AddAttribute(154, "class", "save-dialog " + (isSaved ? "bg-success" : "bg-danger"));
+                        form.AddAttribute(155, "guestInformationDetails");
+                        form.OpenElement(156, "label");
+                        form.AddAttribute(157, "guestInformationDetails");
+                        form.AddContent(158, isSaved ? Localizer["SpeichernErfolgreich"].Value : Localizer["SpeichernFehler"].Value);
+                        form.CloseElement();
+                        form.CloseElement();
+                    }
+                    form.CloseElement();
+                }));
+                builder.CloseComponent();
+            }
+
+            if (showDeleteDialog)
+            {
+                builder.OpenElement(159, "div");
+                builder.AddAttribute(160, "class", "backend-overlay");
+                builder.AddAttribute(161, "guestInformationDetails");
+                builder.OpenElement(162, "div");
+                builder.AddAttribute(163, "guestInformationDetails");
+                builder.OpenElement(164, "div");
+                builder.AddAttribute(165, "guestInformationDetails");
+                builder.OpenElement(166, "label");
+                builder.AddAttribute(167, "class", "text-uppercase font-bold font-size12");
+                builder.AddAttribute(168, "guestInformationDetails");
+                builder.AddContent(169, Localizer["BildLoeschen"].Value);
+                builder.CloseElement();
+                builder.CloseElement();
+                builder.AddMarkupContent(170, "\r\n            ");
+                builder.OpenElement(171, "div");
+                builder.AddAttribute(172, "class", "backend-overlay-button");
+                builder.AddAttribute(173, "guestInformationDetails");
+                builder.OpenElement(174, "button");
+                builder.AddAttribute(175, "class", "text-uppercase");
+                builder.AddAttribute(176, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, CancelRemove));
+                builder.AddAttribute(177, "guestInformationDetails");
+                builder.AddContent(178, Localizer["Abbrechen"].Value);
+                builder.CloseElement();
+                builder.AddMarkupContent(179, "\r\n                ");
+                builder.OpenElement(180, "button");
+                builder.AddAttribute(181, "class", "text-uppercase");
+                builder.AddAttribute(182, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Remove));
+                builder.AddAttribute(183, "guestInformationDetails");
+                builder.AddContent(184, Localizer["Loeschen"].Value);
+                builder.CloseElement();
+                builder.CloseElement();
+                builder.CloseElement();
+                builder.CloseElement();
+            }
+        }
+    }
+}
