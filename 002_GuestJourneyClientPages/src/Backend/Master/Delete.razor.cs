@@ -31,6 +31,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
             else
             {
                 message = Localizer["AccountGeloescht"];
+                error = false;
             }
         }
 

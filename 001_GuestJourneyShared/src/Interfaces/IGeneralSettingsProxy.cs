@@ -1,0 +1,8 @@
+using GuestJourney.Shared.DTOs.Backend;
+
+namespace GuestJourney.Shared.Interfaces
+{
+    public interface IGeneralSettingsProxy : IBaseProxy<GeneralSettingsDTO>
+    {
+    }
+}
