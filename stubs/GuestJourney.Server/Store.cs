@@ -1,9 +1,14 @@
 // Stand-in for the GuestJourney backend, which is not part of this project: its data, kept in memory
 // and loaded at start from the seed file that the setting "SeedFile" names.
+using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.User;
+using GuestJourney.Shared.Enums;
 using Microsoft.AspNetCore.Identity;
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 
 namespace GuestJourney.Server
@@ -13,11 +18,70 @@ namespace GuestJourney.Server
         public List<ApplicationUserDTO> Accounts { get; set; } = new();
     }
 
+    /// <summary>
+    /// One kind of settings (widgets, text templates, ...): its items of every hotel and language. Items of one
+    /// entry in several languages share the group id (WidgetId, TextTemplateId, ...).
+    /// </summary>
+    public class Kind<T> where T : class, new()
+    {
+        public readonly List<T> Items = new();
+        private readonly PropertyInfo id = typeof(T).GetProperty("Id");
+        private readonly PropertyInfo hotel = typeof(T).GetProperty("HotelId");
+        private readonly PropertyInfo language = typeof(T).GetProperty("Language");
+        private readonly PropertyInfo group;
+
+        public Kind(string name)
+        {
+            group = typeof(T).GetProperty(name.TrimEnd('s') + "Id") ?? id;
+        }
+
+        public Guid Id(T item) => (Guid)id.GetValue(item);
+        public Guid Group(T item) => (Guid)group.GetValue(item);
+        public string Hotel(T item) => (string)hotel.GetValue(item);
+        public Languages? Language(T item) => (Languages?)language?.GetValue(item);
+        public void SetId(T item, Guid value) => id.SetValue(item, value);
+        public void SetHotel(T item, string value) => hotel.SetValue(item, value);
+        public void SetLanguage(T item, Languages value) => language?.SetValue(item, value);
+
+        public IEnumerable<T> Of(string hotelId) => Items.Where(x => Hotel(x) == hotelId);
+
+        /// <summary>
+        /// The entry in the language asked for. An entry not yet written in that language comes as a copy of
+        /// another language's, without an id; an unknown entry as an empty item.
+        /// </summary>
+        public T Find(Guid groupId, string hotelId, Languages language)
+        {
+            var entry = Of(hotelId).Where(x => Group(x) == groupId).ToList();
+            var item = entry.FirstOrDefault(x => Language(x) == language);
+            if (item != null)
+            {
+                return item;
+            }
+            item = entry.Count > 0 ? Store.Copy(entry[0]) : new T();
+            SetId(item, Guid.Empty);
+            SetHotel(item, hotelId);
+            SetLanguage(item, language);
+            return item;
+        }
+    }
+
     public class Store
     {
         public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
         public readonly PasswordHasher<ApplicationUserDTO> Hasher = new();
         public List<ApplicationUserDTO> Accounts { get; } = new();
+        public Kind<AdditionalQuestionsDTO> AdditionalQuestions { get; } = new("AdditionalQuestions");
+        public Kind<AddressFieldsDTO> AddressFields { get; } = new("AddressFields");
+        public Kind<AutoMessagesDTO> AutoMessages { get; } = new("AutoMessages");
+        public Kind<EmailTemplateDTO> EmailTemplates { get; } = new("EmailTemplates");
+        public Kind<GeneralSettingsDTO> GeneralSettings { get; } = new("GeneralSettings");
+        public Kind<GuestGuidesDTO> GuestGuides { get; } = new("GuestGuides");
+        public Kind<GuestInformationDTO> GuestInformation { get; } = new("GuestInformation");
+        public Kind<HouseInformationDTO> HouseInformation { get; } = new("HouseInformation");
+        public Kind<TextTemplatesDTO> TextTemplates { get; } = new("TextTemplates");
+        public Kind<WidgetsDTO> Widgets { get; } = new("Widgets");
+        public List<PaymentMappingDTO> PaymentMappings { get; } = new();
+        public Dictionary<Guid, (byte[] Content, string ContentType)> Images { get; } = new();
 
         public Store(string seedFile)
         {
@@ -28,12 +92,49 @@ namespace GuestJourney.Server
             }
         }
 
+        public static T Copy<T>(T item) => JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(item, Json), Json);
+
         public void AddAccount(ApplicationUserDTO account, string password)
         {
             account.PasswordHash = Hasher.HashPassword(account, password);
             account.Password = null;
             account.NormalizedUserName = account.UserName.ToUpperInvariant();
             Accounts.Add(account);
+            if (!account.IsMasterUser)
+            {
+                AddHotel(account);
+            }
+        }
+
+        /// <summary>
+        /// What a new hotel starts with: its settings and its widgets, which the client edits but never creates.
+        /// </summary>
+        private void AddHotel(ApplicationUserDTO account)
+        {
+            GeneralSettings.Items.Add(new GeneralSettingsDTO { Id = Guid.NewGuid(), HotelId = account.Id, Username = account.UserName });
+            var names = new Dictionary<WidgetType, string>
+            {
+                [WidgetType.ReservationData] = "Reservierungsdaten",
+                [WidgetType.Guide] = "Gäste-Guide",
+                [WidgetType.InformationHome] = "Hotelinformation",
+                [WidgetType.Map] = "Karte",
+                [WidgetType.Cancellation] = "Stornobedingungen",
+                [WidgetType.Weather] = "Wetter",
+                [WidgetType.InformationGuest] = "Gästemappe",
+                [WidgetType.QrCode] = "QR-Code"
+            };
+            foreach (var (type, name) in names)
+            {
+                var widgetId = Guid.NewGuid();
+                foreach (var language in Enum.GetValues<Languages>())
+                {
+                    Widgets.Items.Add(new WidgetsDTO
+                    {
+                        Id = Guid.NewGuid(), HotelId = account.Id, WidgetId = widgetId, Name = name,
+                        Order = (int)type, IsVisible = true, WidgetType = type, Language = language
+                    });
+                }
+            }
         }
     }
 }

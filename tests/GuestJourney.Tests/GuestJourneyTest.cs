@@ -8,6 +8,7 @@ using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -26,6 +27,12 @@ namespace GuestJourney.Tests
         protected readonly BunitContext Context = new();
         protected readonly HttpClient Http;
 
+        static GuestJourneyTest()
+        {
+            // The pages wait for the stand-in, which shares the machine with the other tests.
+            BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+        }
+
         protected GuestJourneyTest()
         {
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
@@ -38,11 +45,40 @@ namespace GuestJourney.Tests
         }
 
         /// <summary>Types the values into the component's inputs, in their order.</summary>
-        protected static void Fill<T>(IRenderedComponent<T> component, params string[] values) where T : IComponent
+        protected static void Fill<T>(IRenderedComponent<T> component, params string[] values) where T : class, IComponent
         {
             for (var i = 0; i < values.Length; i++)
             {
                 component.FindAll("input")[i].Change(values[i]);
+            }
+        }
+
+        /// <summary>The input of the form row whose label starts with the text.</summary>
+        protected static AngleSharp.Dom.IElement Input<T>(IRenderedComponent<T> component, string label) where T : class, IComponent =>
+            component.FindAll(".form-group").First(x => x.QuerySelector("label")?.TextContent.Trim().StartsWith(label) == true)
+                .QuerySelector("input, select");
+
+        /// <summary>Types the HTML into the component's n-th Radzen editor.</summary>
+        protected static Task Edit<T>(IRenderedComponent<T> component, string html, int n = 0) where T : class, IComponent
+        {
+            var editor = component.FindComponents<Radzen.Blazor.RadzenHtmlEditor>()[n];
+            return component.InvokeAsync(() => editor.Instance.ValueChanged.InvokeAsync(html));
+        }
+
+        /// <summary>Retries the assertion until it passes, for what a page goes on sending after it rendered.</summary>
+        protected static async Task Eventually(Func<Task> assertion)
+        {
+            for (var i = 0; ; i++)
+            {
+                try
+                {
+                    await assertion();
+                    return;
+                }
+                catch (Exception) when (i < 100)
+                {
+                    await Task.Delay(100);
+                }
             }
         }
 

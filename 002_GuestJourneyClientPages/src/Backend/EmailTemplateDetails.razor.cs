@@ -136,11 +136,11 @@ namespace GuestJourney.Client.Pages.Backend
                 return;
             }
             // Only the Chat value maps to the chat template; every other route number falls
-            // through to InvitationLink.
+            // through to InitialEmail.
             if (type == (int)EmailTemplateType.Chat)
                 emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.Chat);
             else
-                emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.InvitationLink);
+                emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.InitialEmail);
             // An empty EmailTemplateId is given a new Guid on the client; it is sent to the server
             // only when Save runs.
             if (emailTemplate.EmailTemplateId == Guid.Empty)
@@ -175,7 +175,7 @@ namespace GuestJourney.Client.Pages.Backend
             if (type == (int)EmailTemplateType.Chat)
                 emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.Chat);
             else
-                emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.InvitationLink);
+                emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.InitialEmail);
             showInfoSave = true;
             timer.Enabled = true;
         }
@@ -199,7 +199,7 @@ namespace GuestJourney.Client.Pages.Backend
             if (type == (int)EmailTemplateType.Chat)
                 emailTemplate = await EmailTemplateProxy.GetItem(_language, account.Id, EmailTemplateType.Chat);
             else
-                emailTemplate = await EmailTemplateProxy.GetItem(_language, account.Id, EmailTemplateType.InvitationLink);
+                emailTemplate = await EmailTemplateProxy.GetItem(_language, account.Id, EmailTemplateType.InitialEmail);
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace GuestJourney.Client.Pages.Backend
                 return;
             }
 
-            List<GeneralSettingsDTO> data = await this.GeneralSettingsProxy.GetItems(Languages.de, account.Id);
+            List<GeneralSettingsDTO> data = await this.GeneralSettingsProxy.GetItems(Languages.Deutsch, account.Id);
             this.settings = data.FirstOrDefault();
             
 
@@ -107,7 +107,7 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 this.isSaved = await this.GeneralSettingsProxy.PostItem(settings);
 
-                List<GeneralSettingsDTO> data = await this.GeneralSettingsProxy.GetItems(Languages.de, account.Id);
+                List<GeneralSettingsDTO> data = await this.GeneralSettingsProxy.GetItems(Languages.Deutsch, account.Id);
                 this.settings = data.FirstOrDefault();
             }
             else

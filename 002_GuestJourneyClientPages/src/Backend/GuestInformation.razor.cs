@@ -47,10 +47,10 @@ namespace GuestJourney.Client.Pages.Backend
                 navigationManager.NavigateTo("/login/false");
             else
             {
-                guestInformation = await GuestInformationProxy.GetItems(Languages.Default, account.Id);
+                guestInformation = await GuestInformationProxy.GetItems(Languages.Deutsch, account.Id);
                 license = await LicenseProxy.GetItem(account.Id);
-                widgets = await WidgetsProxy.GetItems(Languages.Default, account.Id);
-                widgets = widgets.Where(x => x.WidgetType == WidgetType.Gästemappe);
+                widgets = await WidgetsProxy.GetItems(Languages.Deutsch, account.Id);
+                widgets = widgets.Where(x => x.WidgetType == WidgetType.InformationGuest);
             }
         }
 
@@ -79,7 +79,7 @@ namespace GuestJourney.Client.Pages.Backend
             var result = await GuestInformationProxy.DeleteItem(guestInformationDelete.GuestInformationId);
             if (result)
             {
-                guestInformation = await GuestInformationProxy.GetItems(Languages.Default, account.Id);
+                guestInformation = await GuestInformationProxy.GetItems(Languages.Deutsch, account.Id);
             }
             showDeleteDialog = false;
 

@@ -1,4 +1,3 @@
-using GuestJourney.Client.Extension;
 using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.User;
 using GuestJourney.Shared.Enums;
@@ -116,6 +115,7 @@ namespace GuestJourney.Client.Pages.Backend
             bool highlight = guestInformation.IsHighlight;
             byte[] picture = guestInformation.Picture;
             string pictureType = guestInformation.PictureType;
+            language = _language;
             if (id == Guid.Empty)
             {
                 guestInformation = new GuestInformationDTO{ HotelId = account.Id, Language= _language, GuestInformationId = guestInformationId };
@@ -201,6 +201,50 @@ namespace GuestJourney.Client.Pages.Backend
             showDeleteDialog = false;
         }
 
+        private void BuildHighlightAndPicture(RenderTreeBuilder form)
+        {
+            form.OpenRegion(88);
+            form.OpenElement(0, "div");
+            form.AddAttribute(1, "class", "form-group d-flex");
+            form.AddAttribute(2, "guestInformationDetails");
+            form.OpenElement(3, "label");
+            form.AddAttribute(4, "guestInformationDetails");
+            form.AddContent(5, Localizer["Highlight"].Value);
+            form.CloseElement();
+            form.OpenComponent<InputCheckbox>(6);
+            form.AddAttribute(7, "Value", guestInformation.IsHighlight);
+            form.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => guestInformation.IsHighlight = value));
+            form.AddAttribute(9, "ValueExpression", (Expression<Func<bool>>)(() => guestInformation.IsHighlight));
+            form.CloseComponent();
+            form.CloseElement();
+
+            form.OpenElement(10, "div");
+            form.AddAttribute(11, "class", "form-group d-flex");
+            form.AddAttribute(12, "guestInformationDetails");
+            form.OpenElement(13, "label");
+            form.AddAttribute(14, "guestInformationDetails");
+            form.AddContent(15, Localizer["Bild"].Value);
+            form.CloseElement();
+            form.OpenComponent<InputFile>(16);
+            form.AddAttribute(17, "OnChange", EventCallback.Factory.Create<InputFileChangeEventArgs>(this, UploadPicture));
+            form.AddAttribute(18, "accept", "image/*");
+            form.CloseComponent();
+            if (guestInformation.Picture != null && !string.IsNullOrEmpty(guestInformation.PictureType))
+            {
+                form.OpenElement(19, "img");
+                form.AddAttribute(20, "src", "data:" + guestInformation.PictureType + ";base64, " + Convert.ToBase64String(guestInformation.Picture));
+                form.AddAttribute(21, "guestInformationDetails");
+                form.CloseElement();
+                form.OpenElement(22, "span");
+                form.AddAttribute(23, "class", "oi oi-x");
+                form.AddAttribute(24, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, RemovePicture));
+                form.AddAttribute(25, "guestInformationDetails");
+                form.CloseElement();
+            }
+            form.CloseElement();
+            form.CloseRegion();
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (guestInformation != null)
@@ -258,7 +302,7 @@ namespace GuestJourney.Client.Pages.Backend
                         foreach (object item in Enum.GetValues(typeof(Languages)))
                         {
                             options.OpenElement(40, "option");
-                            options.AddAttribute(41, "name", item.ToString());
+                            options.AddAttribute(41, "value", item.ToString());
                             options.AddAttribute(42, "guestInformationDetails");
                             options.AddContent(43, Localizer[item.ToString()].Value);
                             options.CloseElement();
@@ -324,6 +368,7 @@ namespace GuestJourney.Client.Pages.Backend
                     form.CloseComponent();
                     form.CloseElement();
                     form.AddMarkupContent(88, "\r\n                    ");
+                    BuildHighlightAndPicture(form);
 
                     form.OpenElement(89, "div");
                     form.AddAttribute(90, "class", "form-group d-flex");

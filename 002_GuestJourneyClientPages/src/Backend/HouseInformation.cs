@@ -43,7 +43,7 @@ namespace GuestJourney.Client.Pages.Backend
             }
             else
             {
-                houseInformation = await HouseInformationProxy.GetItems(Languages.de_DE, account.Id);
+                houseInformation = await HouseInformationProxy.GetItems(Languages.Deutsch, account.Id);
             }
         }
 
@@ -68,7 +68,7 @@ namespace GuestJourney.Client.Pages.Backend
             var temp = await HouseInformationProxy.DeleteItem(houseInformationDelete.HouseInformationId);
             if (temp == true)
             {
-                houseInformation = await HouseInformationProxy.GetItems(Languages.de_DE, account.Id);
+                houseInformation = await HouseInformationProxy.GetItems(Languages.Deutsch, account.Id);
             }
 
             showDeleteDialog = false;

@@ -1,6 +1,5 @@
 using GuestJourney.Client.Shared;
 using GuestJourney.Shared.DTOs.Backend;
-using GuestJourney.Shared.DTOs.Stylings;
 using GuestJourney.Shared.DTOs.User;
 using GuestJourney.Shared.Enums;
 using GuestJourney.Shared.Interfaces;
@@ -114,7 +113,7 @@ namespace GuestJourney.Client.Pages.Backend
             timer.Enabled = false;
             if (returnToList)
             {
-                if (widget.WidgetType == WidgetType.GuestFormularHotelText)
+                if (widget.WidgetType == WidgetType.InformationGuest)
                     navigationManager.NavigateTo("/guestinformation");
                 else
                     navigationManager.NavigateTo("/widgets");
@@ -123,6 +122,7 @@ namespace GuestJourney.Client.Pages.Backend
         public async Task ChangeLanguage(Languages _language)
         {
             var name = widget.Name;
+            language = _language;
             if (id == Guid.Empty)
             {
                 widget = new WidgetsDTO() { HotelId = account.Id, Language = _language, WidgetId = widgetId };
@@ -196,7 +196,7 @@ namespace GuestJourney.Client.Pages.Backend
                 foreach (var item in Enum.GetValues(typeof(Languages)))
                 {
                     optionBuilder.OpenElement(40, "option");
-                    optionBuilder.AddAttribute(41, "name", item.ToString());
+                    optionBuilder.AddAttribute(41, "value", item.ToString());
                     optionBuilder.AddAttribute(42, ScopeAttribute);
                     optionBuilder.AddContent(43, Localizer[item.ToString()].Value);
                     optionBuilder.CloseElement();
@@ -233,7 +233,7 @@ namespace GuestJourney.Client.Pages.Backend
             builder.CloseComponent();
             builder.CloseElement();
 
-            if (widget.WidgetType != WidgetType.GuestFormularHotelText)
+            if (widget.WidgetType != WidgetType.InformationGuest)
             {
                 builder.OpenElement(71, "div");
                 builder.AddAttribute(72, "class", "form-group d-flex");
@@ -268,7 +268,7 @@ namespace GuestJourney.Client.Pages.Backend
             builder.CloseElement();
             builder.CloseElement();
 
-            if (widget.WidgetType == WidgetType.HotelText || widget.WidgetType == WidgetType.GuestFormularHotelText || widget.WidgetType == WidgetType.InfoText)
+            if (widget.WidgetType == WidgetType.InformationHome || widget.WidgetType == WidgetType.InformationGuest || widget.WidgetType == WidgetType.QrCode)
             {
                 builder.OpenElement(96, "div");
                 builder.AddAttribute(97, "class", "form-group d-flex");

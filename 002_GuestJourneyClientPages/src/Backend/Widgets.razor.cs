@@ -36,8 +36,8 @@ namespace GuestJourney.Client.Pages.Backend
             }
             else
             {
-                widgets = await WidgetsProxy.GetItems(Languages.de, account.Id);
-                widgets = widgets.Where(x => x.WidgetType != WidgetType.favourites);
+                widgets = await WidgetsProxy.GetItems(Languages.Deutsch, account.Id);
+                widgets = widgets.Where(x => x.WidgetType != WidgetType.InformationGuest);
             }
         }
 

@@ -1,0 +1,223 @@
+using Bunit;
+using GuestJourney.Client;
+using GuestJourney.Client.Pages.Backend;
+using GuestJourney.Client.Shared;
+using GuestJourney.Shared.DTOs.Backend;
+using GuestJourney.Shared.Enums;
+using GuestJourney.Shared.Interfaces;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace GuestJourney.Tests
+{
+    public class BackOfficeTests : GuestJourneyTest
+    {
+        private static readonly byte[] Png = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4YWQERAwQCgAjNgSxRnwWMwAAAABJRU5ErkJggg==");
+
+        private static void Save<T>(IRenderedComponent<T> page, int button = 0) where T : class, IComponent =>
+            page.FindAll(".footer button")[button].Click();
+
+        private static void AssertSaved<T>(IRenderedComponent<T> page, bool saved = true) where T : class, IComponent =>
+            page.WaitForAssertion(() => Assert.Equal(saved ? "Erfolgreich gespeichert" : "Fehler beim Speichern", page.Find(".save-dialog").TextContent));
+
+        private static void ToEnglish<T>(IRenderedComponent<T> page) where T : class, IComponent
+        {
+            page.Find("select").Change("Englisch");
+            page.WaitForAssertion(() => Assert.Equal("Englisch", page.Find("select").GetAttribute("value")));
+        }
+
+        [Fact]
+        public async Task GeneralSettingsAreSavedAndTheMenuLinksThePreview()
+        {
+            await SignInAsHotel();
+            var layout = Context.Render<MainLayoutLoggedIn>(p => p.Add(x => x.Body, b => { b.OpenComponent<GeneralSettings>(0); b.CloseComponent(); }));
+            var page = layout.FindComponent<GeneralSettings>();
+            page.WaitForElement(".footer");
+
+            Input(page, "Hotelname").Change("Hotel Sonne");
+            Input(page, "Englisch anzeigen").Change(true);
+            await Edit(page, "<p>Kostenlos bis 24 Stunden vorher</p>", 0);
+            page.FindComponents<InputFile>()[1].UploadFiles(InputFileContent.CreateFromBinary(Png, "logo.png", contentType: "image/png"));
+            Save(page);
+
+            AssertSaved(page);
+            Assert.Equal($"/Preview/{HotelId}/true", layout.Find("nav a[target=_blank]").GetAttribute("href"));
+            var settings = (await Service<IGeneralSettingsProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
+            Assert.Equal("Hotel Sonne", settings.HotelName);
+            Assert.True(settings.DisplayEnglischLanguage);
+            Assert.Equal("<p>Kostenlos bis 24 Stunden vorher</p>", settings.CancellationPolicyDE);
+            Assert.Equal(Png, settings.Logo);
+            Assert.Equal("image/png", settings.LogoType);
+        }
+
+        [Fact]
+        public async Task ASaveTheStandInRefusesIsShownAsFailed()
+        {
+            await SignInAsHotel();
+            var page = Context.Render<GeneralSettings>();
+            page.WaitForElement(".footer");
+            await Service<IAccountProxy>().Logout();
+
+            Save(page);
+
+            AssertSaved(page, false);
+        }
+
+        [Fact]
+        public async Task WidgetsAreListedAndReorderedByDragAndDrop()
+        {
+            await SignInAsHotel();
+            var page = Context.Render<Widgets>();
+            var rows = page.WaitForElements("[draggable=true] label");
+            Assert.Equal("Reservierungsdaten (sichtbar)", rows[0].TextContent);
+            Assert.DoesNotContain(rows, x => x.TextContent.StartsWith("Gästemappe"));
+
+            // The last widget is dropped in front of the first.
+            page.FindAll("[draggable=true]")[6].DragStart();
+            page.FindAll("[draggable=true]")[0].DragEnter();
+            page.FindAll("[draggable=true]")[0].Drop();
+
+            page.WaitForAssertion(() => Assert.Equal("QR-Code (sichtbar)", page.FindAll("[draggable=true] label")[0].TextContent));
+            await Eventually(async () =>
+            {
+                var stored = (await Service<IWidgetsProxy>().GetItems(Languages.Deutsch, HotelId)).Where(x => x.WidgetType != WidgetType.InformationGuest).OrderBy(x => x.Order).ToList();
+                Assert.Equal(new[] { WidgetType.QrCode, WidgetType.ReservationData, WidgetType.Guide }, stored.Take(3).Select(x => x.WidgetType));
+                Assert.Equal(Enumerable.Range(0, 7), stored.Select(x => x.Order));
+            });
+        }
+
+        [Fact]
+        public async Task WidgetTextIsSavedInEnglishAndStaysEnglishAfterTheReload()
+        {
+            await SignInAsHotel();
+            var widget = (await Service<IWidgetsProxy>().GetItems(Languages.Deutsch, HotelId)).Single(x => x.WidgetType == WidgetType.InformationHome);
+            var page = Context.Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
+            page.WaitForElement(".footer");
+
+            ToEnglish(page);
+            Input(page, "Titel").Change("Welcome");
+            await Edit(page, "<p>Nice to see you</p>");
+            Save(page);
+
+            AssertSaved(page);
+            Assert.Equal("Welcome", Input(page, "Titel").GetAttribute("value"));
+            var english = await Service<IWidgetsProxy>().GetItem(widget.WidgetId, Languages.Englisch, HotelId);
+            Assert.Equal("<p>Nice to see you</p>", english.Text);
+            Assert.Null((await Service<IWidgetsProxy>().GetItem(widget.WidgetId, Languages.Deutsch, HotelId)).Header);
+        }
+
+        [Fact]
+        public async Task GuestFolderEntryIsCreatedWithPictureAndHighlightThenDeleted()
+        {
+            await SignInAsHotel();
+            var details = Context.Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
+            details.WaitForElement(".footer");
+            Input(details, "Bezeichnung").Change("WLAN");
+            Input(details, "Titel").Change("Internet");
+            Input(details, "Highlight").Change(true);
+            details.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "wlan.png", contentType: "image/png"));
+            await Edit(details, "<p>Passwort: gast</p>");
+            Save(details);
+            AssertSaved(details);
+
+            var list = Context.Render<GuestInformation>();
+            list.WaitForAssertion(() => Assert.Contains(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
+            var stored = (await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
+            Assert.True(stored.IsHighlight);
+            Assert.Equal(Png, stored.Picture);
+
+            // The guest folder's own widget is edited from here.
+            list.Find("a:not(.btn-new)").Click();
+            Assert.Contains("/widgets/", Navigation.Uri);
+
+            list.FindAll("a").First(x => x.TextContent == "Löschen").Click();
+            list.FindAll("button").Last(x => x.TextContent == "Löschen").Click();
+            list.WaitForAssertion(() => Assert.DoesNotContain(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
+            Assert.Empty(await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId));
+        }
+
+        [Fact]
+        public async Task HouseInformationWithPicturesIsCreatedEditedAndDeleted()
+        {
+            await SignInAsHotel();
+            var details = Context.Render<HouseInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
+            details.WaitForElement(".footer");
+            Input(details, "Bezeichnung").Change("Sauna");
+            Input(details, "Titel").Change("Unsere Sauna");
+            details.FindComponent<InputFile>().UploadFiles(
+                InputFileContent.CreateFromBinary(Png, "a.png", contentType: "image/png"),
+                InputFileContent.CreateFromBinary(Png, "b.png", contentType: "image/png"));
+            await Edit(details, "<p>Täglich</p>");
+            Save(details);
+            AssertSaved(details);
+
+            var entry = (await Service<IHouseInformationProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
+            Assert.Equal(new[] { 0, 1 }, entry.Pictures.Select(x => x.Sorting));
+            Assert.All(entry.Pictures, x => Assert.Equal(entry.HouseInformationId, x.HouseInformationId));
+
+            var edit = Context.Render<HouseInformationDetails>(p => p.Add(x => x.id, entry.HouseInformationId));
+            edit.WaitForAssertion(() => Assert.Equal(2, edit.FindAll("img").Count));
+            edit.Find(".oi-x").Click();
+            Input(edit, "Titel").Change("Sauna und Dampfbad");
+            Save(edit, 1);
+            AssertSaved(edit);
+            Assert.Single(edit.FindAll("img"));
+            await Eventually(async () => Assert.EndsWith("/houseinformation", Navigation.Uri));
+
+            var list = Context.Render<HouseInformation>();
+            list.WaitForAssertion(() => Assert.Equal("Sauna", list.Find(".content-list-sortable label").TextContent));
+            list.FindAll("a").First(x => x.TextContent == "Löschen").Click();
+            list.FindAll("button").Last(x => x.TextContent == "Löschen").Click();
+            list.WaitForAssertion(() => Assert.Empty(list.FindAll(".content-list-sortable label")));
+        }
+
+        [Fact]
+        public async Task InvitationTemplateIsSavedPerLanguageWithItsImage()
+        {
+            await SignInAsHotel();
+            var page = Context.Render<EmailTemplateDetails>(p => p.Add(x => x.type, 1));
+            page.WaitForElement(".footer");
+            ToEnglish(page);
+            Input(page, "Betreff").Change("Your stay");
+            await Edit(page, "<p>Dear {FirstName}</p>");
+            Save(page);
+            AssertSaved(page);
+
+            var proxy = Service<IEmailTemplatesProxy>();
+            var english = await proxy.GetItem(Languages.Englisch, HotelId, EmailTemplateType.InitialEmail);
+            Assert.Equal("Your stay", english.TextBetreff);
+            Assert.Equal("<p>Dear {FirstName}</p>", english.Template);
+            Assert.Null((await proxy.GetItem(Languages.Deutsch, HotelId, EmailTemplateType.InitialEmail)).TextBetreff);
+            Assert.Null((await proxy.GetItem(Languages.Englisch, HotelId, EmailTemplateType.Chat)).TextBetreff);
+
+            var upload = page.FindComponent<Radzen.Blazor.RadzenHtmlEditor>().Instance.UploadUrl;
+            Assert.Equal($"api/settings/emailtemplate/upload/image/{HotelId}/1", upload);
+            var form = new MultipartFormDataContent { { new ByteArrayContent(Png), "file", "logo.png" } };
+            form.First().Headers.ContentType = new("image/png");
+            var url = (await (await Http.PostAsync(upload, form)).Content.ReadFromJsonAsync<UploadResult>()).Url;
+            var image = await Http.GetAsync(url);
+            Assert.Equal("image/png", image.Content.Headers.ContentType.MediaType);
+            Assert.Equal(Png, await image.Content.ReadAsByteArrayAsync());
+        }
+
+        private record UploadResult(string Url);
+
+        [Fact]
+        public void PastedHtmlKeepsOnlyItsTextAndLineBreaks()
+        {
+            var word = "<html><head><style>p{color:red}</style></head><body><!--[if gte mso 9]><xml></xml><![endif]-->" +
+                       "<p class=\"MsoNormal\" style=\"margin:0\"><b>Frühstück</b> &amp; mehr</p><p>ab   7 Uhr<br>bis 10 Uhr</p></body></html>";
+
+            Assert.Equal("Frühstück &amp; mehr<br>ab 7 Uhr<br>bis 10 Uhr", Functions.OnPasteText(word));
+            Assert.Equal("&lt;script&gt;", Functions.OnPasteText("&lt;script&gt;"));
+            Assert.Null(Functions.OnPasteText(null));
+        }
+    }
+}
