@@ -87,8 +87,9 @@ namespace GuestJourney.Server
             var route = "/api/settings/" + name;
             if (reads)
             {
+                // One item an entry: in the language asked for where it is written in it.
                 api.MapGet(route + "/{hotelId}/{language}", (string hotelId, Languages language) =>
-                    kind.Of(hotelId).Where(x => kind.Language(x) == language));
+                    kind.Of(hotelId).GroupBy(kind.Group).Select(x => x.FirstOrDefault(y => kind.Language(y) == language) ?? x.First()));
                 api.MapGet(route + "/{id:guid}/{hotelId}/{language}", (Guid id, string hotelId, Languages language) =>
                     kind.Find(id, hotelId, language));
             }

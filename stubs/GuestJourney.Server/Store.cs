@@ -107,10 +107,92 @@ namespace GuestJourney.Server
         }
 
         /// <summary>
-        /// What a new hotel starts with: its settings and its widgets, which the client edits but never creates.
+        /// The catalogue of address fields that the guest form and the invoice address read by FieldName.
+        /// </summary>
+        private void AddAddressFields(string hotelId)
+        {
+            var salutations = new[] { ("HERR", "Herr", "Mr"), ("FRAU", "Frau", "Mrs") };
+            var countries = new[]
+            {
+                ("DE", "Deutschland", "Germany"), ("AT", "Österreich", "Austria"), ("CH", "Schweiz", "Switzerland"),
+                ("IT", "Italien", "Italy"), ("FR", "Frankreich", "France"), ("NL", "Niederlande", "Netherlands"),
+                ("GB", "Großbritannien", "United Kingdom"), ("US", "USA", "United States")
+            };
+            // Name, type, label DE and EN, options; then visible and mandatory for guest, fellow traveller, invoice address.
+            var fields = new List<(string Name, RegistrationFieldType Type, string De, string En, (string, string, string)[] Options, string Flags)>
+            {
+                ("ANREDE", RegistrationFieldType.Combobox, "Anrede", "Salutation", salutations, "v-v-v-"),
+                ("TITEL", RegistrationFieldType.Others, "Titel", "Title", null, "v-----"),
+                ("VORNAME", RegistrationFieldType.Others, "Vorname", "First name", null, "vmvmv-"),
+                ("NAME", RegistrationFieldType.Others, "Nachname", "Last name", null, "vmvmvm"),
+                ("GEBURTSTAG", RegistrationFieldType.DateOfBirth, "Geburtstag", "Date of birth", null, "vmv---"),
+                ("EMAIL", RegistrationFieldType.Mail, "E-Mail", "E-mail", null, "vm--v-"),
+                ("FIRMA", RegistrationFieldType.Others, "Firma", "Company", null, "v---v-"),
+                ("GEBURTSORT", RegistrationFieldType.Others, "Geburtsort", "Place of birth", null, "v-----"),
+                ("NATION", RegistrationFieldType.Combobox, "Land", "Country", countries, "vm--vm"),
+                ("NATIONALITÄT", RegistrationFieldType.Combobox, "Nationalität", "Nationality", countries, "vmv---"),
+                ("STRASSE", RegistrationFieldType.Others, "Straße", "Street", null, "vm--vm"),
+                ("PLZ", RegistrationFieldType.ZipCode, "PLZ", "Postcode", null, "vm--vm"),
+                ("ORT", RegistrationFieldType.Others, "Ort", "City", null, "vm--vm"),
+                ("TELEFON", RegistrationFieldType.Phonenumber, "Telefon", "Phone", null, "v-----"),
+                ("NEWSLETTER", RegistrationFieldType.Checkbox, "Newsletter", "Newsletter", null, "v-----"),
+                ("PASSNUMMER", RegistrationFieldType.Others, "Passnummer", "Passport number", null, "v-v---")
+            };
+            for (var i = 1; i <= 12; i++)
+            {
+                fields.Add(("ZFELD" + i, RegistrationFieldType.Others, "Zusatzfeld " + i, "Additional field " + i, null, "------"));
+            }
+            for (var sorting = 0; sorting < fields.Count; sorting++)
+            {
+                var field = fields[sorting];
+                var addressFieldId = Guid.NewGuid();
+                foreach (var language in Enum.GetValues<Languages>())
+                {
+                    AddressFields.Items.Add(new AddressFieldsDTO
+                    {
+                        Id = Guid.NewGuid(), HotelId = hotelId, AddressFieldId = addressFieldId, FieldName = field.Name, DataType = field.Type,
+                        Language = language, Text = language == Languages.Deutsch ? field.De : field.En, Sorting = sorting,
+                        IsVisible = field.Flags[0] == 'v', IsMandatory = field.Flags[1] == 'm',
+                        IsVisibleFellowTraveler = field.Flags[2] == 'v', IsMandatoryFellowTraveler = field.Flags[3] == 'm',
+                        IsVisibleInvoiceAddress = field.Flags[4] == 'v', IsMandatoryInvoiceAddress = field.Flags[5] == 'm',
+                        Options = field.Options?.Select((x, number) => new FieldOptionDTO
+                        {
+                            number = number, value = x.Item1,
+                            descriptions = { new FieldDescriptionDTO { language = "DE", description = x.Item2 }, new FieldDescriptionDTO { language = "EN", description = x.Item3 } }
+                        }).ToList()
+                    });
+                }
+            }
+        }
+
+        /// <summary>
+        /// What a new hotel starts with: its settings, and the widgets, guest guides and address fields that the client
+        /// edits but never creates.
         /// </summary>
         private void AddHotel(ApplicationUserDTO account)
         {
+            AddAddressFields(account.Id);
+            var guides = new Dictionary<GuestGuideType, string>
+            {
+                [GuestGuideType.HomePreCheckin] = "Vor der Anreise",
+                [GuestGuideType.HomeCheckin] = "Anreisetag",
+                [GuestGuideType.HomeStay] = "Aufenthalt",
+                [GuestGuideType.HomeCheckout] = "Abreisetag",
+                [GuestGuideType.AddressData] = "Gästedaten",
+                [GuestGuideType.Invoice] = "Rechnung",
+                [GuestGuideType.InvoiceSplit] = "Geteilte Rechnung"
+            };
+            foreach (var (type, name) in guides)
+            {
+                var guestGuideId = Guid.NewGuid();
+                foreach (var language in Enum.GetValues<Languages>())
+                {
+                    GuestGuides.Items.Add(new GuestGuidesDTO
+                    {
+                        Id = Guid.NewGuid(), HotelId = account.Id, GuestGuideId = guestGuideId, Name = name, GuestGuideType = type, Language = language
+                    });
+                }
+            }
             GeneralSettings.Items.Add(new GeneralSettingsDTO { Id = Guid.NewGuid(), HotelId = account.Id, Username = account.UserName });
             var names = new Dictionary<WidgetType, string>
             {

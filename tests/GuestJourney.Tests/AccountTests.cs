@@ -14,7 +14,7 @@ namespace GuestJourney.Tests
     {
         private IRenderedComponent<Login> SubmitLogin(bool isMasterLogin, string userName, string password)
         {
-            var login = Context.Render<Login>(p => p.Add(x => x.isMasterLogin, isMasterLogin));
+            var login = Render<Login>(p => p.Add(x => x.isMasterLogin, isMasterLogin));
             login.Find("input:not([type=password]):not([type=checkbox])").Change(userName);
             login.Find("input[type=password]").Change(password);
             login.Find("form").Submit();
@@ -55,7 +55,7 @@ namespace GuestJourney.Tests
         public async Task LogOutFromTheBackOfficeMenu()
         {
             await SignInAsHotel();
-            var layout = Context.Render<MainLayoutLoggedIn>();
+            var layout = Render<MainLayoutLoggedIn>();
 
             layout.FindAll("nav a").Last().Click();
 
@@ -67,7 +67,7 @@ namespace GuestJourney.Tests
         public async Task RegisteredAccountCanSignIn()
         {
             await SignIn("master", "master-pw");
-            var register = Context.Render<Register>(p => p.Add(x => x.isMasterLogin, false));
+            var register = Render<Register>(p => p.Add(x => x.isMasterLogin, false));
             Fill(register, "new-hotel", "new@example.org", "secret", "secret");
 
             register.Find("form").Submit();
@@ -82,7 +82,7 @@ namespace GuestJourney.Tests
         [Fact]
         public void RegisteringATakenUserNameFails()
         {
-            var register = Context.Render<Register>(p => p.Add(x => x.isMasterLogin, true));
+            var register = Render<Register>(p => p.Add(x => x.isMasterLogin, true));
             Fill(register, "hotel", "", "secret", "secret");
 
             register.Find("form").Submit();
@@ -93,7 +93,7 @@ namespace GuestJourney.Tests
         [Fact]
         public async Task DeleteAnAccountAfterAFailedAttempt()
         {
-            var delete = Context.Render<Delete>();
+            var delete = Render<Delete>();
 
             delete.Find("input").Change("nobody");
             delete.Find("form").Submit();
@@ -109,7 +109,7 @@ namespace GuestJourney.Tests
         public async Task LicenceSaveIsRefused()
         {
             await SignIn("master", "master-pw");
-            var licence = Context.Render<LicenseDetails>(p => p.Add(x => x.hotelId, HotelId));
+            var licence = Render<LicenseDetails>(p => p.Add(x => x.hotelId, HotelId));
             licence.WaitForElement("input[type=checkbox]").Change(true);
 
             licence.Find("button.btn-save").Click();
@@ -121,7 +121,7 @@ namespace GuestJourney.Tests
         [Fact]
         public void LicencePageSendsSignedOutUsersToTheLogIn()
         {
-            var licence = Context.Render<LicenseDetails>(p => p.Add(x => x.hotelId, HotelId));
+            var licence = Render<LicenseDetails>(p => p.Add(x => x.hotelId, HotelId));
 
             licence.WaitForAssertion(() => Assert.EndsWith("/login/false", Navigation.Uri));
         }

@@ -21,25 +21,14 @@ namespace GuestJourney.Tests
         private static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4YWQERAwQCgAjNgSxRnwWMwAAAABJRU5ErkJggg==");
 
-        private static void Save<T>(IRenderedComponent<T> page, int button = 0) where T : class, IComponent =>
-            page.FindAll(".footer button")[button].Click();
 
-        private static void AssertSaved<T>(IRenderedComponent<T> page, bool saved = true) where T : class, IComponent =>
-            page.WaitForAssertion(() => Assert.Equal(saved ? "Erfolgreich gespeichert" : "Fehler beim Speichern", page.Find(".save-dialog").TextContent));
-
-        private static void ToEnglish<T>(IRenderedComponent<T> page) where T : class, IComponent
-        {
-            page.Find("select").Change("Englisch");
-            page.WaitForAssertion(() => Assert.Equal("Englisch", page.Find("select").GetAttribute("value")));
-        }
 
         [Fact]
         public async Task GeneralSettingsAreSavedAndTheMenuLinksThePreview()
         {
             await SignInAsHotel();
-            var layout = Context.Render<MainLayoutLoggedIn>(p => p.Add(x => x.Body, b => { b.OpenComponent<GeneralSettings>(0); b.CloseComponent(); }));
+            var layout = Render<MainLayoutLoggedIn>(p => p.Add(x => x.Body, b => { b.OpenComponent<GeneralSettings>(0); b.CloseComponent(); }));
             var page = layout.FindComponent<GeneralSettings>();
-            page.WaitForElement(".footer");
 
             Input(page, "Hotelname").Change("Hotel Sonne");
             Input(page, "Englisch anzeigen").Change(true);
@@ -61,8 +50,7 @@ namespace GuestJourney.Tests
         public async Task ASaveTheStandInRefusesIsShownAsFailed()
         {
             await SignInAsHotel();
-            var page = Context.Render<GeneralSettings>();
-            page.WaitForElement(".footer");
+            var page = Render<GeneralSettings>();
             await Service<IAccountProxy>().Logout();
 
             Save(page);
@@ -74,7 +62,7 @@ namespace GuestJourney.Tests
         public async Task WidgetsAreListedAndReorderedByDragAndDrop()
         {
             await SignInAsHotel();
-            var page = Context.Render<Widgets>();
+            var page = Render<Widgets>();
             var rows = page.WaitForElements("[draggable=true] label");
             Assert.Equal("Reservierungsdaten (sichtbar)", rows[0].TextContent);
             Assert.DoesNotContain(rows, x => x.TextContent.StartsWith("Gästemappe"));
@@ -98,8 +86,7 @@ namespace GuestJourney.Tests
         {
             await SignInAsHotel();
             var widget = (await Service<IWidgetsProxy>().GetItems(Languages.Deutsch, HotelId)).Single(x => x.WidgetType == WidgetType.InformationHome);
-            var page = Context.Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
-            page.WaitForElement(".footer");
+            var page = Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
 
             ToEnglish(page);
             Input(page, "Titel").Change("Welcome");
@@ -117,8 +104,7 @@ namespace GuestJourney.Tests
         public async Task GuestFolderEntryIsCreatedWithPictureAndHighlightThenDeleted()
         {
             await SignInAsHotel();
-            var details = Context.Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
-            details.WaitForElement(".footer");
+            var details = Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
             Input(details, "Bezeichnung").Change("WLAN");
             Input(details, "Titel").Change("Internet");
             Input(details, "Highlight").Change(true);
@@ -127,7 +113,7 @@ namespace GuestJourney.Tests
             Save(details);
             AssertSaved(details);
 
-            var list = Context.Render<GuestInformation>();
+            var list = Render<GuestInformation>();
             list.WaitForAssertion(() => Assert.Contains(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
             var stored = (await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
             Assert.True(stored.IsHighlight);
@@ -137,8 +123,7 @@ namespace GuestJourney.Tests
             list.Find("a:not(.btn-new)").Click();
             Assert.Contains("/widgets/", Navigation.Uri);
 
-            list.FindAll("a").First(x => x.TextContent == "Löschen").Click();
-            list.FindAll("button").Last(x => x.TextContent == "Löschen").Click();
+            DeleteRow(list, "WLAN");
             list.WaitForAssertion(() => Assert.DoesNotContain(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
             Assert.Empty(await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId));
         }
@@ -147,8 +132,7 @@ namespace GuestJourney.Tests
         public async Task HouseInformationWithPicturesIsCreatedEditedAndDeleted()
         {
             await SignInAsHotel();
-            var details = Context.Render<HouseInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
-            details.WaitForElement(".footer");
+            var details = Render<HouseInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
             Input(details, "Bezeichnung").Change("Sauna");
             Input(details, "Titel").Change("Unsere Sauna");
             details.FindComponent<InputFile>().UploadFiles(
@@ -162,7 +146,7 @@ namespace GuestJourney.Tests
             Assert.Equal(new[] { 0, 1 }, entry.Pictures.Select(x => x.Sorting));
             Assert.All(entry.Pictures, x => Assert.Equal(entry.HouseInformationId, x.HouseInformationId));
 
-            var edit = Context.Render<HouseInformationDetails>(p => p.Add(x => x.id, entry.HouseInformationId));
+            var edit = Render<HouseInformationDetails>(p => p.Add(x => x.id, entry.HouseInformationId));
             edit.WaitForAssertion(() => Assert.Equal(2, edit.FindAll("img").Count));
             edit.Find(".oi-x").Click();
             Input(edit, "Titel").Change("Sauna und Dampfbad");
@@ -171,10 +155,9 @@ namespace GuestJourney.Tests
             Assert.Single(edit.FindAll("img"));
             await Eventually(async () => Assert.EndsWith("/houseinformation", Navigation.Uri));
 
-            var list = Context.Render<HouseInformation>();
+            var list = Render<HouseInformation>();
             list.WaitForAssertion(() => Assert.Equal("Sauna", list.Find(".content-list-sortable label").TextContent));
-            list.FindAll("a").First(x => x.TextContent == "Löschen").Click();
-            list.FindAll("button").Last(x => x.TextContent == "Löschen").Click();
+            DeleteRow(list, "Sauna");
             list.WaitForAssertion(() => Assert.Empty(list.FindAll(".content-list-sortable label")));
         }
 
@@ -182,8 +165,7 @@ namespace GuestJourney.Tests
         public async Task InvitationTemplateIsSavedPerLanguageWithItsImage()
         {
             await SignInAsHotel();
-            var page = Context.Render<EmailTemplateDetails>(p => p.Add(x => x.type, 1));
-            page.WaitForElement(".footer");
+            var page = Render<EmailTemplateDetails>(p => p.Add(x => x.type, 1));
             ToEnglish(page);
             Input(page, "Betreff").Change("Your stay");
             await Edit(page, "<p>Dear {FirstName}</p>");

@@ -4,13 +4,19 @@ using GuestJourney.Shared.Interfaces;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
+using Xunit;
+
+// The pages are waited for by time (Idle), which tests running side by side on few cores would stretch.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GuestJourney.Tests
 {
@@ -26,6 +32,48 @@ namespace GuestJourney.Tests
         protected readonly WebApplicationFactory<Program> Server;
         protected readonly BunitContext Context = new();
         protected readonly HttpClient Http;
+        private readonly PendingRequests requests = new();
+
+        /// <summary>Counts the requests that have not been answered yet.</summary>
+        private sealed class PendingRequests : DelegatingHandler
+        {
+            public int Count;
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                Interlocked.Increment(ref Count);
+                try
+                {
+                    return await base.SendAsync(request, cancellationToken);
+                }
+                finally
+                {
+                    Interlocked.Decrement(ref Count);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Waits until the pages have no request open for a while, so that a page has loaded all it loads
+        /// before a test types into it.
+        /// </summary>
+        protected void Idle()
+        {
+            for (var quiet = 0; quiet < 10; quiet = requests.Count == 0 ? quiet + 1 : 0)
+            {
+                Thread.Sleep(25);
+            }
+            // And until the renderer has done what those answers started.
+            Context.Renderer.Dispatcher.InvokeAsync(() => { }).Wait();
+        }
+
+        /// <summary>Renders the component and waits until it has loaded.</summary>
+        protected IRenderedComponent<T> Render<T>(Action<ComponentParameterCollectionBuilder<T>> parameters = null) where T : IComponent
+        {
+            var component = Context.Render(parameters ?? (_ => { }));
+            Idle();
+            return component;
+        }
 
         static GuestJourneyTest()
         {
@@ -38,7 +86,7 @@ namespace GuestJourney.Tests
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
             Server = new WebApplicationFactory<Program>().WithWebHostBuilder(host =>
                 host.UseSetting("SeedFile", Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            Http = Server.CreateClient();
+            Http = Server.CreateDefaultClient(new CookieContainerHandler(), requests);
             Context.JSInterop.Mode = JSRuntimeMode.Loose;
             GuestJourney.Client.Program.AddServices(Context.Services);
             Context.Services.AddSingleton(Http);
@@ -63,6 +111,28 @@ namespace GuestJourney.Tests
         {
             var editor = component.FindComponents<Radzen.Blazor.RadzenHtmlEditor>()[n];
             return component.InvokeAsync(() => editor.Instance.ValueChanged.InvokeAsync(html));
+        }
+
+        protected static void Save<T>(IRenderedComponent<T> page, int button = 0) where T : class, IComponent =>
+            page.FindAll(".footer button")[button].Click();
+
+        protected static void AssertSaved<T>(IRenderedComponent<T> page, bool saved = true) where T : class, IComponent =>
+            page.WaitForAssertion(() => Assert.Equal(saved ? "Erfolgreich gespeichert" : "Fehler beim Speichern", page.Find(".save-dialog").TextContent));
+
+        /// <summary>Switches the page's language select to English and waits for the English entry.</summary>
+        protected void ToEnglish<T>(IRenderedComponent<T> page) where T : class, IComponent
+        {
+            page.Find("select").Change("Englisch");
+            page.WaitForAssertion(() => Assert.Equal("Englisch", page.Find("select").GetAttribute("value")));
+            Idle();
+        }
+
+        /// <summary>Confirms the delete dialog of a list page for the row whose label starts with the text.</summary>
+        protected static void DeleteRow<T>(IRenderedComponent<T> list, string label) where T : class, IComponent
+        {
+            list.FindAll(".d-flex").First(x => x.QuerySelector("label")?.TextContent.StartsWith(label) == true)
+                .QuerySelectorAll("a").First(x => x.TextContent == "Löschen").Click();
+            list.FindAll("button").Last(x => x.TextContent == "Löschen").Click();
         }
 
         /// <summary>Retries the assertion until it passes, for what a page goes on sending after it rendered.</summary>

@@ -132,6 +132,7 @@ namespace GuestJourney.Client.Pages.Backend
         /// <returns></returns>
         public async Task ChangeLanguage(Languages _language)
         {
+            language = _language;
             var name = additionalQuestion.Name;
             var additionalQuestionType = additionalQuestion.AdditionalQuestionType;
             var isMandatory = additionalQuestion.IsMandatory;

@@ -55,7 +55,7 @@ namespace GuestJourney.Client.Pages.Backend
                 navigationManager.NavigateTo("/login/false", false);
                 return;
             }
-            additionalQuestions = await AdditionalQuestionsProxy.GetItems(Languages.DE, account.Id);
+            additionalQuestions = await AdditionalQuestionsProxy.GetItems(Languages.Deutsch, account.Id);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             if (await AdditionalQuestionsProxy.DeleteItem(additionalQuestionDelete.AdditionalQuestionId))
             {
-                additionalQuestions = await AdditionalQuestionsProxy.GetItems(Languages.DE, account.Id);
+                additionalQuestions = await AdditionalQuestionsProxy.GetItems(Languages.Deutsch, account.Id);
             }
             showDeleteDialog = false;
         }

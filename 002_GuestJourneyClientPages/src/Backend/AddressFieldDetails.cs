@@ -152,12 +152,12 @@ namespace GuestJourney.Client.Pages.Backend
         /// <param name="e"></param>
         public async Task ChangeLanguage(ChangeEventArgs e)
         {
-            // Each option carries only a name attribute, so the select reports the option's
-            // localized display text. Any text whose upper-case form contains DE selects DE, and
-            // everything else falls back to EN.
-            Languages _language = Languages.EN;
+            // Each option carries its Languages name as value, so the select reports Deutsch or
+            // Englisch. Any text whose upper-case form contains DE selects Deutsch, and everything
+            // else falls back to Englisch.
+            Languages _language = Languages.Englisch;
             if (e.Value.ToString().ToUpper().Contains("DE"))
-                _language = Languages.DE;
+                _language = Languages.Deutsch;
             // The list is fetched again only when the language actually changes, and the newly
             // loaded DTOs replace any edits not yet saved.
             if (Language != _language)
@@ -220,7 +220,7 @@ namespace GuestJourney.Client.Pages.Backend
                 foreach (object languageValue in Enum.GetValues(typeof(Languages)))
                 {
                     builder.OpenElement(30, "option");
-                    builder.AddAttribute(31, "name", languageValue.ToString());
+                    builder.AddAttribute(31, "value", languageValue.ToString());
                     builder.AddAttribute(32, CssScope);
                     builder.AddContent(33, Localizer[languageValue.ToString()].Value);
                     builder.CloseElement();

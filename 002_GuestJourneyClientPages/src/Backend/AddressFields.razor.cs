@@ -2,7 +2,6 @@ using GuestJourney.Client.Resources;
 using GuestJourney.Client.Shared;
 using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.Interfaces;
-using GuestJourney.Shared.Tools;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -49,7 +48,7 @@ namespace GuestJourney.Client.Pages.Backend
                 return;
             }
 
-            addressFields = await AddressFieldsProxy.GetItems(GuestJourney.Shared.Enums.Languages.Default, account.Id);
+            addressFields = await AddressFieldsProxy.GetItems(GuestJourney.Shared.Enums.Languages.Deutsch, account.Id);
         }
 
         public AddressFieldsDTO addressFieldDragDrop { get; set; }

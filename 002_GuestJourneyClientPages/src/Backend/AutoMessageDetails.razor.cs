@@ -137,6 +137,7 @@ namespace GuestJourney.Client.Pages.Backend
 
         public async Task ChangeLanguage(Languages _language)
         {
+            language = _language;
             Guid? textTemplateId = autoMessage.TextTemplateId;
             string name = autoMessage.Name;
             int time = autoMessage.Time;

@@ -46,8 +46,8 @@ namespace GuestJourney.Client.Pages.Backend
             }
             else
             {
-                autoMessages = await AutoMessagesProxy.GetItems(Languages.All, account.Id);
-                textTemplates = await TextTemplatesProxy.GetItems(Languages.All, account.Id);
+                autoMessages = await AutoMessagesProxy.GetItems(Languages.Deutsch, account.Id);
+                textTemplates = await TextTemplatesProxy.GetItems(Languages.Deutsch, account.Id);
             }
         }
 
@@ -71,7 +71,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             if (await AutoMessagesProxy.DeleteItem(autoMessagesDelete.AutoMessageId))
             {
-                autoMessages = await AutoMessagesProxy.GetItems(Languages.All, account.Id);
+                autoMessages = await AutoMessagesProxy.GetItems(Languages.Deutsch, account.Id);
             }
             showDeleteDialog = false;
         }

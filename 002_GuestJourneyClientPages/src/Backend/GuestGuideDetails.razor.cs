@@ -129,6 +129,7 @@ namespace GuestJourney.Client.Pages.Backend
 
         public async Task ChangeLanguage(Languages _language)
         {
+            language = _language;
             var name = guestGuide.Name;
             var guestGuideType = guestGuide.GuestGuideType;
             if (id == Guid.Empty)
@@ -294,7 +295,7 @@ namespace GuestJourney.Client.Pages.Backend
             foreach (var value in Enum.GetValues(typeof(Languages)))
             {
                 builder.OpenElement(0, "option");
-                builder.AddAttribute(1, "name", value.ToString());
+                builder.AddAttribute(1, "value", value.ToString());
                 builder.AddAttribute(2, CssScope);
                 builder.AddContent(3, (string)Localizer[value.ToString()]);
                 builder.CloseElement();

@@ -39,7 +39,7 @@ namespace GuestJourney.Client.Pages.Backend
             if (account == null || !account.IsAuthenticated) { navigationManager.NavigateTo("/login/false"); }
             else
             {
-                guestGuides = await GuestGuidesProxy.GetItems(0, account.Id);
+                guestGuides = await GuestGuidesProxy.GetItems(Languages.Deutsch, account.Id);
                 if (guestGuides != null) { guestGuides = guestGuides.OrderBy(x => x.GuestGuideType); }
             }
         }
@@ -83,7 +83,7 @@ namespace GuestJourney.Client.Pages.Backend
                 __builder.AddAttribute(24, "guestGuides");
                 foreach (var item in guestGuides)
                 {
-                    if (item.GuestGuideType == GuestGuideType.Home)
+                    if (item.GuestGuideType == GuestGuideType.HomePreCheckin)
                     {
                         __builder.OpenElement(25, "label");
                         __builder.AddAttribute(26, "class", "content-header font-weight-bold");
@@ -91,7 +91,7 @@ namespace GuestJourney.Client.Pages.Backend
                         __builder.AddContent(28, Localizer["GaesteGuideHome"].Value);
                         __builder.CloseElement();
                     }
-                    else if (item.GuestGuideType == GuestGuideType.GuestData)
+                    else if (item.GuestGuideType == GuestGuideType.AddressData)
                     {
                         __builder.OpenElement(29, "label");
                         __builder.AddAttribute(30, "class", "content-header font-weight-bold");

@@ -136,6 +136,7 @@ namespace GuestJourney.Client.Pages.Backend
 
         public async Task ChangeLanguage(Languages _language)
         {
+            language = _language;
             var ss = textTemplate.Name;
             if (id == Guid.Empty)
             {
@@ -334,7 +335,7 @@ namespace GuestJourney.Client.Pages.Backend
             foreach (var value in Enum.GetValues(typeof(Languages)))
             {
                 builder.OpenElement(0, "option");
-                builder.AddAttribute(1, "name", value.ToString());
+                builder.AddAttribute(1, "value", value.ToString());
                 builder.AddAttribute(2, CssScope);
                 builder.AddContent(3, Localizer[value.ToString()].Value);
                 builder.CloseElement();

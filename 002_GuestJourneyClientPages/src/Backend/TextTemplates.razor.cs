@@ -47,7 +47,7 @@ namespace GuestJourney.Client.Pages.Backend
                 navigationManager.NavigateTo("/login/false", false);
             else
             {
-                textTemplates = await TextTemplatesProxy.GetItems(Languages.en, account.Id);
+                textTemplates = await TextTemplatesProxy.GetItems(Languages.Englisch, account.Id);
             }
         }
 
@@ -73,7 +73,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             if (await TextTemplatesProxy.DeleteItem(textTemplateDelete.TextTemplateId))
             {
-                textTemplates = await TextTemplatesProxy.GetItems(Languages.en, account.Id);
+                textTemplates = await TextTemplatesProxy.GetItems(Languages.Englisch, account.Id);
             }
 
             showDeleteDialog = false;
