@@ -1,5 +1,6 @@
 using GuestJourney.Shared.Interfaces;
 using GuestJourney.Shared.Proxies;
+using Majorsoft.Blazor.Components.Common.JsInterop.Scroll;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
@@ -70,6 +71,7 @@ namespace GuestJourney.Client
             services.AddScoped<ITextTemplatesProxy, TextTemplatesProxy>();
             services.AddScoped<IWeatherProxy, WeatherProxy>();
             services.AddScoped<IWidgetsProxy, WidgetsProxy>();
+            services.AddScoped<IScrollHandler, ScrollHandler>();
         }
     }
 }

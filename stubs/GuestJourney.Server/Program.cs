@@ -36,6 +36,8 @@ var api = app.MapGroup("").AddEndpointFilter(async (context, next) =>
 });
 AccountApi.Map(api, store);
 SettingsApi.Map(api, store);
+UserApi.Map(api, store);
+GuestDataApi.Map(api, store);
 
 app.Map("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -1,6 +1,7 @@
 // Stand-in for the GuestJourney backend, which is not part of this project: its data, kept in memory
 // and loaded at start from the seed file that the setting "SeedFile" names.
 using GuestJourney.Shared.DTOs.Backend;
+using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.DTOs.User;
 using GuestJourney.Shared.Enums;
 using Microsoft.AspNetCore.Identity;
@@ -16,6 +17,9 @@ namespace GuestJourney.Server
     public class Seed
     {
         public List<ApplicationUserDTO> Accounts { get; set; } = new();
+
+        /// <summary>The reservations that the hotels' systems deliver; the client has no way to create them.</summary>
+        public List<ReservationDTO> Reservations { get; set; } = new();
     }
 
     /// <summary>
@@ -82,6 +86,10 @@ namespace GuestJourney.Server
         public Kind<WidgetsDTO> Widgets { get; } = new("Widgets");
         public List<PaymentMappingDTO> PaymentMappings { get; } = new();
         public Dictionary<Guid, (byte[] Content, string ContentType)> Images { get; } = new();
+        public List<ReservationDTO> Reservations { get; } = new();
+        public List<ChatMessageDTO> ChatMessages { get; } = new();
+        public Dictionary<Guid, GuestDataDTO> GuestData { get; } = new();
+        public Dictionary<Guid, GuestDataDTO> InvoiceData { get; } = new();
 
         public Store(string seedFile)
         {
@@ -90,6 +98,7 @@ namespace GuestJourney.Server
             {
                 AddAccount(account, account.Password);
             }
+            Reservations.AddRange(seed.Reservations);
         }
 
         public static T Copy<T>(T item) => JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(item, Json), Json);
@@ -189,7 +198,8 @@ namespace GuestJourney.Server
                 {
                     GuestGuides.Items.Add(new GuestGuidesDTO
                     {
-                        Id = Guid.NewGuid(), HotelId = account.Id, GuestGuideId = guestGuideId, Name = name, GuestGuideType = type, Language = language
+                        Id = Guid.NewGuid(), HotelId = account.Id, GuestGuideId = guestGuideId, Name = name, Header = "", Text = "",
+                        GuestGuideType = type, Language = language
                     });
                 }
             }
@@ -212,7 +222,7 @@ namespace GuestJourney.Server
                 {
                     Widgets.Items.Add(new WidgetsDTO
                     {
-                        Id = Guid.NewGuid(), HotelId = account.Id, WidgetId = widgetId, Name = name,
+                        Id = Guid.NewGuid(), HotelId = account.Id, WidgetId = widgetId, Name = name, Header = "", Text = "",
                         Order = (int)type, IsVisible = true, WidgetType = type, Language = language
                     });
                 }

@@ -97,7 +97,7 @@ namespace GuestJourney.Tests
             Assert.Equal("Welcome", Input(page, "Titel").GetAttribute("value"));
             var english = await Service<IWidgetsProxy>().GetItem(widget.WidgetId, Languages.Englisch, HotelId);
             Assert.Equal("<p>Nice to see you</p>", english.Text);
-            Assert.Null((await Service<IWidgetsProxy>().GetItem(widget.WidgetId, Languages.Deutsch, HotelId)).Header);
+            Assert.Empty((await Service<IWidgetsProxy>().GetItem(widget.WidgetId, Languages.Deutsch, HotelId)).Header);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using Bunit;
+using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.DTOs.User;
 using GuestJourney.Shared.Interfaces;
 using Microsoft.AspNetCore.Components;
@@ -83,6 +84,7 @@ namespace GuestJourney.Tests
 
         protected GuestJourneyTest()
         {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("de-DE");
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
             Server = new WebApplicationFactory<Program>().WithWebHostBuilder(host =>
                 host.UseSetting("SeedFile", Path.Combine(AppContext.BaseDirectory, "seed.json")));
@@ -153,6 +155,67 @@ namespace GuestJourney.Tests
         }
 
         protected T Service<T>() => Context.Services.GetRequiredService<T>();
+
+        /// <summary>The stand-in's data.</summary>
+        protected GuestJourney.Server.Store Store => Server.Services.GetRequiredService<GuestJourney.Server.Store>();
+
+        protected GuestJourney.Shared.DTOs.Backend.GeneralSettingsDTO Settings => Store.GeneralSettings.Of(HotelId).Single();
+
+        /// <summary>
+        /// A reservation as the hotel's system delivers it: Anna Berger and Paul Berger, arriving today for two
+        /// nights, not yet checked in, with one service.
+        /// </summary>
+        protected ReservationDTO AddReservation(Action<ReservationDTO> change = null)
+        {
+            var anna = new AddressDTO { Id = Guid.NewGuid(), Account = 1, AdrNr = "501", Salutation = "Frau", FirstName = "Anna", LastName = "Berger", Street = "Lindenweg 3", PostalCode = "80331", City = "München", Country = "DE", Nationality = "DE" };
+            var reservation = new ReservationDTO
+            {
+                Id = Guid.NewGuid(), HotelId = HotelId, GastNr = "4711", RegNr = "100234", Arrival = DateTime.Today, Departure = DateTime.Today.AddDays(2),
+                RoomNumber = "12", Floor = "1", ReservationStatus = "0", CategoryName = "Doppelzimmer", CategoryName_EN = "Double room",
+                NumberOfGuests = 2, NumberOfAdults = 2, TotalAmount = 300, OutstandingAmount = 300, GroupBooking = false,
+                ReservationAddress = anna, Orderer = anna, InvoiceAddress = anna,
+                Guests = { anna, new AddressDTO { Id = Guid.NewGuid(), Account = 1, AdrNr = "502", FirstName = "Paul", LastName = "Berger" } },
+                Services =
+                {
+                    new ServiceDTO { Id = Guid.NewGuid(), Description = "Übernachtung", Description_EN = "Room", Quantity = 2, ItemAmount = 100, TotalAmount = 200, Account = 1, Arrangement = true },
+                    new ServiceDTO { Id = Guid.NewGuid(), Description = "Minibar", Description_EN = "Minibar", Quantity = 1, ItemAmount = 100, TotalAmount = 100, Account = 1 }
+                }
+            };
+            change?.Invoke(reservation);
+            Store.Reservations.Add(reservation);
+            return reservation;
+        }
+
+        /// <summary>
+        /// Waits until the guest app has loaded all it loads behind its licence check, or has left for the public page.
+        /// </summary>
+        protected IRenderedComponent<GuestJourney.Client.Pages.Frontend.Guest.Index> Loaded(IRenderedComponent<GuestJourney.Client.Pages.Frontend.Guest.Index> app)
+        {
+            app.WaitForState(() => app.Instance.GuestGuides != null || Navigation.Uri.Contains("/guestinformation/"));
+            Idle();
+            return app;
+        }
+
+        /// <summary>A licence with the modules that the test turns on, in place of the stand-in's, which refuses all.</summary>
+        protected void GrantLicence(Action<LicenseDTO> modules)
+        {
+            var licence = new LicenseDTO { HotelId = HotelId };
+            modules(licence);
+            Context.Services.AddSingleton<ILicenseProxy>(new GrantedLicence(licence));
+        }
+
+        private sealed class GrantedLicence : ILicenseProxy
+        {
+            private readonly LicenseDTO licence;
+
+            public GrantedLicence(LicenseDTO licence) => this.licence = licence;
+
+            public Task<LicenseDTO> GetItem(string hotelId) => Task.FromResult(licence);
+
+            public Task<bool> PostItem(LicenseDTO licenseDTO) => Task.FromResult(false);
+
+            public Task<bool> PutItem(Guid id, LicenseDTO licenseDTO) => Task.FromResult(false);
+        }
 
         protected NavigationManager Navigation => Service<NavigationManager>();
 

@@ -124,14 +124,14 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
             if (!GeneralSettingsDTO.HideHotelInformationButton)
             {
                 builder.OpenElement(16, "div");
-                builder.AddAttribute(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnStepChanged(GuestAppStep.HotelInformation)));
+                builder.AddAttribute(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnStepChanged(GuestAppStep.Rooms)));
                 builder.AddAttribute(18, "footer");
                 builder.OpenElement(19, "div");
-                builder.AddAttribute(20, "class", "rounded-circle " + (Step == GuestAppStep.HotelInformation ? "footer-step-active" : ""));
+                builder.AddAttribute(20, "class", "rounded-circle " + (Step == GuestAppStep.Rooms ? "footer-step-active" : ""));
                 builder.AddAttribute(21, "footer");
                 builder.AddMarkupContent(22, "<div class=\"rounded-circle\" footer><span class=\"icon-footer icon-room\" footer></span></div>");
                 builder.CloseElement();
-                if (Step != GuestAppStep.HotelInformation)
+                if (Step != GuestAppStep.Rooms)
                 {
                     builder.OpenElement(23, "label");
                     builder.AddAttribute(24, "footer");

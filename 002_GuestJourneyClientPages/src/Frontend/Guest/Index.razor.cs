@@ -99,7 +99,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
 
         public GuestAppStep Step { get; set; } = GuestAppStep.Home;
 
-        public Languages Language { get; set; } = Languages.EN;
+        public Languages Language { get; set; } = Languages.Englisch;
 
         public string Culture { get; set; } = "en-US";
 
@@ -123,7 +123,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
 
             if (Culture.Trim().ToUpper().Contains("DE"))
             {
-                Language = Languages.DE;
+                Language = Languages.Deutsch;
             }
 
             //get the relevant hotel
@@ -391,7 +391,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                     {                      
                         if (ReservationDTO.QrCode == null || ReservationDTO.QrCode.Length == 0)
                         {
-                            var qrCodeItem = this.Widgets.FirstOrDefault(x => x.WidgetType == WidgetType.GuestAppCode);
+                            var qrCodeItem = this.Widgets.FirstOrDefault(x => x.WidgetType == WidgetType.QrCode);
 
                             if (qrCodeItem != null && qrCodeItem.IsVisible)
                             {

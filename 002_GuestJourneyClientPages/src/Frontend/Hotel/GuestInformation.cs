@@ -31,7 +31,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         [Inject] public IWidgetsProxy? WidgetsProxy { get; set; }
         [Inject] public IGeneralSettingsProxy? GeneralSettingsProxy { get; set; }
 
-        public Languages Language { get; set; } = Languages.en;
+        public Languages Language { get; set; } = Languages.Englisch;
         public string Culture { get; set; } = "en-US";
         public List<WidgetsDTO> Widgets { get; set; }
         public GeneralSettingsDTO GeneralSettingsDTO { get; set; }
@@ -49,14 +49,14 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             // German, while "en-US" keeps the English default.
             if (Culture.Trim().ToUpper().Contains("DE"))
             {
-                Language = Languages.de;
+                Language = Languages.Deutsch;
             }
 
             // Language is settled before this call, so both proxies are queried in the detected
             // language.
             await LoadData();
 
-            if (Language == Languages.de)
+            if (Language == Languages.Deutsch)
             {
                 currentLanguage = "de";
             }
@@ -66,10 +66,10 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         {
             if (currentLanguage != newLanguage)
             {
-                Languages languages = Languages.en;
+                Languages languages = Languages.Englisch;
                 if (newLanguage == "de")
                 {
-                    languages = Languages.de;
+                    languages = Languages.Deutsch;
                 }
 
                 // Sets the default culture and UI culture to the chosen code, for example "de";

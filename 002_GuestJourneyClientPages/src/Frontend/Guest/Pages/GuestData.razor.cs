@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using GuestJourney.Client.Pages.Frontend.Guest.Shared;
 using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.Enums;
@@ -59,7 +58,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         protected override async Task OnParametersSetAsync()
         {
             EditAfterSubmit = false;
-            if (NewStep != GuestAppStep.None)
+            if (NewStep != GuestAppStep.GuestData)
             {
                 await SendData(true);
                 await ChangeStep.InvokeAsync(NewStep);
@@ -321,14 +320,14 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     return false;
                 }
             }
-            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DropDown)
+            else if (registrationField.RegistrationFieldType == RegistrationFieldType.Combobox)
             {
                 if (registrationField.SelectedOption != null && registrationField.SelectedOption.Trim() != "")
                 {
                     return false;
                 }
             }
-            else if (registrationField.RegistrationFieldType == RegistrationFieldType.Calendar)
+            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DateOfBirth)
             {
                 if (registrationField.Date != null)
                 {
@@ -360,7 +359,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     }
                 }
             }
-            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DropDown)
+            else if (registrationField.RegistrationFieldType == RegistrationFieldType.Combobox)
             {
                 if ((registrationField.IsMandatory && !isInvoiceAddress) ||
                     (registrationField.IsMandatory && isInvoiceAddress && !isInvoiceAddressEmpty)
@@ -372,7 +371,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     }
                 }
             }
-            else if (registrationField.RegistrationFieldType == RegistrationFieldType.Calendar)
+            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DateOfBirth)
             {
                 if ((registrationField.IsMandatory && !isInvoiceAddress) ||
                     (registrationField.IsMandatory && isInvoiceAddress && !isInvoiceAddressEmpty)
@@ -480,7 +479,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         private string GetText(RegistrationField item)
         {
             var _language = "EN";
-            if (Language == Languages.de_DE)
+            if (Language == Languages.Deutsch)
             {
                 _language = "DE";
             }

@@ -5,7 +5,6 @@ using Majorsoft.Blazor.Components.Common.JsInterop.Scroll;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.Extensions.Localization;
 using System;
 using System.Collections.Generic;
@@ -70,7 +69,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             ChangeSearchFilter(GuestInformationSearchFilter.All, true);
 
             if (Widgets != null)
-                WidgetInformation = Widgets.FirstOrDefault(x => x.WidgetType == WidgetType.Information);
+                WidgetInformation = Widgets.FirstOrDefault(x => x.WidgetType == WidgetType.InformationGuest);
         }
         private void ChangeSearchFilter(GuestInformationSearchFilter guestInformationSearchFilter, bool firstLoad = false)
         {
@@ -84,21 +83,21 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     case GuestInformationSearchFilter.All:
                         GuestInformationDTOsToShow = GuestInformationDTOs.OrderBy(x => x.Header).ToList();
                         break;
-                    case GuestInformationSearchFilter.AToE:
+                    case GuestInformationSearchFilter.AE:
                         GuestInformationDTOsToShow = GuestInformationDTOs.FindAll(x => x.Header.ToUpper().StartsWith("A") ||
                                                                                         x.Header.ToUpper().StartsWith("B") ||
                                                                                         x.Header.ToUpper().StartsWith("C") ||
                                                                                         x.Header.ToUpper().StartsWith("D") ||
                                                                                         x.Header.ToUpper().StartsWith("E")).OrderBy(x => x.Header).ToList();
                         break;
-                    case GuestInformationSearchFilter.FToJ:
+                    case GuestInformationSearchFilter.FJ:
                         GuestInformationDTOsToShow = GuestInformationDTOs.FindAll(x => x.Header.ToUpper().StartsWith("F") ||
                                                                                         x.Header.ToUpper().StartsWith("G") ||
                                                                                         x.Header.ToUpper().StartsWith("H") ||
                                                                                         x.Header.ToUpper().StartsWith("I") ||
                                                                                         x.Header.ToUpper().StartsWith("J")).OrderBy(x => x.Header).ToList();
                         break;
-                    case GuestInformationSearchFilter.KToS:
+                    case GuestInformationSearchFilter.KS:
                         GuestInformationDTOsToShow = GuestInformationDTOs.FindAll(x => x.Header.ToUpper().StartsWith("K") ||
                                                                                         x.Header.ToUpper().StartsWith("L") ||
                                                                                         x.Header.ToUpper().StartsWith("M") ||
@@ -109,7 +108,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                                                                                         x.Header.ToUpper().StartsWith("R") ||
                                                                                         x.Header.ToUpper().StartsWith("S")).OrderBy(x => x.Header).ToList();
                         break;
-                    case GuestInformationSearchFilter.TToZ:
+                    case GuestInformationSearchFilter.TZ:
                         GuestInformationDTOsToShow = GuestInformationDTOs.FindAll(x => x.Header.ToUpper().StartsWith("T") ||
                                                                                         x.Header.ToUpper().StartsWith("U") ||
                                                                                         x.Header.ToUpper().StartsWith("V") ||
@@ -238,19 +237,19 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             builder.CloseRegion();
             builder.AddMarkupContent(51, "<label guestInformation></label>");
             builder.OpenRegion(52);
-            AddFilterTab(builder, GuestInformationSearchFilter.AToE, "A - E");
+            AddFilterTab(builder, GuestInformationSearchFilter.AE, "A - E");
             builder.CloseRegion();
             builder.AddMarkupContent(53, "<label guestInformation></label>");
             builder.OpenRegion(54);
-            AddFilterTab(builder, GuestInformationSearchFilter.FToJ, "F - J");
+            AddFilterTab(builder, GuestInformationSearchFilter.FJ, "F - J");
             builder.CloseRegion();
             builder.AddMarkupContent(55, "<label guestInformation></label>");
             builder.OpenRegion(56);
-            AddFilterTab(builder, GuestInformationSearchFilter.KToS, "K - S");
+            AddFilterTab(builder, GuestInformationSearchFilter.KS, "K - S");
             builder.CloseRegion();
             builder.AddMarkupContent(57, "<label guestInformation></label>");
             builder.OpenRegion(58);
-            AddFilterTab(builder, GuestInformationSearchFilter.TToZ, "T - Z");
+            AddFilterTab(builder, GuestInformationSearchFilter.TZ, "T - Z");
             builder.CloseRegion();
 
             builder.CloseElement();

@@ -12,7 +12,6 @@ using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.Enums;
 using GuestJourney.Shared.Interfaces;
-using GuestJourney.Shared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using System;
@@ -179,7 +178,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 {
                     // The status stays unchanged here, yet PutItem below still runs with the
                     // reservation as it is.
-                    await ShowGuestData.InvokeAsync(GuestAppStep.Meldeschein);
+                    await ShowGuestData.InvokeAsync(GuestAppStep.GuestData);
                 }
             }
             else if(DialogAction == "CheckinCancel")

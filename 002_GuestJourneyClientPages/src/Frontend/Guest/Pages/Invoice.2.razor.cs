@@ -245,21 +245,21 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
 
         private bool CheckRegistrationField(RegistrationField registrationField)
         {
-            if (registrationField.RegistrationFieldType == RegistrationFieldType.CheckBox)
+            if (registrationField.RegistrationFieldType == RegistrationFieldType.Checkbox)
             {
                 if (registrationField.IsMandatory == true && registrationField.IsChecked != true)
                 {
                     return false;
                 }
             }
-            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DropDown)
+            else if (registrationField.RegistrationFieldType == RegistrationFieldType.Combobox)
             {
                 if (registrationField.IsMandatory == true && (registrationField.SelectedOption == null || registrationField.SelectedOption.Trim() == ""))
                 {
                     return false;
                 }
             }
-            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DateTime)
+            else if (registrationField.RegistrationFieldType == RegistrationFieldType.DateOfBirth)
             {
                 if (registrationField.IsMandatory == true && (registrationField.Date == null || registrationField.Date.Value.Date == DateTime.MinValue.Date))
                 {
@@ -281,25 +281,25 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         {
             if (this.AddressForInvoice1 == "1-NewAddress")
             {
-                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.CheckInGuest;
+                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.NEUEADRESSE;
                 this.ReservationDTO.InvoiceRecipientAccount1_Address.AdrNr = "0";
                 this.ReservationDTO.InvoiceRecipientAccount1_Address.Account = 0;
             }
             else if (this.AddressForInvoice1 == "1-InvoiceAddress")
             {
-                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.InvoiceAddress;
+                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.RECHNUNGSADRESSE;
                 this.ReservationDTO.InvoiceRecipientAccount1_Address.AdrNr = this.ReservationDTO.InvoiceAddress.AdrNr;
                 this.ReservationDTO.InvoiceRecipientAccount1_Address.Account = this.ReservationDTO.InvoiceAddress.Account;
             }
             else if (this.AddressForInvoice1 == "1-ReservationAddress")
             {
-                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.ReservationMain;
+                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.GAST;
                 this.ReservationDTO.InvoiceRecipientAccount1_Address.AdrNr = this.ReservationDTO.ReservationAddress.AdrNr;
                 this.ReservationDTO.InvoiceRecipientAccount1_Address.Account = this.ReservationDTO.ReservationAddress.Account;
             }
             else if (this.AddressForInvoice1.Contains("1-Guest") == true)
             {
-                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.Guest;
+                this.ReservationDTO.InvoiceRecipientAccount1 = InvoiceRecipientAccountType.GAST;
 
                 var guest = this.ReservationDTO.Guests.FirstOrDefault(x => x.Id == Guid.Parse(this.AddressForInvoice1.Replace("1-Guest-", "")));
 
@@ -309,25 +309,25 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
 
             if (this.AddressForInvoice2 == "2-NewAddress")
             {
-                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.CheckInGuest;
+                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.NEUEADRESSE;
                 this.ReservationDTO.InvoiceRecipientAccount2_Address.AdrNr = "0";
                 this.ReservationDTO.InvoiceRecipientAccount2_Address.Account = 0;
             }
             else if (this.AddressForInvoice2 == "2-InvoiceAddress")
             {
-                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.InvoiceAddress;
+                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.RECHNUNGSADRESSE;
                 this.ReservationDTO.InvoiceRecipientAccount2_Address.AdrNr = this.ReservationDTO.InvoiceAddress.AdrNr;
                 this.ReservationDTO.InvoiceRecipientAccount2_Address.Account = this.ReservationDTO.InvoiceAddress.Account;
             }
             else if (this.AddressForInvoice2 == "2-ReservationAddress")
             {
-                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.ReservationMain;
+                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.GAST;
                 this.ReservationDTO.InvoiceRecipientAccount2_Address.AdrNr = this.ReservationDTO.ReservationAddress.AdrNr;
                 this.ReservationDTO.InvoiceRecipientAccount2_Address.Account = this.ReservationDTO.ReservationAddress.Account;
             }
             else if (this.AddressForInvoice2.Contains("2-Guest") == true)
             {
-                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.Guest;
+                this.ReservationDTO.InvoiceRecipientAccount2 = InvoiceRecipientAccountType.GAST;
 
                 var guest = this.ReservationDTO.Guests.FirstOrDefault(x => x.Id == Guid.Parse(this.AddressForInvoice2.Replace("2-Guest-", "")));
 
@@ -664,15 +664,15 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             try
             {
                 object value = null;
-                if (item.RegistrationFieldType == RegistrationFieldType.DropDown)
+                if (item.RegistrationFieldType == RegistrationFieldType.Combobox)
                 {
                     value = item.SelectedOption;
                 }
-                else if (item.RegistrationFieldType == RegistrationFieldType.CheckBox)
+                else if (item.RegistrationFieldType == RegistrationFieldType.Checkbox)
                 {
                     value = item.IsChecked;
                 }
-                else if (item.RegistrationFieldType == RegistrationFieldType.DateTime)
+                else if (item.RegistrationFieldType == RegistrationFieldType.DateOfBirth)
                 {
                     value = item.Date;
                 }
@@ -781,7 +781,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             AddressDTO recipientAddress = invoiceNumber == 1 ? this.ReservationDTO.InvoiceRecipientAccount1_Address : this.ReservationDTO.InvoiceRecipientAccount2_Address;
             Action saveAddress = invoiceNumber == 1 ? new Action(this.CheckMandatoryFieldsAddress1) : new Action(this.CheckMandatoryFieldsAddress2);
 
-            AddressDTO guestDataAddress = null;
+            AdditionalAddress guestDataAddress = null;
             if (this.GuestDataDTO != null)
             {
                 guestDataAddress = invoiceNumber == 1 ? this.GuestDataDTO.InvoiceRecipientAccount1_Address : this.GuestDataDTO.InvoiceRecipientAccount2_Address;
@@ -858,7 +858,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
 
                 builder.OpenElement(34, "div");
                 builder.AddAttribute(35, ScopeAttribute);
-                this.BuildLabel(builder, 36, "font-semibold font-size11", this.Language == Languages.EN && !string.IsNullOrWhiteSpace(service.Description_EN) ? service.Description_EN : service.Description);
+                this.BuildLabel(builder, 36, "font-semibold font-size11", this.Language == Languages.Englisch && !string.IsNullOrWhiteSpace(service.Description_EN) ? service.Description_EN : service.Description);
                 builder.CloseElement();
 
                 builder.OpenElement(37, "div");

@@ -111,6 +111,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 __builder.AddAttribute(12, "GeneralSettingsDTO", GeneralSettingsDTO);
                 __builder.AddAttribute(13, "LicenseDTO", LicenseDTO);
                 __builder.AddAttribute(14, "SwitchToOverview", EventCallback.Factory.Create<ReservationDTO>(this, SwitchToOverview));
+                __builder.AddAttribute(14, "Language", Language);
                 __builder.CloseComponent();
             }
             else if (ShowPayment)

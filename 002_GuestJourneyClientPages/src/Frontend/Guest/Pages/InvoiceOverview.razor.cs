@@ -1,9 +1,7 @@
-using GuestJourney.Client.Helper;
 using GuestJourney.Client.Pages.Frontend.Guest.Widgets;
 using GuestJourney.Client.Resources;
 using GuestJourney.Shared;
 using GuestJourney.Shared.Enums;
-using GuestJourney.Shared.Helper;
 using GuestJourney.Shared.Interfaces;
 using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.DTOs.Backend;
@@ -93,7 +91,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             string str = "";
             switch (InvoiceRecipientAccount)
             {
-                case InvoiceRecipientAccountType.Leistungsempfänger:
+                case InvoiceRecipientAccountType.GAST:
                     /* Leistungsempfänger kann auch der Hauptgast sein,
                      * dann wird die DTO neu aus ReservationDTO.ReservationAddress geholt anstatt 
                      * aus der Liste der Mitreisenden alle Daten zu holen.
@@ -130,7 +128,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                         }
                     }
                     break;
-                case InvoiceRecipientAccountType.Buchender:
+                case InvoiceRecipientAccountType.BESTELLER:
                     if (!String.IsNullOrEmpty(ReservationDTO.Orderer.FirstName))
                     {
                         str += ReservationDTO.Orderer.FirstName + " ";
@@ -149,7 +147,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     }
                     break;
 
-                case InvoiceRecipientAccountType.RechnungsAdresse:
+                case InvoiceRecipientAccountType.RECHNUNGSADRESSE:
                     if (!String.IsNullOrEmpty(ReservationDTO.InvoiceAddress.FirstName))
                     {
                         str += ReservationDTO.InvoiceAddress.FirstName + " ";
@@ -168,7 +166,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     }
                     break;
 
-                case InvoiceRecipientAccountType.UserDefined:
+                case InvoiceRecipientAccountType.NEUEADRESSE:
                     if (!String.IsNullOrEmpty(InvoiceRecipientAddress.FirstName))
                     {
                         str += InvoiceRecipientAddress.FirstName + " ";
@@ -223,7 +221,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
 
         private string GetDescription(ServiceDTO service)
         {
-            return Language == Languages.EN && !String.IsNullOrWhiteSpace(service.Description_EN)
+            return Language == Languages.Englisch && !String.IsNullOrWhiteSpace(service.Description_EN)
                 ? service.Description_EN
                 : service.Description;
         }
@@ -258,6 +256,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             builder.AddAttribute(20, "GuestAppStep", GuestAppStep.Invoice);
             builder.AddAttribute(21, "GuestGuides", GuestGuides);
             builder.AddAttribute(22, "isInvoiceSplit", IsEditingServices);
+            builder.AddAttribute(22, "Language", Language);
             builder.CloseComponent();
             builder.CloseElement();
 

@@ -39,7 +39,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 {
                     currency = "CHF";
                 }
-                if (this.Language == Languages.ENGLISH)
+                if (this.Language == Languages.Englisch)
                 {
                     local = "EN";
                     languagePaymentPage = "en-US";

@@ -35,7 +35,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Widgets
             categoryName = ReservationDTO.CategoryName;
             // The German name stays as the fallback, so language en with a blank English name
             // still shows the German name.
-            if (Language == Languages.en && !String.IsNullOrWhiteSpace(ReservationDTO.CategoryName_EN))
+            if (Language == Languages.Englisch && !String.IsNullOrWhiteSpace(ReservationDTO.CategoryName_EN))
             {
                 categoryName = ReservationDTO.CategoryName_EN;
             }
