@@ -38,6 +38,7 @@ AccountApi.Map(api, store);
 SettingsApi.Map(api, store);
 UserApi.Map(api, store);
 GuestDataApi.Map(api, store);
+StaffApi.Map(api, store, Path.Combine(builder.Environment.ContentRootPath, builder.Configuration["MailPickupFolder"]));
 
 app.Map("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -33,6 +33,9 @@ namespace GuestJourney.Tests
         protected readonly WebApplicationFactory<Program> Server;
         protected readonly BunitContext Context = new();
         protected readonly HttpClient Http;
+
+        /// <summary>Where the stand-in delivers the mail that this test sends.</summary>
+        protected readonly string MailFolder = Path.Combine(Path.GetTempPath(), "guestjourney-mail-" + Guid.NewGuid());
         private readonly PendingRequests requests = new();
 
         /// <summary>Counts the requests that have not been answered yet.</summary>
@@ -86,8 +89,9 @@ namespace GuestJourney.Tests
         {
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("de-DE");
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-            Server = new WebApplicationFactory<Program>().WithWebHostBuilder(host =>
-                host.UseSetting("SeedFile", Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            Server = new WebApplicationFactory<Program>().WithWebHostBuilder(host => host
+                .UseSetting("SeedFile", Path.Combine(AppContext.BaseDirectory, "seed.json"))
+                .UseSetting("MailPickupFolder", MailFolder));
             Http = Server.CreateDefaultClient(new CookieContainerHandler(), requests);
             Context.JSInterop.Mode = JSRuntimeMode.Loose;
             GuestJourney.Client.Program.AddServices(Context.Services);
@@ -229,6 +233,10 @@ namespace GuestJourney.Tests
             Context.Dispose();
             Http.Dispose();
             Server.Dispose();
+            if (Directory.Exists(MailFolder))
+            {
+                Directory.Delete(MailFolder, true);
+            }
         }
     }
 }

@@ -102,7 +102,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         {
             if (currentLanguage != newLanguage)
             {
-                Languages language = Languages.English;
+                Languages language = Languages.Englisch;
                 if (newLanguage == "de")
                 {
                     language = Languages.Deutsch;
@@ -120,16 +120,16 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         {
             switch (filter)
             {
-                case ChatFilter.Answered:
+                case ChatFilter.Read:
                     ReservationChatMessageDTOs = AllReservationChatMessageDTOs.FindAll(x => x.ChatMessageDTOs.Any(y => y.Sender != "Hotel" && y.isRead));
                     break;
-                case ChatFilter.Coming:
+                case ChatFilter.Future:
                     ReservationChatMessageDTOs = AllReservationChatMessageDTOs.FindAll(x => x.Arrival.Date >= DateTime.Now.Date);
                     break;
-                case ChatFilter.New:
+                case ChatFilter.Unread:
                     ReservationChatMessageDTOs = AllReservationChatMessageDTOs.FindAll(x => x.ChatMessageDTOs.Any(y => y.Sender != "Hotel" && !y.isRead));
                     break;
-                case ChatFilter.Running:
+                case ChatFilter.Inhouse:
                     ReservationChatMessageDTOs = AllReservationChatMessageDTOs.FindAll(x => x.Arrival.Date < DateTime.Now.Date && x.Departure.Date >= DateTime.Now.Date);
                     break;
                 default:

@@ -44,7 +44,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             (ChatFilter.Unread, "ReservierungenUngelesen"),
             (ChatFilter.Read, "ReservierungenGelesen"),
             (ChatFilter.Future, "ReservierungenZukunft"),
-            (ChatFilter.InHouse, "ReservierungenImHaus")
+            (ChatFilter.Inhouse, "ReservierungenImHaus")
         };
 
         #region parameters

@@ -68,7 +68,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         /// Passed to the settings lookup; because it starts as German, initialisation also sets
         /// currentLanguage to "de".
         /// </summary>
-        public Languages Language { get; set; } = Languages.German;
+        public Languages Language { get; set; } = Languages.Deutsch;
 
         private string currentLanguage = "en";
 
@@ -131,7 +131,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
                 // term matches every row because Contains of an empty string is true.
                 SearchValue = "";
                 
-                if (Language == Languages.German)
+                if (Language == Languages.Deutsch)
                 {
                     currentLanguage = "de";
                 }
@@ -143,15 +143,15 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         {
             if (currentLanguage != newLanguage)
             {
-                var newLanguageFound = Languages.German;
+                var newLanguageFound = Languages.Deutsch;
 
                 if (newLanguage == "de")
                 {
-                    newLanguageFound = Languages.German;
+                    newLanguageFound = Languages.Deutsch;
                 }
                 else
                 {
-                    newLanguageFound = Languages.English;
+                    newLanguageFound = Languages.Englisch;
                 }
 
                 var cultureInfo = new CultureInfo(newLanguage);
@@ -489,8 +489,8 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
 
                 if (index >= 0)
                 {
-                    // Takes the first hit in the text's own casing; this string is what the
-                    // highlighted spans display.
+                    // Takes the first hit in the text's own casing; it only tells whether the
+                    // cell has a hit, each span shows its own hit.
                     match = text.Substring(index, SearchedValue.Length);
                 }
             }
@@ -516,7 +516,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
                     builder.AddContent(3, text.Substring(position, found - position));
                     builder.OpenElement(4, "span");
                     builder.AddAttribute(5, "style", "background-color: var(--Yellow)");
-                    builder.AddContent(6, match);
+                    builder.AddContent(6, text.Substring(found, SearchedValue.Length));
                     builder.CloseElement();
 
                     // Math.Min keeps position within the text, so neither the next search start
