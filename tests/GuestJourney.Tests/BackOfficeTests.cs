@@ -47,6 +47,38 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
+        public async Task PaymentMappingsAreEditedWithTheAdyenModule()
+        {
+            GrantLicence(x => x.Adyen = true);
+            await SignInAsHotel();
+            var page = Render<GeneralSettings>();
+
+            Input(page, "PayPal").Change("PP");
+            Save(page);
+
+            AssertSaved(page);
+            Assert.Equal("PP", Store.PaymentMappings.Single(x => x.PaymentMethod == "PayPal").Mapping);
+            Assert.Equal(GuestJourney.Shared.PaymentMappings.List_ZahlartenAdyen.Count, Store.PaymentMappings.Count(x => x.HotelId == HotelId));
+        }
+
+        [Fact]
+        public async Task GuestFolderAndHouseInformationAreReorderedByDragAndDrop()
+        {
+            await SignInAsHotel();
+            foreach (var (header, order) in new[] { ("A", 0), ("B", 1), ("C", 2) })
+            {
+                Store.GuestInformation.Items.Add(new GuestInformationDTO { Id = Guid.NewGuid(), HotelId = HotelId, GuestInformationId = Guid.NewGuid(), Name = header, Header = header, Order = order });
+                Store.HouseInformation.Items.Add(new HouseInformationDTO { Id = Guid.NewGuid(), HotelId = HotelId, HouseInformationId = Guid.NewGuid(), Name = header, Header = header, Order = order });
+            }
+
+            Drop(Render<GuestInformation>(), 2, 0);
+            Drop(Render<HouseInformation>(), 0, 3);
+
+            Assert.Equal("CAB", string.Concat(Store.GuestInformation.Items.OrderBy(x => x.Order).Select(x => x.Name)));
+            Assert.Equal("BCA", string.Concat(Store.HouseInformation.Items.OrderBy(x => x.Order).Select(x => x.Name)));
+        }
+
+        [Fact]
         public async Task ASaveTheStandInRefusesIsShownAsFailed()
         {
             await SignInAsHotel();
@@ -68,9 +100,7 @@ namespace GuestJourney.Tests
             Assert.DoesNotContain(rows, x => x.TextContent.StartsWith("Gästemappe"));
 
             // The last widget is dropped in front of the first.
-            page.FindAll("[draggable=true]")[6].DragStart();
-            page.FindAll("[draggable=true]")[0].DragEnter();
-            page.FindAll("[draggable=true]")[0].Drop();
+            Drop(page, 6, 0);
 
             page.WaitForAssertion(() => Assert.Equal("QR-Code (sichtbar)", page.FindAll("[draggable=true] label")[0].TextContent));
             await Eventually(async () =>

@@ -62,9 +62,7 @@ namespace GuestJourney.Tests
             var list = Render<AdditionalQuestions>();
             list.WaitForAssertion(() => Assert.Equal(4, list.FindAll("[draggable=true]").Count));
 
-            list.FindAll("[draggable=true]")[0].DragStart();
-            list.FindAll("[draggable=true]")[3].DragEnter();
-            list.FindAll("[draggable=true]")[3].Drop();
+            Drop(list, 0, 3);
 
             await Eventually(async () => Assert.Equal("BCA", string.Concat((await proxy.GetItems(Languages.Deutsch, HotelId)).OrderBy(x => x.Sorting).Select(x => x.Name))));
             Assert.Equal(new[] { 0, 1, 2 }, (await proxy.GetItems(Languages.Deutsch, HotelId)).Select(x => x.Sorting).OrderBy(x => x));
@@ -77,6 +75,8 @@ namespace GuestJourney.Tests
             var list = Render<AddressFields>();
             list.WaitForAssertion(() => Assert.Equal("ANREDE", list.Find("[draggable=true] label").TextContent));
             Assert.Equal(28, list.FindAll("[draggable=true] label").Count);
+            Drop(list, 1, 0);
+            Assert.Equal(new[] { "TITEL", "ANREDE" }, (await Service<IAddressFieldsProxy>().GetItems(Languages.Deutsch, HotelId)).OrderBy(x => x.Sorting).Take(2).Select(x => x.FieldName));
             list.Find(".btn-new").Click();
             Assert.EndsWith("/addressfields/true", Navigation.Uri);
 

@@ -75,6 +75,22 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
+        public void HeaderShowsTheHotelsLogoAndSwitchesToEnglish()
+        {
+            GrantLicence(x => x.GuestApp = true);
+            Settings.DisplayEnglischLanguage = true;
+            (Settings.Logo, Settings.LogoType) = (new byte[] { 1, 2, 3 }, "image/png");
+            var app = App(AddReservation());
+            Assert.Equal("data:image/png;base64, AQID", app.Find(".header-logo img").GetAttribute("src"));
+            Assert.Equal("font-weight-bold", app.FindAll(".header-container label")[0].ClassName);
+
+            app.FindAll(".header-container label").Single(x => x.TextContent == "EN").Click();
+
+            Assert.Equal("en-US", Context.JSInterop.VerifyInvoke("blazorCulture.set").Arguments[0]);
+            Assert.Equal("en-US", System.Globalization.CultureInfo.DefaultThreadCurrentUICulture.Name);
+        }
+
+        [Fact]
         public void EachFooterButtonShowsItsStep()
         {
             GrantLicence(x => x.GuestApp = true);

@@ -133,6 +133,15 @@ namespace GuestJourney.Tests
             Idle();
         }
 
+        /// <summary>Drags the list's row from onto the row to: the dragged row goes in front of it.</summary>
+        protected void Drop<T>(IRenderedComponent<T> list, int from, int to) where T : class, IComponent
+        {
+            list.FindAll("[draggable=true]")[from].DragStart();
+            list.FindAll("[draggable=true]")[to].DragEnter();
+            list.FindAll("[draggable=true]")[to].Drop();
+            Idle();
+        }
+
         /// <summary>Confirms the delete dialog of a list page for the row whose label starts with the text.</summary>
         protected static void DeleteRow<T>(IRenderedComponent<T> list, string label) where T : class, IComponent
         {
