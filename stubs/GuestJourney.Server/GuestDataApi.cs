@@ -105,7 +105,7 @@ namespace GuestJourney.Server
             };
             form.Orderer.RegistrationFields = Fields(store, hotelId, language, x => (x.IsVisibleInvoiceAddress, x.IsMandatoryInvoiceAddress), reservation.Orderer);
             form.InvoiceAddress.RegistrationFields = Fields(store, hotelId, language, x => (x.IsVisibleInvoiceAddress, x.IsMandatoryInvoiceAddress), null);
-            foreach (var question in Localized(store.AdditionalQuestions, hotelId, language).OrderBy(x => x.Sorting))
+            foreach (var question in store.AdditionalQuestions.Localized(hotelId, language).OrderBy(x => x.Sorting))
             {
                 if (question.AdditionalQuestionType == AdditionalQuestionType.Checkbox)
                 {
@@ -123,13 +123,10 @@ namespace GuestJourney.Server
             return form;
         }
 
-        private static IEnumerable<T> Localized<T>(Kind<T> kind, string hotelId, Languages language) where T : class, new() =>
-            kind.Of(hotelId).GroupBy(kind.Group).Select(x => x.FirstOrDefault(y => kind.Language(y) == language) ?? x.First());
-
         /// <summary>The hotel's address fields as form fields, with the flags that the selector picks, and the address's values.</summary>
         private static List<RegistrationField> Fields(Store store, string hotelId, Languages language, Func<AddressFieldsDTO, (bool Visible, bool Mandatory)> flags, AddressDTO address)
         {
-            return Localized(store.AddressFields, hotelId, language).OrderBy(x => x.Sorting).Select(field =>
+            return store.AddressFields.Localized(hotelId, language).OrderBy(x => x.Sorting).Select(field =>
             {
                 var (visible, mandatory) = flags(field);
                 var registrationField = new RegistrationField

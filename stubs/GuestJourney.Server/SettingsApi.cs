@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Claims;
-using System.Threading.Tasks;
 
 namespace GuestJourney.Server
 {
@@ -87,9 +86,7 @@ namespace GuestJourney.Server
             var route = "/api/settings/" + name;
             if (reads)
             {
-                // One item an entry: in the language asked for where it is written in it.
-                api.MapGet(route + "/{hotelId}/{language}", (string hotelId, Languages language) =>
-                    kind.Of(hotelId).GroupBy(kind.Group).Select(x => x.FirstOrDefault(y => kind.Language(y) == language) ?? x.First()));
+                api.MapGet(route + "/{hotelId}/{language}", (string hotelId, Languages language) => kind.Localized(hotelId, language));
                 api.MapGet(route + "/{id:guid}/{hotelId}/{language}", (Guid id, string hotelId, Languages language) =>
                     kind.Find(id, hotelId, language));
             }

@@ -49,6 +49,10 @@ namespace GuestJourney.Server
 
         public IEnumerable<T> Of(string hotelId) => Items.Where(x => Hotel(x) == hotelId);
 
+        /// <summary>One item an entry: in the language asked for where it is written in it.</summary>
+        public IEnumerable<T> Localized(string hotelId, Languages language) =>
+            Of(hotelId).GroupBy(Group).Select(x => x.FirstOrDefault(y => Language(y) == language) ?? x.First());
+
         /// <summary>
         /// The entry in the language asked for. An entry not yet written in that language comes as a copy of
         /// another language's, without an id; an unknown entry as an empty item.
