@@ -30,9 +30,11 @@ namespace GuestJourney.Server
             MapKind(api, "TextTemplates", store.TextTemplates);
             MapKind(api, "Widgets", store.Widgets);
             MapKind(api, "GeneralSettings", store.GeneralSettings, false);
-            MapKind(api, "EmailTemplate", store.EmailTemplates, false);
+            MapKind(api, "EmailTemplate", store.EmailTemplates, false, false);
 
             api.MapGet("/api/settings/GeneralSettings/{hotelId}", (string hotelId) => store.GeneralSettings.Of(hotelId));
+            api.MapGet("/api/settings/GeneralSettings/{id:guid}/{hotelId}/{language}", (Guid id, string hotelId) =>
+                store.GeneralSettings.Of(hotelId).FirstOrDefault(x => x.Id == id));
 
             api.MapGet("/api/settings/EmailTemplate/{hotelId}/{language}/{type}", (string hotelId, Languages language, EmailTemplateType type) =>
             {
@@ -81,7 +83,7 @@ namespace GuestJourney.Server
         /// Lists and entries are read by hotel and language (the guest app reads them signed out); they are
         /// written by the signed-in hotel, for itself.
         /// </summary>
-        private static void MapKind<T>(IEndpointRouteBuilder api, string name, Kind<T> kind, bool reads = true) where T : class, new()
+        private static void MapKind<T>(IEndpointRouteBuilder api, string name, Kind<T> kind, bool reads = true, bool deletes = true) where T : class, new()
         {
             var route = "/api/settings/" + name;
             if (reads)
@@ -112,9 +114,12 @@ namespace GuestJourney.Server
                 kind.Items[index] = item;
                 return Results.Ok();
             }).RequireAuthorization();
-            api.MapDelete(route + "/{id:guid}", (Guid id, ClaimsPrincipal user) =>
-                kind.Items.RemoveAll(x => kind.Hotel(x) == user.HotelId() && (kind.Group(x) == id || kind.Id(x) == id)) > 0
-                    ? Results.Ok() : Results.NotFound()).RequireAuthorization();
+            if (deletes)
+            {
+                api.MapDelete(route + "/{id:guid}", (Guid id, ClaimsPrincipal user) =>
+                    kind.Items.RemoveAll(x => kind.Hotel(x) == user.HotelId() && (kind.Group(x) == id || kind.Id(x) == id)) > 0
+                        ? Results.Ok() : Results.NotFound()).RequireAuthorization();
+            }
         }
     }
 }

@@ -38,12 +38,14 @@ namespace GuestJourney.Tests
 
             AssertSaved(page);
             Assert.Equal($"/Preview/{HotelId}/true", layout.Find("nav a[target=_blank]").GetAttribute("href"));
+            Assert.Equal(new[] { "Hotel/", "Home/guestinformation/", "Links/" }.Select(x => Navigation.BaseUri + x + HotelId), page.FindAll("a[target=_blank]").Select(x => x.GetAttribute("href")));
             var settings = (await Service<IGeneralSettingsProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
             Assert.Equal("Hotel Sonne", settings.HotelName);
             Assert.True(settings.DisplayEnglischLanguage);
             Assert.Equal("<p>Kostenlos bis 24 Stunden vorher</p>", settings.CancellationPolicyDE);
             Assert.Equal(Png, settings.Logo);
             Assert.Equal("image/png", settings.LogoType);
+            Assert.Equal("Hotel Sonne", (await Service<IGeneralSettingsProxy>().GetItem(settings.Id, Languages.Deutsch, HotelId)).HotelName);
         }
 
         [Fact]

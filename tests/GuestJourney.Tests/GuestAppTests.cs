@@ -75,6 +75,22 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
+        public void GuestDataOpenedBeforeTheGuidesArriveShowsTheGuideOnceTheyDo()
+        {
+            GrantLicence(x => x.GuestApp = true);
+            Store.GuestGuides.Of(HotelId).Single(x => x.GuestGuideType == GuestGuideType.AddressData && x.Language == Languages.Deutsch).Text = "<p>Bitte füllen Sie den Meldeschein aus.</p>";
+            var guides = HoldAnswers("/api/settings/GuestGuides/");
+            var app = Context.Render<GuestApp>(p => p.Add(x => x.HotelId, HotelId).Add(x => x.ReservationId, AddReservation().Id));
+
+            app.WaitForElement(".footer-container > div > div").Click();
+            app.WaitForElement(".guest-data-container");
+            Assert.Empty(app.FindAll(".guest-data-guide label"));
+            guides.SetResult();
+
+            app.WaitForAssertion(() => Assert.Equal("Bitte füllen Sie den Meldeschein aus.", app.Find(".guest-data-guide label.text-justify").TextContent));
+        }
+
+        [Fact]
         public void HeaderShowsTheHotelsLogoAndSwitchesToEnglish()
         {
             GrantLicence(x => x.GuestApp = true);
@@ -107,6 +123,7 @@ namespace GuestJourney.Tests
             Footer(app, 2);
             Assert.Single(app.FindComponents<Home>());
             Assert.Contains("footer-step-active", app.FindAll(".footer-container > div > div")[2].InnerHtml);
+            AssertIsABox(Style(app, ".icon-footer"));
         }
 
         [Fact]

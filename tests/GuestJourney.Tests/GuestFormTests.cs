@@ -181,11 +181,15 @@ namespace GuestJourney.Tests
             GrantLicence(x => x.GuestApp = true);
             Settings.SplitInvoice = true;
             var reservation = AddReservation();
-            var app = App(reservation);
-            Footer(app, 3);
+            // At the overview's own address, as after a payment that failed.
+            Navigation.NavigateTo($"/Home/{HotelId}/{reservation.Id}/Payment/true");
+            var app = App(reservation, p => p.Add(x => x.DisplayPayment, true));
             Assert.Equal(new[] { "Übernachtung", "Minibar" }, app.FindAll(".invoice-container-items label.font-semibold").Select(x => x.TextContent).Where(x => !x.Contains("€")));
 
+            Assert.Equal("1fr auto", Style(app, ".grid2").GetPropertyValue("grid-template-columns"));
+            Assert.Equal("space-between", Style(app, ".invoice-container-header").GetPropertyValue("justify-content"));
             app.FindAll(".invoice-buttons button").Single(x => x.TextContent == "Rechnung aufteilen").Click();
+            Assert.Equal(4, Style(app, ".grid4").GetPropertyValue("grid-template-columns").Split(' ').Length);
             // The second service goes to invoice 2.
             app.FindAll(".invoice-container-items input[type=checkbox]")[3].Change(true);
             app.FindAll(".invoice-buttons button").Single(x => x.TextContent == "Weiter zu den Rechnungsadressen").Click();
@@ -202,6 +206,7 @@ namespace GuestJourney.Tests
             Assert.Equal(new[] { 1, 2 }, stored.Services.Select(x => x.Account));
             Assert.Equal((InvoiceRecipientAccountType.GAST, "501"), (stored.InvoiceRecipientAccount2, stored.InvoiceRecipientAccount2_Address.AdrNr));
             Assert.EndsWith($"/Home/{HotelId}/{reservation.Id}/Payment/true", Navigation.Uri);
+            Assert.Equal("Bitte prüfen Sie Ihre Rechnung.", app.WaitForElement(".invoice-guide ~ .guest-guide-container label").TextContent);
         }
 
         [Fact]

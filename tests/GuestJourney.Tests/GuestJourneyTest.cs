@@ -1,3 +1,7 @@
+using AngleSharp;
+using AngleSharp.Css;
+using AngleSharp.Css.Dom;
+using AngleSharp.Dom;
 using Bunit;
 using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.DTOs.User;
@@ -38,17 +42,24 @@ namespace GuestJourney.Tests
         protected readonly string MailFolder = Path.Combine(Path.GetTempPath(), "guestjourney-mail-" + Guid.NewGuid());
         private readonly PendingRequests requests = new();
 
-        /// <summary>Counts the requests that have not been answered yet.</summary>
+        /// <summary>Counts the requests that have not been answered yet, and holds back the answers that a test holds.</summary>
         private sealed class PendingRequests : DelegatingHandler
         {
             public int Count;
+            public string HeldPath;
+            public readonly TaskCompletionSource Release = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
             protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
                 Interlocked.Increment(ref Count);
                 try
                 {
-                    return await base.SendAsync(request, cancellationToken);
+                    var response = await base.SendAsync(request, cancellationToken);
+                    if (HeldPath != null && request.RequestUri.AbsolutePath.StartsWith(HeldPath))
+                    {
+                        await Release.Task;
+                    }
+                    return response;
                 }
                 finally
                 {
@@ -69,6 +80,13 @@ namespace GuestJourney.Tests
             }
             // And until the renderer has done what those answers started.
             Context.Renderer.Dispatcher.InvokeAsync(() => { }).Wait();
+        }
+
+        /// <summary>Holds back the answers to the requests whose path starts with the text until the test completes the source.</summary>
+        protected TaskCompletionSource HoldAnswers(string path)
+        {
+            requests.HeldPath = path;
+            return requests.Release;
         }
 
         /// <summary>Renders the component and waits until it has loaded.</summary>
@@ -133,11 +151,15 @@ namespace GuestJourney.Tests
             Idle();
         }
 
-        /// <summary>Drags the list's row from onto the row to: the dragged row goes in front of it.</summary>
+        /// <summary>
+        /// Drags the list's row from onto the row to, firing the events in the browser's order: the row entered
+        /// hears of it before the row left. The dragged row goes in front of the row to.
+        /// </summary>
         protected void Drop<T>(IRenderedComponent<T> list, int from, int to) where T : class, IComponent
         {
             list.FindAll("[draggable=true]")[from].DragStart();
             list.FindAll("[draggable=true]")[to].DragEnter();
+            list.FindAll("[draggable=true]")[to + Math.Sign(from - to)].DragLeave();
             list.FindAll("[draggable=true]")[to].Drop();
             Idle();
         }
@@ -166,6 +188,22 @@ namespace GuestJourney.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The style that the app.css served by the stand-in gives the component's first element that fits the
+        /// selector, computed as a browser would.
+        /// </summary>
+        protected ICssStyleDeclaration Style<T>(IRenderedComponent<T> component, string selector) where T : IComponent
+        {
+            var css = Http.GetStringAsync("css/app.css").Result;
+            var document = BrowsingContext.New(Configuration.Default.WithCss().WithRenderDevice(new DefaultRenderDevice { ViewPortWidth = 1024, ViewPortHeight = 768 }))
+                .OpenAsync(x => x.Content($"<html><head><style>{css}</style></head><body>{component.Markup}</body></html>")).Result;
+            return document.QuerySelector(selector).ComputeCurrentStyle();
+        }
+
+        /// <summary>Asserts that the element without content of its own is still a box that can be seen and clicked.</summary>
+        protected static void AssertIsABox(ICssStyleDeclaration style) =>
+            Assert.Equal(("inline-block", "24px", "24px"), (style.GetPropertyValue("display"), style.GetPropertyValue("width"), style.GetPropertyValue("height")));
 
         protected T Service<T>() => Context.Services.GetRequiredService<T>();
 
@@ -239,6 +277,7 @@ namespace GuestJourney.Tests
 
         public void Dispose()
         {
+            requests.Release.TrySetResult();
             Context.Dispose();
             Http.Dispose();
             Server.Dispose();

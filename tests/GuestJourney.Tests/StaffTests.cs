@@ -47,6 +47,7 @@ namespace GuestJourney.Tests
             Message(anna, "Gast", false, "Wann gibt es Frühstück?");
             var page = Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
             Assert.Equal("1", page.Find("tbody .newMessage").TextContent);
+            AssertIsABox(Style(page, ".link-openReservation"));
 
             page.Find(".link-openReservation").Click();
             Idle();
@@ -108,6 +109,7 @@ namespace GuestJourney.Tests
             // A search starts again from the list as it came, unsorted.
             Assert.Equal(new[] { "Anna Berger", "Bert Bergmann" }, Names(page));
             Assert.Equal(new[] { "Berg", "Berg" }, page.FindAll("tbody span[style]").Select(x => x.TextContent));
+            Assert.NotEqual("rgba(0, 0, 0, 0)", Style(page, "tbody span[style]").GetPropertyValue("background-color"));
         }
 
         [Fact]
@@ -165,7 +167,7 @@ namespace GuestJourney.Tests
 
             var row = page.FindAll("tbody tr").Single(x => x.Children[0].TextContent.StartsWith("Anna"));
             row.QuerySelectorAll("button")[0].Click();
-            Assert.Equal($"https://guestapp.example/Home/{HotelId}/{anna.Id}", Context.JSInterop.VerifyInvoke("navigator.clipboard.writeText").Arguments[0]);
+            Assert.Equal($"{Navigation.BaseUri}Home/{HotelId}/{anna.Id}", Context.JSInterop.VerifyInvoke("navigator.clipboard.writeText").Arguments[0]);
 
             page.FindAll("tbody tr").Single(x => x.Children[0].TextContent.StartsWith("Anna")).QuerySelectorAll("button")[1].Click();
             Idle();

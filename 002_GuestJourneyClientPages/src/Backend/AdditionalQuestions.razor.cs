@@ -101,11 +101,11 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task HandleDrop(int sorting)
         {
-            if (additionalQuestionDragDrop == null || DragOverId == null)
+            if (additionalQuestionDragDrop == null)
             {
                 return;
             }
-            if (sorting == -1 && DragOverId == Guid.Empty)
+            if (sorting == -1)
             {
                 sorting = additionalQuestions.OrderBy(x => x.Sorting).Last().Sorting + 1;
             }

@@ -55,10 +55,10 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task HandleDrop(int sorting)
         {
-            if (addressFieldDragDrop == null || DragOverId == null)
+            if (addressFieldDragDrop == null)
                 return;
 
-            if (sorting == -1 && DragOverId == Guid.Empty)
+            if (sorting == -1)
                 sorting = addressFields.OrderBy(x => x.Sorting).Last().Sorting + 1;
 
             addressFields.Where(x => x.Sorting >= sorting).ToList().ForEach(x => x.Sorting += 1);

@@ -27,7 +27,7 @@ namespace GuestJourney.Client.Pages.Backend
     {
         private const string Scope = "generalSettings";
         private const string InfoIcon = "<span class=\"oi oi-info\" generalSettings></span>";
-        private const string GuestAppUrl = "https://portal.example/";
+        private string GuestAppUrl => navigationManager.BaseUri;
 
         [Inject]
         private IStringLocalizer<Resources.App> Localizer { get; set; }

@@ -87,15 +87,12 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task HandleDrop(int sorting)
         {
-            if (guestInformationDragDrop is null || !DragOverId.HasValue)
+            if (guestInformationDragDrop is null)
                 return;
 
             if(sorting == -1)
             {
-                if(DragOverId == Guid.Empty)
-                {
-                    sorting = guestInformation.OrderBy(x => x.Order).Last().Order + 1;
-                }                
+                sorting = guestInformation.OrderBy(x => x.Order).Last().Order + 1;
             }
 
             guestInformation.Where(x => x.Order >= sorting).ToList().ForEach(x => x.Order++);

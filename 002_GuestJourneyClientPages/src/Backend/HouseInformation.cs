@@ -76,17 +76,14 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task HandleDrop(int sorting)
         {
-            if (houseInformationDragDrop == null || !DragOverId.HasValue)
+            if (houseInformationDragDrop == null)
             {
                 return;
             }
 
             if (sorting == -1)
             {
-                if (DragOverId == Guid.Empty)
-                {
-                    sorting = houseInformation.OrderBy(x => x.Order).Last().Order + 1;
-                }
+                sorting = houseInformation.OrderBy(x => x.Order).Last().Order + 1;
             }
 
             houseInformation.Where(x => x.Order >= sorting).ToList().ForEach(x => x.Order = x.Order + 1);

@@ -48,11 +48,11 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task HandleDrop(int sorting)
         {
-            if (widgetDragDrop == null || !DragOverId.HasValue)
+            if (widgetDragDrop == null)
             {
                 return;
             }
-            if (sorting == -1 && this.DragOverId == System.Guid.Empty)
+            if (sorting == -1)
             {
                 sorting = this.widgets.OrderBy(x => x.Order).Last().Order + 1;
             }

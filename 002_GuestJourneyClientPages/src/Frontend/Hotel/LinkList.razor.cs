@@ -452,7 +452,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             // Copies the guest's personal link, built from HotelId and this row's reservation id,
             // to the clipboard through the JS helper.
             builder.AddAttribute(12, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
-                () => JSHelperProxy.CopyToClipboard($"https://guestapp.example/Home/{HotelId}/{reservation.ReservationId}")));
+                () => JSHelperProxy.CopyToClipboard($"{navigationManager.BaseUri}Home/{HotelId}/{reservation.ReservationId}")));
             builder.AddAttribute(13, ScopeAttribute);
             builder.AddContent(14, (string)Localizer["LinkKopieren"]);
             builder.CloseElement();

@@ -85,6 +85,9 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         }
         private void SwitchToOverview(ReservationDTO reservationDTO)
         {
+            ShowOverview = true;
+            ShowAddress = false;
+
             navigationManager.NavigateTo($"/Home/{HotelId}/{reservationDTO.Id}/Payment/true");
         }
 
