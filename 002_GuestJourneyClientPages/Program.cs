@@ -44,7 +44,6 @@ namespace GuestJourney.Client
         {
             services.AddLocalization();
             services.AddRadzenComponents();
-            services.AddAuthorizationCore();
             services.AddScoped<CustomStateProvider>();
             services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredService<CustomStateProvider>());
 

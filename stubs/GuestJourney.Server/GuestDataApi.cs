@@ -78,7 +78,8 @@ namespace GuestJourney.Server
                 return Results.Ok();
             });
 
-            // The payment provider's stand-in: it offers the hotel's payment methods, and no payment goes through.
+            // The payment provider's stand-in: it offers a fixed list, the Adyen payment methods that the shared library
+            // knows (PaymentMappings.List_ZahlartenAdyen), whatever the hotel, and no payment goes through.
             api.MapPost("/api/user/Adyen/Create/{hotelId}/{language}/{testAccount}", () =>
                 Results.Text(JsonSerializer.Serialize(new
                 {

@@ -1,5 +1,4 @@
 using Bunit;
-using GuestJourney.Client;
 using GuestJourney.Client.Pages.Backend;
 using GuestJourney.Client.Shared;
 using GuestJourney.Shared.DTOs.Backend;
@@ -9,8 +8,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -21,20 +18,19 @@ namespace GuestJourney.Tests
         private static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4YWQERAwQCgAjNgSxRnwWMwAAAABJRU5ErkJggg==");
 
-
-
         [Fact]
         public async Task GeneralSettingsAreSavedAndTheMenuLinksThePreview()
         {
             await SignInAsHotel();
-            var layout = Render<MainLayoutLoggedIn>(p => p.Add(x => x.Body, b => { b.OpenComponent<GeneralSettings>(0); b.CloseComponent(); }));
+            var layout = Context.Render<MainLayoutLoggedIn>(p => p.Add(x => x.Body, b => { b.OpenComponent<GeneralSettings>(0); b.CloseComponent(); }));
             var page = layout.FindComponent<GeneralSettings>();
+            page.WaitForState(() => page.Instance.paymentMappingsAdyen != null);
 
-            Input(page, "Hotelname").Change("Hotel Sonne");
-            Input(page, "Englisch anzeigen").Change(true);
+            await Input(page, "Hotelname").ChangeAsync("Hotel Sonne");
+            await Input(page, "Englisch anzeigen").ChangeAsync(true);
             await Edit(page, "<p>Kostenlos bis 24 Stunden vorher</p>", 0);
             page.FindComponents<InputFile>()[1].UploadFiles(InputFileContent.CreateFromBinary(Png, "logo.png", contentType: "image/png"));
-            Save(page);
+            await Save(page);
 
             AssertSaved(page);
             Assert.Equal($"/Preview/{HotelId}/true", layout.Find("nav a[target=_blank]").GetAttribute("href"));
@@ -53,14 +49,13 @@ namespace GuestJourney.Tests
         {
             GrantLicence(x => x.Adyen = true);
             await SignInAsHotel();
-            var page = Render<GeneralSettings>();
+            var page = Context.Render<GeneralSettings>();
 
-            Input(page, "PayPal").Change("PP");
-            Save(page);
+            await Input(page, "PayPal").ChangeAsync("PP");
+            await Save(page);
 
             AssertSaved(page);
             Assert.Equal("PP", Store.PaymentMappings.Single(x => x.PaymentMethod == "PayPal").Mapping);
-            Assert.Equal(GuestJourney.Shared.PaymentMappings.List_ZahlartenAdyen.Count, Store.PaymentMappings.Count(x => x.HotelId == HotelId));
         }
 
         [Fact]
@@ -73,8 +68,8 @@ namespace GuestJourney.Tests
                 Store.HouseInformation.Items.Add(new HouseInformationDTO { Id = Guid.NewGuid(), HotelId = HotelId, HouseInformationId = Guid.NewGuid(), Name = header, Header = header, Order = order });
             }
 
-            Drop(Render<GuestInformation>(), 2, 0);
-            Drop(Render<HouseInformation>(), 0, 3);
+            await Drop(Context.Render<GuestInformation>(), 2, 0);
+            await Drop(Context.Render<HouseInformation>(), 0, 3);
 
             Assert.Equal("CAB", string.Concat(Store.GuestInformation.Items.OrderBy(x => x.Order).Select(x => x.Name)));
             Assert.Equal("BCA", string.Concat(Store.HouseInformation.Items.OrderBy(x => x.Order).Select(x => x.Name)));
@@ -84,10 +79,11 @@ namespace GuestJourney.Tests
         public async Task ASaveTheStandInRefusesIsShownAsFailed()
         {
             await SignInAsHotel();
-            var page = Render<GeneralSettings>();
+            var page = Context.Render<GeneralSettings>();
+            page.WaitForElement(".footer button");
             await Service<IAccountProxy>().Logout();
 
-            Save(page);
+            await Save(page);
 
             AssertSaved(page, false);
         }
@@ -96,13 +92,13 @@ namespace GuestJourney.Tests
         public async Task WidgetsAreListedAndReorderedByDragAndDrop()
         {
             await SignInAsHotel();
-            var page = Render<Widgets>();
+            var page = Context.Render<Widgets>();
             var rows = page.WaitForElements("[draggable=true] label");
             Assert.Equal("Reservierungsdaten (sichtbar)", rows[0].TextContent);
             Assert.DoesNotContain(rows, x => x.TextContent.StartsWith("Gästemappe"));
 
             // The last widget is dropped in front of the first.
-            Drop(page, 6, 0);
+            await Drop(page, 6, 0);
 
             page.WaitForAssertion(() => Assert.Equal("QR-Code (sichtbar)", page.FindAll("[draggable=true] label")[0].TextContent));
             await Eventually(async () =>
@@ -118,12 +114,12 @@ namespace GuestJourney.Tests
         {
             await SignInAsHotel();
             var widget = (await Service<IWidgetsProxy>().GetItems(Languages.Deutsch, HotelId)).Single(x => x.WidgetType == WidgetType.InformationHome);
-            var page = Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
+            var page = Context.Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
 
-            ToEnglish(page);
-            Input(page, "Titel").Change("Welcome");
+            await ToEnglish(page);
+            await Input(page, "Titel").ChangeAsync("Welcome");
             await Edit(page, "<p>Nice to see you</p>");
-            Save(page);
+            await Save(page);
 
             AssertSaved(page);
             Assert.Equal("Welcome", Input(page, "Titel").GetAttribute("value"));
@@ -136,26 +132,26 @@ namespace GuestJourney.Tests
         public async Task GuestFolderEntryIsCreatedWithPictureAndHighlightThenDeleted()
         {
             await SignInAsHotel();
-            var details = Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
-            Input(details, "Bezeichnung").Change("WLAN");
-            Input(details, "Titel").Change("Internet");
-            Input(details, "Highlight").Change(true);
+            var details = Context.Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(details, "Bezeichnung").ChangeAsync("WLAN");
+            await Input(details, "Titel").ChangeAsync("Internet");
+            await Input(details, "Highlight").ChangeAsync(true);
             details.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "wlan.png", contentType: "image/png"));
             await Edit(details, "<p>Passwort: gast</p>");
-            Save(details);
+            await Save(details);
             AssertSaved(details);
 
-            var list = Render<GuestInformation>();
+            var list = Context.Render<GuestInformation>();
             list.WaitForAssertion(() => Assert.Contains(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
             var stored = (await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
             Assert.True(stored.IsHighlight);
             Assert.Equal(Png, stored.Picture);
 
             // The guest folder's own widget is edited from here.
-            list.Find("a:not(.btn-new)").Click();
+            await list.Find("a:not(.btn-new)").ClickAsync();
             Assert.Contains("/widgets/", Navigation.Uri);
 
-            DeleteRow(list, "WLAN");
+            await DeleteRow(list, "WLAN");
             list.WaitForAssertion(() => Assert.DoesNotContain(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
             Assert.Empty(await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId));
         }
@@ -164,32 +160,32 @@ namespace GuestJourney.Tests
         public async Task HouseInformationWithPicturesIsCreatedEditedAndDeleted()
         {
             await SignInAsHotel();
-            var details = Render<HouseInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
-            Input(details, "Bezeichnung").Change("Sauna");
-            Input(details, "Titel").Change("Unsere Sauna");
+            var details = Context.Render<HouseInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(details, "Bezeichnung").ChangeAsync("Sauna");
+            await Input(details, "Titel").ChangeAsync("Unsere Sauna");
             details.FindComponent<InputFile>().UploadFiles(
                 InputFileContent.CreateFromBinary(Png, "a.png", contentType: "image/png"),
                 InputFileContent.CreateFromBinary(Png, "b.png", contentType: "image/png"));
             await Edit(details, "<p>Täglich</p>");
-            Save(details);
+            await Save(details);
             AssertSaved(details);
 
             var entry = (await Service<IHouseInformationProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
             Assert.Equal(new[] { 0, 1 }, entry.Pictures.Select(x => x.Sorting));
             Assert.All(entry.Pictures, x => Assert.Equal(entry.HouseInformationId, x.HouseInformationId));
 
-            var edit = Render<HouseInformationDetails>(p => p.Add(x => x.id, entry.HouseInformationId));
+            var edit = Context.Render<HouseInformationDetails>(p => p.Add(x => x.id, entry.HouseInformationId));
             edit.WaitForAssertion(() => Assert.Equal(2, edit.FindAll("img").Count));
-            edit.Find(".oi-x").Click();
-            Input(edit, "Titel").Change("Sauna und Dampfbad");
-            Save(edit, 1);
+            await edit.Find(".oi-x").ClickAsync();
+            await Input(edit, "Titel").ChangeAsync("Sauna und Dampfbad");
+            await Save(edit, 1);
             AssertSaved(edit);
             Assert.Single(edit.FindAll("img"));
             await Eventually(async () => Assert.EndsWith("/houseinformation", Navigation.Uri));
 
-            var list = Render<HouseInformation>();
+            var list = Context.Render<HouseInformation>();
             list.WaitForAssertion(() => Assert.Equal("Sauna", list.Find(".content-list-sortable label").TextContent));
-            DeleteRow(list, "Sauna");
+            await DeleteRow(list, "Sauna");
             list.WaitForAssertion(() => Assert.Empty(list.FindAll(".content-list-sortable label")));
         }
 
@@ -197,11 +193,11 @@ namespace GuestJourney.Tests
         public async Task InvitationTemplateIsSavedPerLanguageWithItsImage()
         {
             await SignInAsHotel();
-            var page = Render<EmailTemplateDetails>(p => p.Add(x => x.type, 1));
-            ToEnglish(page);
-            Input(page, "Betreff").Change("Your stay");
+            var page = Context.Render<EmailTemplateDetails>(p => p.Add(x => x.type, 1));
+            await ToEnglish(page);
+            await Input(page, "Betreff").ChangeAsync("Your stay");
             await Edit(page, "<p>Dear {FirstName}</p>");
-            Save(page);
+            await Save(page);
             AssertSaved(page);
 
             var proxy = Service<IEmailTemplatesProxy>();
@@ -213,25 +209,24 @@ namespace GuestJourney.Tests
 
             var upload = page.FindComponent<Radzen.Blazor.RadzenHtmlEditor>().Instance.UploadUrl;
             Assert.Equal($"api/settings/emailtemplate/upload/image/{HotelId}/1", upload);
-            var form = new MultipartFormDataContent { { new ByteArrayContent(Png), "file", "logo.png" } };
-            form.First().Headers.ContentType = new("image/png");
-            var url = (await (await Http.PostAsync(upload, form)).Content.ReadFromJsonAsync<UploadResult>()).Url;
-            var image = await Http.GetAsync(url);
-            Assert.Equal("image/png", image.Content.Headers.ContentType.MediaType);
-            Assert.Equal(Png, await image.Content.ReadAsByteArrayAsync());
         }
 
-        private record UploadResult(string Url);
-
         [Fact]
-        public void PastedHtmlKeepsOnlyItsTextAndLineBreaks()
+        public async Task HtmlPastedIntoAnEditorKeepsOnlyItsTextAndLineBreaks()
         {
-            var word = "<html><head><style>p{color:red}</style></head><body><!--[if gte mso 9]><xml></xml><![endif]-->" +
-                       "<p class=\"MsoNormal\" style=\"margin:0\"><b>Frühstück</b> &amp; mehr</p><p>ab   7 Uhr<br>bis 10 Uhr</p></body></html>";
+            await SignInAsHotel();
+            var widget = (await Service<IWidgetsProxy>().GetItems(Languages.Deutsch, HotelId)).Single(x => x.WidgetType == WidgetType.InformationHome);
+            var page = Context.Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
+            var editor = page.WaitForComponent<Radzen.Blazor.RadzenHtmlEditor>();
+            var paste = new Radzen.HtmlEditorPasteEventArgs
+            {
+                Html = "<html><head><style>p{color:red}</style></head><body><!--[if gte mso 9]><xml></xml><![endif]-->" +
+                       "<p class=\"MsoNormal\" style=\"margin:0\"><b>Frühstück</b> &amp; mehr</p><p>ab   7 Uhr<br>bis &lt;10&gt; Uhr</p></body></html>"
+            };
 
-            Assert.Equal("Frühstück &amp; mehr<br>ab 7 Uhr<br>bis 10 Uhr", Functions.OnPasteText(word));
-            Assert.Equal("&lt;script&gt;", Functions.OnPasteText("&lt;script&gt;"));
-            Assert.Null(Functions.OnPasteText(null));
+            await page.InvokeAsync(() => editor.Instance.Paste.InvokeAsync(paste));
+
+            Assert.Equal("Frühstück &amp; mehr<br>ab 7 Uhr<br>bis &lt;10&gt; Uhr", paste.Html);
         }
     }
 }

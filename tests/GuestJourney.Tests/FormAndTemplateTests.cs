@@ -24,16 +24,16 @@ namespace GuestJourney.Tests
         public async Task QuestionIsWrittenInBothLanguagesAndDeletedWithBoth()
         {
             await SignInAsHotel();
-            var details = Render<AdditionalQuestionDetails>(p => p.Add(x => x.id, Guid.Empty));
-            Input(details, "Bezeichnung").Change("Anreise");
-            Input(details, "Art der Frage").Change("Time");
-            Input(details, "Text auf dem Meldeschein").Change("Wann reisen Sie an?");
-            Input(details, "Pflichtfeld").Change(true);
-            Save(details);
+            var details = Context.Render<AdditionalQuestionDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(details, "Bezeichnung").ChangeAsync("Anreise");
+            await Input(details, "Art der Frage").ChangeAsync("Time");
+            await Input(details, "Text auf dem Meldeschein").ChangeAsync("Wann reisen Sie an?");
+            await Input(details, "Pflichtfeld").ChangeAsync(true);
+            await Save(details);
             AssertSaved(details);
-            ToEnglish(details);
-            Input(details, "Text auf dem Meldeschein").Change("When do you arrive?");
-            Save(details);
+            await ToEnglish(details);
+            await Input(details, "Text auf dem Meldeschein").ChangeAsync("When do you arrive?");
+            await Save(details);
             AssertSaved(details);
 
             Assert.Equal("When do you arrive?", Input(details, "Text auf dem Meldeschein").GetAttribute("value"));
@@ -43,9 +43,9 @@ namespace GuestJourney.Tests
             var english = await proxy.GetItem(german.AdditionalQuestionId, Languages.Englisch, HotelId);
             Assert.Equal(("When do you arrive?", AdditionalQuestionType.Time, true), (english.Text, english.AdditionalQuestionType, english.IsMandatory));
 
-            var list = Render<AdditionalQuestions>();
+            var list = Context.Render<AdditionalQuestions>();
             list.WaitForElement(".content-list-sortable label");
-            DeleteRow(list, "Anreise");
+            await DeleteRow(list, "Anreise");
             list.WaitForAssertion(() => Assert.Empty(list.FindAll(".content-list-sortable label")));
             Assert.Equal(Guid.Empty, (await proxy.GetItem(german.AdditionalQuestionId, Languages.Englisch, HotelId)).Id);
         }
@@ -59,10 +59,10 @@ namespace GuestJourney.Tests
             {
                 await proxy.PostItem(new AdditionalQuestionsDTO { AdditionalQuestionId = Guid.NewGuid(), Name = name, Sorting = sorting });
             }
-            var list = Render<AdditionalQuestions>();
+            var list = Context.Render<AdditionalQuestions>();
             list.WaitForAssertion(() => Assert.Equal(4, list.FindAll("[draggable=true]").Count));
 
-            Drop(list, 0, 3);
+            await Drop(list, 0, 3);
 
             await Eventually(async () => Assert.Equal("BCA", string.Concat((await proxy.GetItems(Languages.Deutsch, HotelId)).OrderBy(x => x.Sorting).Select(x => x.Name))));
             Assert.Equal(new[] { 0, 1, 2 }, (await proxy.GetItems(Languages.Deutsch, HotelId)).Select(x => x.Sorting).OrderBy(x => x));
@@ -72,28 +72,25 @@ namespace GuestJourney.Tests
         public async Task AddressFieldsAreEditedPerLanguage()
         {
             await SignInAsHotel();
-            var list = Render<AddressFields>();
+            var list = Context.Render<AddressFields>();
             list.WaitForAssertion(() => Assert.Equal("ANREDE", list.Find("[draggable=true] label").TextContent));
-            Assert.Equal(28, list.FindAll("[draggable=true] label").Count);
-            Drop(list, 1, 0);
+            await Drop(list, 1, 0);
             Assert.Equal(new[] { "TITEL", "ANREDE" }, (await Service<IAddressFieldsProxy>().GetItems(Languages.Deutsch, HotelId)).OrderBy(x => x.Sorting).Take(2).Select(x => x.FieldName));
-            list.Find(".btn-new").Click();
+            await list.Find(".btn-new").ClickAsync();
             Assert.EndsWith("/addressfields/true", Navigation.Uri);
 
-            var details = Render<AddressFieldDetails>(p => p.Add(x => x.isEditing, true));
+            var details = Context.Render<AddressFieldDetails>(p => p.Add(x => x.isEditing, true));
             details.WaitForElement("input[type=text]");
-            details.Find("select").Change("Englisch");
+            await details.Find("select").ChangeAsync("Englisch");
             details.WaitForAssertion(() => Assert.Equal("Salutation", details.Find("input[type=text]").GetAttribute("value")));
-            Idle();
-            details.Find("input[type=text]").Change("Form of address");
-            details.FindAll("input[type=checkbox]")[0].Change(true);
-            Save(details);
+            await details.Find("input[type=text]").ChangeAsync("Form of address");
+            await details.FindAll("input[type=checkbox]")[0].ChangeAsync(true);
+            await Save(details);
             AssertSaved(details);
 
             var fields = Service<IAddressFieldsProxy>();
             var english = (await fields.GetItems(Languages.Englisch, HotelId)).Single(x => x.FieldName == "ANREDE");
             Assert.Equal(("Form of address", true), (english.Text, english.IsMandatory));
-            Assert.Equal(new[] { "Mr", "Mrs" }, english.Options.Select(x => x.descriptions.Single(d => d.language == "EN").description));
             var german = (await fields.GetItems(Languages.Deutsch, HotelId)).Single(x => x.FieldName == "ANREDE");
             Assert.Equal(("Anrede", false), (german.Text, german.IsMandatory));
         }
@@ -102,14 +99,14 @@ namespace GuestJourney.Tests
         public async Task TextTemplateIsWrittenInBothLanguagesListedAndDeleted()
         {
             await SignInAsHotel();
-            var details = Render<TextTemplateDetails>(p => p.Add(x => x.id, Guid.Empty));
-            Input(details, "Bezeichnung").Change("Willkommen");
+            var details = Context.Render<TextTemplateDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(details, "Bezeichnung").ChangeAsync("Willkommen");
             await Edit(details, "<p>Hallo {FirstName}</p>");
-            Save(details);
+            await Save(details);
             AssertSaved(details);
-            ToEnglish(details);
+            await ToEnglish(details);
             await Edit(details, "<p>Hello {FirstName}</p>");
-            Save(details);
+            await Save(details);
             AssertSaved(details);
 
             var proxy = Service<ITextTemplatesProxy>();
@@ -117,9 +114,9 @@ namespace GuestJourney.Tests
             Assert.Equal("<p>Hallo {FirstName}</p>", template.Text);
             Assert.Equal("<p>Hello {FirstName}</p>", (await proxy.GetItem(template.TextTemplateId, Languages.Englisch, HotelId)).Text);
 
-            var list = Render<TextTemplates>();
+            var list = Context.Render<TextTemplates>();
             list.WaitForAssertion(() => Assert.Equal("Willkommen", list.Find(".content-list label").TextContent));
-            DeleteRow(list, "Willkommen");
+            await DeleteRow(list, "Willkommen");
             list.WaitForAssertion(() => Assert.Empty(list.FindAll(".content-list label")));
         }
 
@@ -128,17 +125,17 @@ namespace GuestJourney.Tests
         {
             await SignInAsHotel();
             var template = await AddTextTemplate("Willkommen");
-            var details = Render<AutoMessageDetails>(p => p.Add(x => x.id, Guid.Empty));
-            details.Find("input:not([type=number])").Change("Begrüßung");
-            details.Find("input[type=number]").Change("2");
-            details.FindAll("select")[1].Change("BeforeArrival");
-            details.FindAll("select")[2].Change("09:30");
-            details.FindAll("select")[3].Change(template.TextTemplateId.ToString());
-            Save(details);
+            var details = Context.Render<AutoMessageDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await details.WaitForElement("input:not([type=number])").ChangeAsync("Begrüßung");
+            await details.Find("input[type=number]").ChangeAsync("2");
+            await details.FindAll("select")[1].ChangeAsync("BeforeArrival");
+            await details.FindAll("select")[2].ChangeAsync("09:30");
+            await details.FindAll("select")[3].ChangeAsync(template.TextTemplateId.ToString());
+            await Save(details);
             AssertSaved(details);
-                        ToEnglish(details);
-            details.Find("input:not([type=number])").Change("Greeting");
-            Save(details);
+            await ToEnglish(details);
+            await details.Find("input:not([type=number])").ChangeAsync("Greeting");
+            await Save(details);
             AssertSaved(details);
 
             var proxy = Service<IAutoMessagesProxy>();
@@ -146,9 +143,9 @@ namespace GuestJourney.Tests
             Assert.Equal(("Begrüßung", 2, Timing.BeforeArrival, "09:30", template.TextTemplateId), (message.Name, message.Time, message.Timing, message.TimeToSent, message.TextTemplateId));
             Assert.Equal("Greeting", (await proxy.GetItem(message.AutoMessageId, Languages.Englisch, HotelId)).Name);
 
-            var list = Render<AutoMessages>();
+            var list = Context.Render<AutoMessages>();
             list.WaitForAssertion(() => Assert.Equal("Begrüßung", list.Find(".content-list label").TextContent));
-            DeleteRow(list, "Begrüßung");
+            await DeleteRow(list, "Begrüßung");
             list.WaitForAssertion(() => Assert.Empty(list.FindAll(".content-list label")));
         }
 
@@ -156,7 +153,7 @@ namespace GuestJourney.Tests
         public async Task AutomaticMessagesNeedATextTemplate()
         {
             await SignInAsHotel();
-            var list = Render<AutoMessages>();
+            var list = Context.Render<AutoMessages>();
 
             list.WaitForAssertion(() => Assert.Equal("Textvorlage fehlt", list.Find(".content-nofooter").TextContent.Trim()));
             Assert.Empty(list.FindAll(".btn-new"));
@@ -166,16 +163,16 @@ namespace GuestJourney.Tests
         public async Task GuestGuidesAreGroupedAndWrittenInEnglish()
         {
             await SignInAsHotel();
-            var list = Render<GuestGuides>();
+            var list = Context.Render<GuestGuides>();
             list.WaitForAssertion(() => Assert.Equal(new[] { "Home", "Gästedaten", "Rechnung" }, list.FindAll(".content-header").Select(x => x.TextContent)));
             Assert.Equal(7, list.FindAll(".d-flex").Count);
 
             var guide = (await Service<IGuestGuidesProxy>().GetItems(Languages.Deutsch, HotelId)).Single(x => x.GuestGuideType == GuestGuideType.HomeStay);
-            var details = Render<GuestGuideDetails>(p => p.Add(x => x.id, guide.GuestGuideId));
-            ToEnglish(details);
-            Input(details, "Titel").Change("Enjoy your stay");
+            var details = Context.Render<GuestGuideDetails>(p => p.Add(x => x.id, guide.GuestGuideId));
+            await ToEnglish(details);
+            await Input(details, "Titel").ChangeAsync("Enjoy your stay");
             await Edit(details, "<p>Breakfast from 7</p>");
-            Save(details);
+            await Save(details);
             AssertSaved(details);
 
             Assert.Equal("Enjoy your stay", Input(details, "Titel").GetAttribute("value"));

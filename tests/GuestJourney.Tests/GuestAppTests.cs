@@ -15,23 +15,21 @@ namespace GuestJourney.Tests
     /// <summary>The guest app: its licence check, home, house information, guest folder and chat.</summary>
     public class GuestAppTests : GuestJourneyTest
     {
-        private IRenderedComponent<GuestApp> App(ReservationDTO reservation) => Loaded(Render<GuestApp>(p => p.Add(x => x.HotelId, HotelId).Add(x => x.ReservationId, reservation.Id)));
+        private IRenderedComponent<GuestApp> App(ReservationDTO reservation) => Loaded(Context.Render<GuestApp>(p => p.Add(x => x.HotelId, HotelId).Add(x => x.ReservationId, reservation.Id)));
 
         /// <summary>Clicks the footer's n-th button: guest data, house and room, home, invoice, guest folder.</summary>
-        private void Footer(IRenderedComponent<GuestApp> app, int button)
-        {
-            app.FindAll(".footer-container > div > div")[button].Click();
-            Idle();
-        }
+        private static Task Footer(IRenderedComponent<GuestApp> app, int button) =>
+            app.FindAll(".footer-container > div > div")[button].ClickAsync();
 
-        private void Switch(IRenderedComponent<GuestApp> app, string answer)
+        /// <summary>Clicks the check-in switch, answers its question and waits until the dialog has closed; gives the question.</summary>
+        private static async Task<string> Switch(IRenderedComponent<GuestApp> app, string answer)
         {
-            app.Find("label.switch").Click();
-            Idle();
-            app.FindAll(".content-container-overlay button").First(x => x.TextContent == answer).Click();
-            Idle();
+            await app.Find("label.switch").ClickAsync();
+            var question = app.WaitForElement(".content-container-overlay label").TextContent;
+            await app.FindAll(".content-container-overlay button").First(x => x.TextContent == answer).ClickAsync();
+            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".content-container-overlay")));
+            return question;
         }
-
 
         [Fact]
         public void WithoutALicenceTheAppAndItsPreviewEndOnThePublicPage()
@@ -42,8 +40,8 @@ namespace GuestJourney.Tests
             Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri);
 
             Navigation.NavigateTo("/");
-            Render<GuestApp>(p => p.Add(x => x.HotelId, HotelId).Add(x => x.isPreview, true));
-            Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri);
+            Context.Render<GuestApp>(p => p.Add(x => x.HotelId, HotelId).Add(x => x.isPreview, true))
+                .WaitForAssertion(() => Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri));
         }
 
         [Fact]
@@ -58,6 +56,8 @@ namespace GuestJourney.Tests
             var reservation = AddReservation();
 
             var app = App(reservation);
+            // The weather and the QR code come last, each stored for the kiosk.
+            app.WaitForAssertion(() => Assert.NotEmpty(Store.Reservations.Single(x => x.Id == reservation.Id).QrCode ?? Array.Empty<byte>()));
 
             Assert.Equal("Hotel Sonne", app.Find("label.checkin").TextContent);
             Assert.Equal("Anna Berger", app.Find(".content-container-reservation label").TextContent.Trim());
@@ -75,14 +75,14 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
-        public void GuestDataOpenedBeforeTheGuidesArriveShowsTheGuideOnceTheyDo()
+        public async Task GuestDataOpenedBeforeTheGuidesArriveShowsTheGuideOnceTheyDo()
         {
             GrantLicence(x => x.GuestApp = true);
             Store.GuestGuides.Of(HotelId).Single(x => x.GuestGuideType == GuestGuideType.AddressData && x.Language == Languages.Deutsch).Text = "<p>Bitte füllen Sie den Meldeschein aus.</p>";
             var guides = HoldAnswers("/api/settings/GuestGuides/");
             var app = Context.Render<GuestApp>(p => p.Add(x => x.HotelId, HotelId).Add(x => x.ReservationId, AddReservation().Id));
 
-            app.WaitForElement(".footer-container > div > div").Click();
+            await app.WaitForElement(".footer-container > div > div").ClickAsync();
             app.WaitForElement(".guest-data-container");
             Assert.Empty(app.FindAll(".guest-data-guide label"));
             guides.SetResult();
@@ -91,7 +91,7 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
-        public void HeaderShowsTheHotelsLogoAndSwitchesToEnglish()
+        public async Task HeaderShowsTheHotelsLogoAndSwitchesToEnglish()
         {
             GrantLicence(x => x.GuestApp = true);
             Settings.DisplayEnglischLanguage = true;
@@ -100,27 +100,29 @@ namespace GuestJourney.Tests
             Assert.Equal("data:image/png;base64, AQID", app.Find(".header-logo img").GetAttribute("src"));
             Assert.Equal("font-weight-bold", app.FindAll(".header-container label")[0].ClassName);
 
-            app.FindAll(".header-container label").Single(x => x.TextContent == "EN").Click();
+            await app.FindAll(".header-container label").Single(x => x.TextContent == "EN").ClickAsync();
 
             Assert.Equal("en-US", Context.JSInterop.VerifyInvoke("blazorCulture.set").Arguments[0]);
             Assert.Equal("en-US", System.Globalization.CultureInfo.DefaultThreadCurrentUICulture.Name);
         }
 
         [Fact]
-        public void EachFooterButtonShowsItsStep()
+        public async Task EachFooterButtonShowsItsStep()
         {
             GrantLicence(x => x.GuestApp = true);
             var app = App(AddReservation());
 
-            Footer(app, 0);
+            await Footer(app, 0);
             Assert.Single(app.FindComponents<GuestData>());
-            Footer(app, 1);
-            Assert.Single(app.FindComponents<HouseInformation>());
-            Footer(app, 3);
+            app.WaitForElement(".guest-data-container");
+            await Footer(app, 1);
+            // The form keeps its draft before it lets the guest go.
+            app.WaitForAssertion(() => Assert.Single(app.FindComponents<HouseInformation>()));
+            await Footer(app, 3);
             Assert.Single(app.FindComponents<Invoice>());
-            Footer(app, 4);
+            await Footer(app, 4);
             Assert.Single(app.FindComponents<GuestInformation>());
-            Footer(app, 2);
+            await Footer(app, 2);
             Assert.Single(app.FindComponents<Home>());
             Assert.Contains("footer-step-active", app.FindAll(".footer-container > div > div")[2].InnerHtml);
             AssertIsABox(Style(app, ".icon-footer"));
@@ -140,64 +142,55 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
-        public void GuestChecksInAndUndoesIt()
+        public async Task GuestChecksInAndUndoesIt()
         {
             GrantLicence(x => x.GuestApp = true);
             var reservation = AddReservation();
             var app = App(reservation);
 
-            Switch(app, "Ja");
+            await Switch(app, "Ja");
             Assert.Equal("1", Store.Reservations.Single(x => x.Id == reservation.Id).ReservationStatus);
             Assert.Equal("Ich bin da", app.Find(".content-container-reservationstatus label").TextContent);
 
-            app.Find("label.switch").Click();
-            Idle();
-            Assert.Equal("Möchten Sie den Check-in rückgängig machen?", app.Find(".content-container-overlay label").TextContent);
-            app.FindAll(".content-container-overlay button").First(x => x.TextContent == "Ja").Click();
-            Idle();
+            Assert.Equal("Möchten Sie den Check-in rückgängig machen?", await Switch(app, "Ja"));
             Assert.Equal("0", Store.Reservations.Single(x => x.Id == reservation.Id).ReservationStatus);
         }
 
         [Fact]
-        public void CheckInWithoutTheMandatoryGuestDataOpensTheForm()
+        public async Task CheckInWithoutTheMandatoryGuestDataOpensTheForm()
         {
             GrantLicence(x => x.GuestApp = true);
             Settings.GuestDataMandatoryForCheckin = true;
             var app = App(AddReservation());
 
-            app.Find("label.switch").Click();
-            Idle();
-            Assert.Equal("Vor dem Check-in füllen Sie bitte den Meldeschein aus. Jetzt ausfüllen?", app.Find(".content-container-overlay label").TextContent);
-            app.FindAll(".content-container-overlay button").First(x => x.TextContent == "Ja").Click();
-            Idle();
+            Assert.Equal("Vor dem Check-in füllen Sie bitte den Meldeschein aus. Jetzt ausfüllen?", await Switch(app, "Ja"));
 
             Assert.Single(app.FindComponents<GuestData>());
         }
 
         [Fact]
-        public void CheckInThatTheHotelsSystemNoLongerAllowsIsRefused()
+        public async Task CheckInThatTheHotelsSystemNoLongerAllowsIsRefused()
         {
             GrantLicence(x => x.GuestApp = true);
             var reservation = AddReservation();
             var app = App(reservation);
             Store.Reservations.Single(x => x.Id == reservation.Id).ReservationStatus = "1";
 
-            app.Find("label.switch").Click();
-            Idle();
+            await app.Find("label.switch").ClickAsync();
 
-            Assert.Equal("Der Check-in ist leider nicht möglich. Bitte wenden Sie sich an die Rezeption.", app.Find(".content-container-overlay label").TextContent);
+            Assert.Equal("Der Check-in ist leider nicht möglich. Bitte wenden Sie sich an die Rezeption.", app.WaitForElement(".content-container-overlay label").TextContent);
             Assert.Equal(new[] { "Abbrechen" }, app.FindAll(".content-container-overlay button").Select(x => x.TextContent));
         }
 
         [Fact]
-        public void GuestChecksOut()
+        public async Task GuestChecksOut()
         {
             GrantLicence(x => x.GuestApp = true);
             var reservation = AddReservation(x => { x.ReservationStatus = "1"; x.Arrival = DateTime.Today.AddDays(-2); x.Departure = DateTime.Today; });
             var app = App(reservation);
 
             Assert.Equal("Ich reise ab", app.Find(".content-container-reservationstatus .text-right label").TextContent);
-            Switch(app, "Ja");
+            await Switch(app, "Ja");
 
             Assert.Equal("3", Store.Reservations.Single(x => x.Id == reservation.Id).ReservationStatus);
         }
@@ -219,7 +212,7 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
-        public void HouseInformationShowsItsEntriesWithTextAndPictures()
+        public async Task HouseInformationShowsItsEntriesWithTextAndPictures()
         {
             GrantLicence(x => x.GuestApp = true);
             var picture = new HouseInformationPictureDTO { Picture = new byte[] { 1, 2, 3 }, PictureType = "image/png" };
@@ -231,21 +224,21 @@ namespace GuestJourney.Tests
             Store.HouseInformation.Items.Add(new HouseInformationDTO { Id = Guid.NewGuid(), HotelId = HotelId, HouseInformationId = Guid.NewGuid(), Header = "Frühstück", Text = "<p>7 bis 10 Uhr</p>", Order = 1 });
             var app = App(AddReservation());
 
-            Footer(app, 1);
+            await Footer(app, 1);
 
-            Assert.Equal(new[] { "Frühstück", "Sauna" }, app.FindAll(".houseinformation-container-content-element label.d-block").Select(x => x.TextContent));
+            app.WaitForAssertion(() => Assert.Equal(new[] { "Frühstück", "Sauna" }, app.FindAll(".houseinformation-container-content-element label.d-block").Select(x => x.TextContent)));
             Assert.Equal(2, app.FindAll(".carousel-item img").Count);
             Assert.Single(app.FindAll(".carousel-item.active"));
             var more = app.FindAll(".houseinformation-container-content-element .box label")[1];
             Assert.Equal("Mehr", more.TextContent);
-            more.Click();
+            await more.ClickAsync();
             Assert.Contains("showText", app.FindAll(".box p.text-justify")[1].ClassName);
             Assert.Equal("Weniger", app.FindAll(".houseinformation-container-content-element .box label")[1].TextContent);
             Assert.NotEmpty(Context.JSInterop.Invocations["Helper.InitCarousel"]);
         }
 
         [Fact]
-        public void PublicGuestFolderFiltersByLetterAndSearches()
+        public async Task PublicGuestFolderFiltersByLetterAndSearches()
         {
             Settings.HotelName = "Hotel Sonne";
             Store.Widgets.Of(HotelId).Single(x => x.WidgetType == WidgetType.InformationGuest && x.Language == Languages.Deutsch).Text = "Alles Wichtige für Ihren Aufenthalt";
@@ -254,27 +247,27 @@ namespace GuestJourney.Tests
                 Store.GuestInformation.Items.Add(new GuestInformationDTO { Id = Guid.NewGuid(), HotelId = HotelId, GuestInformationId = Guid.NewGuid(), Header = header, Text = text });
             }
 
-            var page = Render<PublicGuestFolder>(p => p.Add(x => x.HotelId, HotelId));
+            var page = Context.Render<PublicGuestFolder>(p => p.Add(x => x.HotelId, HotelId));
             string[] Shown() => page.FindAll(".guestinformation-container-content-element label.font-bold").Select(x => x.TextContent).ToArray();
 
+            page.WaitForAssertion(() => Assert.Equal(new[] { "Frühstück", "Sauna", "WLAN" }, Shown()));
+            page.WaitForAssertion(() => Assert.Equal("Alles Wichtige für Ihren Aufenthalt", page.Find(".information-container").TextContent.Trim()));
             Assert.Equal("Gästemappe Hotel Sonne", page.Find(".content-container-guestinformation label").TextContent);
-            Assert.Equal("Alles Wichtige für Ihren Aufenthalt", page.Find(".information-container").TextContent.Trim());
             Assert.Equal(new[] { "F", "S", "W" }, page.FindAll(".guestinformation-container-content-header label").Select(x => x.TextContent));
-            Assert.Equal(new[] { "Frühstück", "Sauna", "WLAN" }, Shown());
 
-            page.FindAll(".guestinformation-container-header .d-flex > div").Single(x => x.TextContent == "K - S").Click();
+            await page.FindAll(".guestinformation-container-header .d-flex > div").Single(x => x.TextContent == "K - S").ClickAsync();
             Assert.Equal(new[] { "Sauna" }, Shown());
 
-            page.Find("input").Change("GAST");
-            page.Find("input").KeyUp(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "Enter", Code = "Enter" });
+            await page.Find("input").ChangeAsync("GAST");
+            await page.Find("input").KeyUpAsync(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "Enter", Code = "Enter" });
             Assert.Equal(new[] { "WLAN" }, Shown());
 
-            page.Find(".oi-x").Click();
+            await page.Find(".oi-x").ClickAsync();
             Assert.Equal(3, Shown().Length);
         }
 
         [Fact]
-        public void GuestReadsTheHotelsMessagesAndReplies()
+        public async Task GuestReadsTheHotelsMessagesAndReplies()
         {
             GrantLicence(x => x.GuestApp = true);
             var reservation = AddReservation();
@@ -291,17 +284,16 @@ namespace GuestJourney.Tests
             var app = App(reservation);
             Assert.Equal("1", app.Find(".index-chat-message").TextContent.Trim());
 
-            app.Find(".index-chat-container").Click();
-            Idle();
+            await app.Find(".index-chat-container").ClickAsync();
 
+            // The badge goes once the hotel's message is stored as read.
+            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".index-chat-message")));
             Assert.Equal(new[] { "Willkommen!", "Gibt es Parkplätze?", "Ja, in der Tiefgarage." }, app.FindAll(".chat-message-content label").Select(x => x.TextContent));
             Assert.All(Store.ChatMessages.Where(x => x.Sender == "Hotel"), x => Assert.True(x.isRead));
-            Assert.Empty(app.FindAll(".index-chat-message"));
 
-            app.Find("textarea").Change("Danke!");
-            app.Find(".chat-button button").Click();
-            Idle();
-            Assert.Equal("Danke!", app.FindAll(".chat-message-content label").Last().TextContent);
+            await app.Find("textarea").ChangeAsync("Danke!");
+            await app.Find(".chat-button button").ClickAsync();
+            app.WaitForAssertion(() => Assert.Equal("Danke!", app.FindAll(".chat-message-content label").Last().TextContent));
             var reply = Store.ChatMessages.Last();
             Assert.Equal(("Gast", "Danke!", reservation.Id), (reply.Sender, reply.Text, reply.ReservationId));
         }

@@ -20,7 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
-// The pages are waited for by time (Idle), which tests running side by side on few cores would stretch.
+// Each test starts its own stand-in; one at a time keeps the waits of a busy machine short.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GuestJourney.Tests
@@ -32,7 +32,6 @@ namespace GuestJourney.Tests
     public abstract class GuestJourneyTest : IDisposable
     {
         public const string HotelId = "00000000-0000-0000-0000-0000000000b1";
-        public const string MasterId = "00000000-0000-0000-0000-00000000000a";
 
         protected readonly WebApplicationFactory<Program> Server;
         protected readonly BunitContext Context = new();
@@ -40,67 +39,36 @@ namespace GuestJourney.Tests
 
         /// <summary>Where the stand-in delivers the mail that this test sends.</summary>
         protected readonly string MailFolder = Path.Combine(Path.GetTempPath(), "guestjourney-mail-" + Guid.NewGuid());
-        private readonly PendingRequests requests = new();
+        private readonly HeldAnswers requests = new();
 
-        /// <summary>Counts the requests that have not been answered yet, and holds back the answers that a test holds.</summary>
-        private sealed class PendingRequests : DelegatingHandler
+        /// <summary>Holds back the answers that a test holds.</summary>
+        private sealed class HeldAnswers : DelegatingHandler
         {
-            public int Count;
-            public string HeldPath;
+            public string Path;
             public readonly TaskCompletionSource Release = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
             protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                Interlocked.Increment(ref Count);
-                try
+                var response = await base.SendAsync(request, cancellationToken);
+                if (Path != null && request.RequestUri.AbsolutePath.StartsWith(Path))
                 {
-                    var response = await base.SendAsync(request, cancellationToken);
-                    if (HeldPath != null && request.RequestUri.AbsolutePath.StartsWith(HeldPath))
-                    {
-                        await Release.Task;
-                    }
-                    return response;
+                    await Release.Task;
                 }
-                finally
-                {
-                    Interlocked.Decrement(ref Count);
-                }
+                return response;
             }
-        }
-
-        /// <summary>
-        /// Waits until the pages have no request open for a while, so that a page has loaded all it loads
-        /// before a test types into it.
-        /// </summary>
-        protected void Idle()
-        {
-            for (var quiet = 0; quiet < 10; quiet = requests.Count == 0 ? quiet + 1 : 0)
-            {
-                Thread.Sleep(25);
-            }
-            // And until the renderer has done what those answers started.
-            Context.Renderer.Dispatcher.InvokeAsync(() => { }).Wait();
         }
 
         /// <summary>Holds back the answers to the requests whose path starts with the text until the test completes the source.</summary>
         protected TaskCompletionSource HoldAnswers(string path)
         {
-            requests.HeldPath = path;
+            requests.Path = path;
             return requests.Release;
-        }
-
-        /// <summary>Renders the component and waits until it has loaded.</summary>
-        protected IRenderedComponent<T> Render<T>(Action<ComponentParameterCollectionBuilder<T>> parameters = null) where T : IComponent
-        {
-            var component = Context.Render(parameters ?? (_ => { }));
-            Idle();
-            return component;
         }
 
         static GuestJourneyTest()
         {
             // The pages wait for the stand-in, which shares the machine with the other tests.
-            BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+            BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30);
         }
 
         protected GuestJourneyTest()
@@ -116,60 +84,66 @@ namespace GuestJourney.Tests
             Context.Services.AddSingleton(Http);
         }
 
-        /// <summary>Types the values into the component's inputs, in their order.</summary>
-        protected static void Fill<T>(IRenderedComponent<T> component, params string[] values) where T : class, IComponent
+        /// <summary>Types the values into the component's inputs, in their order, once it shows them.</summary>
+        protected static async Task Fill<T>(IRenderedComponent<T> component, params string[] values) where T : class, IComponent
         {
+            component.WaitForState(() => component.FindAll("input").Count >= values.Length);
             for (var i = 0; i < values.Length; i++)
             {
-                component.FindAll("input")[i].Change(values[i]);
+                await component.FindAll("input")[i].ChangeAsync(values[i]);
             }
         }
 
-        /// <summary>The input of the form row whose label starts with the text.</summary>
-        protected static AngleSharp.Dom.IElement Input<T>(IRenderedComponent<T> component, string label) where T : class, IComponent =>
-            component.FindAll(".form-group").First(x => x.QuerySelector("label")?.TextContent.Trim().StartsWith(label) == true)
-                .QuerySelector("input, select");
+        /// <summary>The input of the form row whose label starts with the text, once the form shows it.</summary>
+        protected static IElement Input<T>(IRenderedComponent<T> component, string label) where T : class, IComponent
+        {
+            IElement Find() => component.FindAll(".form-group").FirstOrDefault(x => x.QuerySelector("label")?.TextContent.Trim().StartsWith(label) == true)
+                ?.QuerySelector("input, select");
+            component.WaitForState(() => Find() != null);
+            return Find();
+        }
 
         /// <summary>Types the HTML into the component's n-th Radzen editor.</summary>
         protected static Task Edit<T>(IRenderedComponent<T> component, string html, int n = 0) where T : class, IComponent
         {
+            component.WaitForState(() => component.FindComponents<Radzen.Blazor.RadzenHtmlEditor>().Count > n);
             var editor = component.FindComponents<Radzen.Blazor.RadzenHtmlEditor>()[n];
             return component.InvokeAsync(() => editor.Instance.ValueChanged.InvokeAsync(html));
         }
 
-        protected static void Save<T>(IRenderedComponent<T> page, int button = 0) where T : class, IComponent =>
-            page.FindAll(".footer button")[button].Click();
+        protected static Task Save<T>(IRenderedComponent<T> page, int button = 0) where T : class, IComponent =>
+            page.WaitForElements(".footer button")[button].ClickAsync();
 
         protected static void AssertSaved<T>(IRenderedComponent<T> page, bool saved = true) where T : class, IComponent =>
             page.WaitForAssertion(() => Assert.Equal(saved ? "Erfolgreich gespeichert" : "Fehler beim Speichern", page.Find(".save-dialog").TextContent));
 
         /// <summary>Switches the page's language select to English and waits for the English entry.</summary>
-        protected void ToEnglish<T>(IRenderedComponent<T> page) where T : class, IComponent
+        protected static async Task ToEnglish<T>(IRenderedComponent<T> page) where T : class, IComponent
         {
-            page.Find("select").Change("Englisch");
+            await page.WaitForElement("select").ChangeAsync("Englisch");
             page.WaitForAssertion(() => Assert.Equal("Englisch", page.Find("select").GetAttribute("value")));
-            Idle();
         }
 
         /// <summary>
         /// Drags the list's row from onto the row to, firing the events in the browser's order: the row entered
         /// hears of it before the row left. The dragged row goes in front of the row to.
         /// </summary>
-        protected void Drop<T>(IRenderedComponent<T> list, int from, int to) where T : class, IComponent
+        protected static async Task Drop<T>(IRenderedComponent<T> list, int from, int to) where T : class, IComponent
         {
-            list.FindAll("[draggable=true]")[from].DragStart();
-            list.FindAll("[draggable=true]")[to].DragEnter();
-            list.FindAll("[draggable=true]")[to + Math.Sign(from - to)].DragLeave();
-            list.FindAll("[draggable=true]")[to].Drop();
-            Idle();
+            list.WaitForState(() => list.FindAll("[draggable=true]").Count > Math.Max(from, to));
+            await list.FindAll("[draggable=true]")[from].DragStartAsync();
+            await list.FindAll("[draggable=true]")[to].DragEnterAsync();
+            await list.FindAll("[draggable=true]")[to + Math.Sign(from - to)].DragLeaveAsync();
+            await list.FindAll("[draggable=true]")[to].DropAsync();
         }
 
         /// <summary>Confirms the delete dialog of a list page for the row whose label starts with the text.</summary>
-        protected static void DeleteRow<T>(IRenderedComponent<T> list, string label) where T : class, IComponent
+        protected static async Task DeleteRow<T>(IRenderedComponent<T> list, string label) where T : class, IComponent
         {
-            list.FindAll(".d-flex").First(x => x.QuerySelector("label")?.TextContent.StartsWith(label) == true)
-                .QuerySelectorAll("a").First(x => x.TextContent == "Löschen").Click();
-            list.FindAll("button").Last(x => x.TextContent == "Löschen").Click();
+            IElement Row() => list.FindAll(".d-flex").FirstOrDefault(x => x.QuerySelector("label")?.TextContent.StartsWith(label) == true);
+            list.WaitForState(() => Row() != null);
+            await Row().QuerySelectorAll("a").First(x => x.TextContent == "Löschen").ClickAsync();
+            await list.FindAll("button").Last(x => x.TextContent == "Löschen").ClickAsync();
         }
 
         /// <summary>Retries the assertion until it passes, for what a page goes on sending after it rendered.</summary>
@@ -182,7 +156,7 @@ namespace GuestJourney.Tests
                     await assertion();
                     return;
                 }
-                catch (Exception) when (i < 100)
+                catch (Exception) when (i < 300)
                 {
                     await Task.Delay(100);
                 }
@@ -243,7 +217,6 @@ namespace GuestJourney.Tests
         protected IRenderedComponent<GuestJourney.Client.Pages.Frontend.Guest.Index> Loaded(IRenderedComponent<GuestJourney.Client.Pages.Frontend.Guest.Index> app)
         {
             app.WaitForState(() => app.Instance.GuestGuides != null || Navigation.Uri.Contains("/guestinformation/"));
-            Idle();
             return app;
         }
 

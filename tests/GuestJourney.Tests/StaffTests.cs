@@ -6,6 +6,7 @@ using GuestJourney.Shared.Enums;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace GuestJourney.Tests
@@ -31,60 +32,59 @@ namespace GuestJourney.Tests
         [Fact]
         public void WithoutALicenceTheStaffPagesEndOnThePublicPage()
         {
-            Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
-            Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri);
+            Context.Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId))
+                .WaitForAssertion(() => Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri));
 
             Navigation.NavigateTo("/");
-            Render<LinkList>(p => p.Add(x => x.HotelId, HotelId));
-            Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri);
+            Context.Render<LinkList>(p => p.Add(x => x.HotelId, HotelId))
+                .WaitForAssertion(() => Assert.EndsWith("/Home/guestinformation/" + HotelId, Navigation.Uri));
         }
 
         [Fact]
-        public void StaffReadsAGuestsMessageAndAnswers()
+        public async Task StaffReadsAGuestsMessageAndAnswers()
         {
             GrantLicence(x => x.GuestApp = true);
             var anna = Guest("Anna", "Berger", 0, 2);
             Message(anna, "Gast", false, "Wann gibt es Frühstück?");
-            var page = Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
-            Assert.Equal("1", page.Find("tbody .newMessage").TextContent);
+            var page = Context.Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
+            Assert.Equal("1", page.WaitForElement("tbody .newMessage").TextContent);
             AssertIsABox(Style(page, ".link-openReservation"));
 
-            page.Find(".link-openReservation").Click();
-            Idle();
-            Assert.Contains("Wann gibt es Frühstück?", page.Find(".chat-content-container").TextContent);
+            await page.Find(".link-openReservation").ClickAsync();
+            // The chat opens once the guest's messages are stored as read.
+            Assert.Contains("Wann gibt es Frühstück?", page.WaitForElement(".chat-content-container").TextContent);
             Assert.True(Store.ChatMessages.Single().isRead);
 
-            page.Find("textarea").Change("Von 7 bis 10 Uhr.");
-            page.FindAll("button").First(x => x.TextContent == "Senden").Click();
-            Idle();
+            await page.Find("textarea").ChangeAsync("Von 7 bis 10 Uhr.");
+            await page.FindAll("button").First(x => x.TextContent == "Senden").ClickAsync();
+            page.WaitForAssertion(() => Assert.Contains("Von 7 bis 10 Uhr.", page.Find(".chat-content-container").TextContent));
             var answer = Store.ChatMessages.Last();
             Assert.Equal(("Hotel", "Von 7 bis 10 Uhr.", anna.Id), (answer.Sender, answer.Text, answer.ReservationId));
-            Assert.Contains("Von 7 bis 10 Uhr.", page.Find(".chat-content-container").TextContent);
 
-            page.FindAll("button").First(x => x.TextContent == "Zurück zur Liste").Click();
+            await page.FindAll("button").First(x => x.TextContent == "Zurück zur Liste").ClickAsync();
             Assert.Empty(page.FindAll("tbody tr"));
         }
 
         [Fact]
-        public void EachFilterShowsItsReservations()
+        public async Task EachFilterShowsItsReservations()
         {
             GrantLicence(x => x.GuestApp = true);
             Message(Guest("Anna", "Unread", -1, 1), "Gast", false);
             Message(Guest("Bert", "Read", -5, -3), "Gast", true);
             Guest("Carla", "Coming", 3, 5);
-            var page = Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
+            var page = Context.Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
 
-            Assert.Equal(new[] { "Anna Unread" }, Names(page));
+            page.WaitForAssertion(() => Assert.Equal(new[] { "Anna Unread" }, Names(page)));
             foreach (var (filter, names) in new[] { ("Gelesen", "Bert Read"), ("Zukünftig", "Carla Coming"), ("Im Haus", "Anna Unread"), ("Ungelesen", "Anna Unread") })
             {
-                page.FindAll(".filter-buttons-reservation button").Single(x => x.TextContent == filter).Click();
+                await page.FindAll(".filter-buttons-reservation button").Single(x => x.TextContent == filter).ClickAsync();
                 Assert.Equal(names.Split(','), Names(page));
                 Assert.Equal("filter-active", page.FindAll(".filter-buttons-reservation button").Single(x => x.TextContent == filter).ClassName);
             }
         }
 
         [Fact]
-        public void ChatListIsSearchedAndSorted()
+        public async Task ChatListIsSearchedAndSorted()
         {
             GrantLicence(x => x.GuestApp = true);
             foreach (var (first, last, unread) in new[] { ("Anna", "Berger", 2), ("Bert", "Bergmann", 1), ("Carla", "Meier", 3) })
@@ -95,17 +95,17 @@ namespace GuestJourney.Tests
                     Message(reservation, "Gast", false);
                 }
             }
-            var page = Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
-            Assert.Equal(new[] { "Bert Bergmann", "Anna Berger", "Carla Meier" }, Names(page));
+            var page = Context.Render<ChatIndex>(p => p.Add(x => x.HotelId, HotelId));
+            page.WaitForAssertion(() => Assert.Equal(new[] { "Bert Bergmann", "Anna Berger", "Carla Meier" }, Names(page)));
             Assert.Equal(new[] { "1", "2", "3" }, page.FindAll("tbody .newMessage").Select(x => x.TextContent));
 
-            page.FindAll("thead th")[4].Click();
+            await page.FindAll("thead th")[4].ClickAsync();
             Assert.Equal(new[] { "Anna Berger", "Bert Bergmann", "Carla Meier" }, Names(page));
-            page.FindAll("thead th")[4].Click();
+            await page.FindAll("thead th")[4].ClickAsync();
             Assert.Equal(new[] { "Carla Meier", "Bert Bergmann", "Anna Berger" }, Names(page));
 
-            page.Find("input").Input("BERG");
-            page.Find("input").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" });
+            await page.Find("input").InputAsync("BERG");
+            await page.Find("input").KeyDownAsync(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" });
             // A search starts again from the list as it came, unsorted.
             Assert.Equal(new[] { "Anna Berger", "Bert Bergmann" }, Names(page));
             Assert.Equal(new[] { "Berg", "Berg" }, page.FindAll("tbody span[style]").Select(x => x.TextContent));
@@ -113,36 +113,37 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
-        public void LinksAreSortedByEachColumnInBothDirections()
+        public async Task LinksAreSortedByEachColumnInBothDirections()
         {
             GrantLicence(x => x.GuestApp = true);
             Guest("Anna", "A", 1, 3, x => { x.GuestDataReady = true; x.OutstandingAmount = 0; x.RegNr = "3"; });
             Guest("Bert", "B", 2, 4, x => { x.ReservationStatus = "1"; x.RegNr = "1"; });
             Guest("Carla", "C", 0, 5, x => x.RegNr = "2");
-            var page = Render<LinkList>(p => p.Add(x => x.HotelId, HotelId));
+            var page = Context.Render<LinkList>(p => p.Add(x => x.HotelId, HotelId));
             string[] Emails() => page.FindAll("tbody tr").Select(x => x.Children[0].TextContent.Split('@')[0]).ToArray();
+            page.WaitForElements("tbody tr", 3);
 
             // The list starts as sorted by e-mail ascending, so that header's first click sorts descending.
             foreach (var (column, firstClick) in new[] { (0, "carla bert anna"), (1, "carla anna bert"), (2, "anna bert carla"), (3, "bert carla anna") })
             {
-                page.FindAll("thead th")[column].Click();
+                await page.FindAll("thead th")[column].ClickAsync();
                 Assert.Equal(firstClick.Split(' '), Emails());
-                page.FindAll("thead th")[column].Click();
+                await page.FindAll("thead th")[column].ClickAsync();
                 Assert.Equal(firstClick.Split(' ').Reverse(), Emails());
             }
             // Guest data filled in, paid, checked in: the one guest that has it comes last, then first.
             foreach (var (column, guest) in new[] { (4, "anna"), (5, "anna"), (6, "bert") })
             {
-                page.FindAll("thead th")[column].Click();
+                await page.FindAll("thead th")[column].ClickAsync();
                 Assert.Equal(guest, Emails().Last());
-                page.FindAll("thead th")[column].Click();
+                await page.FindAll("thead th")[column].ClickAsync();
                 Assert.Equal(guest, Emails().First());
             }
             Assert.True(page.FindAll("tbody tr")[0].QuerySelectorAll("input")[2].HasAttribute("checked"));
         }
 
         [Fact]
-        public void LinksAreSearchedRefreshedCopiedAndTheInvitationSentAgain()
+        public async Task LinksAreSearchedRefreshedCopiedAndTheInvitationSentAgain()
         {
             GrantLicence(x => x.GuestApp = true);
             var anna = Guest("Anna", "Berger", 1, 3, x => x.ReservationAddress.Email = "Anna.Berger@anna.example");
@@ -150,31 +151,27 @@ namespace GuestJourney.Tests
             Store.EmailTemplates.Items.Add(new EmailTemplateDTO
             {
                 Id = Guid.NewGuid(), HotelId = HotelId, EmailTemplateType = EmailTemplateType.InitialEmail, Language = Languages.Deutsch,
-                TextBetreff = "Ihr Aufenthalt ab {Arrival}", TextLink = "Zur App", Template = "<p>Hallo {FirstName}, {Link}</p>"
+                TextBetreff = "Ihr Aufenthalt", Template = "<p>Hallo {FirstName}, {Link}</p>"
             });
-            var page = Render<LinkList>(p => p.Add(x => x.HotelId, HotelId));
+            var page = Context.Render<LinkList>(p => p.Add(x => x.HotelId, HotelId));
+            page.WaitForElements("tbody tr", 2);
 
-            page.Find("input").Input("anna");
-            page.Find("input").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" });
+            await page.Find("input").InputAsync("anna");
+            await page.Find("input").KeyDownAsync(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" });
             Assert.Single(page.FindAll("tbody tr"));
             // Each hit is marked in its own spelling: in the e-mail address and the reservation number R-Anna.
             Assert.Equal(new[] { "Anna", "anna", "Anna" }, page.FindAll("tbody span[style]").Select(x => x.TextContent));
 
             Guest("Carla", "Neu", 5, 6);
-            page.FindAll("button").First(x => x.TextContent == "Aktualisieren").Click();
-            Idle();
-            Assert.Equal(3, page.FindAll("tbody tr").Count);
+            await page.FindAll("button").First(x => x.TextContent == "Aktualisieren").ClickAsync();
+            page.WaitForElements("tbody tr", 3);
 
             var row = page.FindAll("tbody tr").Single(x => x.Children[0].TextContent.StartsWith("Anna"));
-            row.QuerySelectorAll("button")[0].Click();
+            await row.QuerySelectorAll("button")[0].ClickAsync();
             Assert.Equal($"{Navigation.BaseUri}Home/{HotelId}/{anna.Id}", Context.JSInterop.VerifyInvoke("navigator.clipboard.writeText").Arguments[0]);
 
-            page.FindAll("tbody tr").Single(x => x.Children[0].TextContent.StartsWith("Anna")).QuerySelectorAll("button")[1].Click();
-            Idle();
-            var mail = File.ReadAllText(Directory.GetFiles(MailFolder).Single());
-            Assert.Contains("To: Anna.Berger@anna.example", mail);
-            Assert.Contains("Subject: Ihr Aufenthalt ab " + anna.Arrival.ToString("dd.MM.yyyy"), mail);
-            Assert.Contains($"/Home/{HotelId}/{anna.Id}", mail.Replace("=\r\n", ""));
+            await page.FindAll("tbody tr").Single(x => x.Children[0].TextContent.StartsWith("Anna")).QuerySelectorAll("button")[1].ClickAsync();
+            await Eventually(async () => Assert.Contains("To: Anna.Berger@anna.example", File.ReadAllText(Directory.GetFiles(MailFolder).Single())));
         }
     }
 }

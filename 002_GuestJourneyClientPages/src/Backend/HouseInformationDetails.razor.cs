@@ -49,7 +49,7 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task Load(Languages _language)
         {
-            houseInformation = await HouseInformationProxy.GetItem(id == Guid.Empty ? houseInformationId : id, _language, account.Id);
+            houseInformation = await HouseInformationProxy.GetItem(houseInformationId, _language, account.Id);
             houseInformation.HouseInformationId = houseInformationId;
             houseInformation.Language = _language;
             houseInformation.Pictures ??= new List<HouseInformationPictureDTO>();

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 namespace GuestJourney.Client.Pages.Backend
 {
+    [Route("/login/{isMasterLogin:bool}")]
     public partial class Login
     {
         [Inject] CustomStateProvider StateProvider { get; set; }

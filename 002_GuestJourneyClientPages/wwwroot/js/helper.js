@@ -109,17 +109,17 @@ window.Helper = (function () {
     return { InitCarousel, DrawMap, InitSignature, GetSignature, ClearSignature, InitializeAdyen };
 })();
 
-// Collapsible groups and drop-down menus marked up with data-toggle or data-bs-toggle.
+// Collapsible groups and drop-down menus marked up with data-toggle.
 document.addEventListener('click', event => {
-    const toggle = event.target.closest('[data-toggle], [data-bs-toggle]');
-    const kind = toggle ? toggle.dataset.toggle || toggle.dataset.bsToggle : null;
+    const toggle = event.target.closest('[data-toggle]');
+    const kind = toggle ? toggle.dataset.toggle : null;
     document.querySelectorAll('.dropdown-menu.show').forEach(menu => {
         if (kind !== 'dropdown' || menu.parentElement !== toggle.parentElement) {
             menu.classList.remove('show');
         }
     });
     if (kind === 'collapse') {
-        document.querySelectorAll(toggle.dataset.target || toggle.dataset.bsTarget).forEach(element => element.classList.toggle('show'));
+        document.querySelectorAll(toggle.dataset.target).forEach(element => element.classList.toggle('show'));
     } else if (kind === 'dropdown') {
         const menu = toggle.parentElement.querySelector('.dropdown-menu');
         if (menu) {

@@ -114,30 +114,30 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 __builder.AddAttribute(12, "GeneralSettingsDTO", GeneralSettingsDTO);
                 __builder.AddAttribute(13, "LicenseDTO", LicenseDTO);
                 __builder.AddAttribute(14, "SwitchToOverview", EventCallback.Factory.Create<ReservationDTO>(this, SwitchToOverview));
-                __builder.AddAttribute(14, "Language", Language);
+                __builder.AddAttribute(15, "Language", Language);
                 __builder.CloseComponent();
             }
             else if (ShowPayment)
             {
-                __builder.OpenComponent<InvoicePayment>(15);
-                __builder.AddAttribute(16, "GeneralSettingsDTO", GeneralSettingsDTO);
-                __builder.AddAttribute(17, "HotelId", HotelId);
-                __builder.AddAttribute(18, "Language", Language);
-                __builder.AddAttribute(19, "ReservationDTO", ReservationDTO);
+                __builder.OpenComponent<InvoicePayment>(16);
+                __builder.AddAttribute(17, "GeneralSettingsDTO", GeneralSettingsDTO);
+                __builder.AddAttribute(18, "HotelId", HotelId);
+                __builder.AddAttribute(19, "Language", Language);
+                __builder.AddAttribute(20, "ReservationDTO", ReservationDTO);
                 __builder.CloseComponent();
             }
             else if (showPaymentFinish)
             {
-                __builder.OpenElement(20, "div");
-                __builder.AddAttribute(21, "class", "index-container");
-                __builder.AddAttribute(22, "invoice");
-                __builder.OpenElement(23, "div");
-                __builder.AddAttribute(24, "invoice");
+                __builder.OpenElement(21, "div");
+                __builder.AddAttribute(22, "class", "index-container");
+                __builder.AddAttribute(23, "invoice");
+                __builder.OpenElement(24, "div");
+                __builder.AddAttribute(25, "invoice");
                 if (PaymentResponseType == "13" || PaymentResponseType?.ToUpper() == "SUCCESS")
                 {
-                    __builder.OpenElement(25, "label");
-                    __builder.AddAttribute(26, "invoice");
-                    __builder.AddContent(27, Localizer["ZahlungErfolgreich"]);
+                    __builder.OpenElement(26, "label");
+                    __builder.AddAttribute(27, "invoice");
+                    __builder.AddContent(28, Localizer["ZahlungErfolgreich"]);
                     __builder.CloseElement();
                 }
                 else if (PaymentResponseType == "1" || PaymentResponseType?.ToUpper() == "AUTHENTICATIONFINISHED"
@@ -145,24 +145,24 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     || PaymentResponseType == "7" || PaymentResponseType?.ToUpper() == "PENDING"
                     || PaymentResponseType == "9" || PaymentResponseType?.ToUpper() == "RECEIVED")
                 {
-                    __builder.AddMarkupContent(28, "<label invoice>Zahlung authorisiert</label>");
+                    __builder.AddMarkupContent(29, "<label invoice>Zahlung authorisiert</label>");
                 }
                 else
                 {
-                    __builder.OpenElement(29, "label");
-                    __builder.AddAttribute(30, "invoice");
-                    __builder.AddContent(31, Localizer["ZahlungFehler"]);
+                    __builder.OpenElement(30, "label");
+                    __builder.AddAttribute(31, "invoice");
+                    __builder.AddContent(32, Localizer["ZahlungFehler"]);
                     __builder.CloseElement();
                 }
                 __builder.CloseElement();
-                __builder.AddMarkupContent(32, "\r\n\r\n        ");
-                __builder.OpenElement(33, "div");
-                __builder.AddAttribute(34, "invoice");
-                __builder.OpenElement(35, "button");
-                __builder.AddAttribute(36, "type", "button");
-                __builder.AddAttribute(37, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { SwitchToOverview(ReservationDTO); }));
-                __builder.AddAttribute(38, "invoice");
-                __builder.AddMarkupContent(39, "Zurück zur Übersicht");
+                __builder.AddMarkupContent(33, "\r\n\r\n        ");
+                __builder.OpenElement(34, "div");
+                __builder.AddAttribute(35, "invoice");
+                __builder.OpenElement(36, "button");
+                __builder.AddAttribute(37, "type", "button");
+                __builder.AddAttribute(38, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { SwitchToOverview(ReservationDTO); }));
+                __builder.AddAttribute(39, "invoice");
+                __builder.AddMarkupContent(40, "Zurück zur Übersicht");
                 __builder.CloseElement();
                 __builder.CloseElement();
                 __builder.CloseElement();

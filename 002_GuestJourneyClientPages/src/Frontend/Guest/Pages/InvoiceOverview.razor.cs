@@ -256,27 +256,27 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             builder.AddAttribute(20, "GuestAppStep", GuestAppStep.Invoice);
             builder.AddAttribute(21, "GuestGuides", GuestGuides);
             builder.AddAttribute(22, "isInvoiceSplit", IsEditingServices);
-            builder.AddAttribute(22, "Language", Language);
+            builder.AddAttribute(23, "Language", Language);
             builder.CloseComponent();
             builder.CloseElement();
 
             if (HasOpenServices())
             {
-                builder.OpenElement(23, "div");
-                builder.AddAttribute(24, "class", "invoice-container");
-                builder.AddAttribute(25, ScopeAttribute);
-                builder.OpenComponent<EditForm>(26);
-                builder.AddAttribute(27, "Model", ReservationDTO);
-                builder.AddAttribute(28, "ChildContent", (RenderFragment<EditContext>)(context => new RenderFragment(RenderOpenServices)));
+                builder.OpenElement(24, "div");
+                builder.AddAttribute(25, "class", "invoice-container");
+                builder.AddAttribute(26, ScopeAttribute);
+                builder.OpenComponent<EditForm>(27);
+                builder.AddAttribute(28, "Model", ReservationDTO);
+                builder.AddAttribute(29, "ChildContent", (RenderFragment<EditContext>)(context => new RenderFragment(RenderOpenServices)));
                 builder.CloseComponent();
                 builder.CloseElement();
             }
 
             if (!ReservationDTO.PayAtReception && ReservationDTO.OutstandingAmount > 0 && !isPreview)
             {
-                builder.OpenElement(29, "div");
-                builder.AddAttribute(30, "class", "invoice-buttons text-center");
-                builder.AddAttribute(31, ScopeAttribute);
+                builder.OpenElement(30, "div");
+                builder.AddAttribute(31, "class", "invoice-buttons text-center");
+                builder.AddAttribute(32, ScopeAttribute);
                 if (IsEditingServices)
                 {
                     AddButton(builder, 32, "text-uppercase",
@@ -305,19 +305,19 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             }
             else if (ReservationDTO.PayAtReception)
             {
-                builder.OpenElement(36, "div");
-                builder.AddAttribute(37, "class", "guest-guide-container");
-                builder.AddAttribute(38, GuideScopeAttribute);
-                builder.AddAttribute(39, ScopeAttribute);
-                builder.OpenElement(40, "div");
-                builder.AddAttribute(41, "class", "guest-guide-content");
-                builder.AddAttribute(42, GuideScopeAttribute);
-                builder.AddAttribute(43, ScopeAttribute);
-                builder.OpenElement(44, "label");
-                builder.AddAttribute(45, "class", "font-regular font-size12");
-                builder.AddAttribute(46, GuideScopeAttribute);
-                builder.AddAttribute(47, ScopeAttribute);
-                builder.AddContent(48, Localizer["RechnungInformation"]);
+                builder.OpenElement(37, "div");
+                builder.AddAttribute(38, "class", "guest-guide-container");
+                builder.AddAttribute(39, GuideScopeAttribute);
+                builder.AddAttribute(40, ScopeAttribute);
+                builder.OpenElement(41, "div");
+                builder.AddAttribute(42, "class", "guest-guide-content");
+                builder.AddAttribute(43, GuideScopeAttribute);
+                builder.AddAttribute(44, ScopeAttribute);
+                builder.OpenElement(45, "label");
+                builder.AddAttribute(46, "class", "font-regular font-size12");
+                builder.AddAttribute(47, GuideScopeAttribute);
+                builder.AddAttribute(48, ScopeAttribute);
+                builder.AddContent(49, Localizer["RechnungInformation"]);
                 builder.CloseElement();
                 builder.CloseElement();
                 builder.CloseElement();
@@ -327,12 +327,12 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 || (ReservationDTO.Payments != null && ReservationDTO.Payments.Count > 0))
             {
                 AddRule(builder, 49);
-                builder.OpenElement(50, "div");
-                builder.AddAttribute(51, "class", "invoice-container");
-                builder.AddAttribute(52, ScopeAttribute);
-                builder.OpenComponent<EditForm>(53);
-                builder.AddAttribute(54, "Model", ReservationDTO);
-                builder.AddAttribute(55, "ChildContent", (RenderFragment<EditContext>)(context => new RenderFragment(RenderSettledServices)));
+                builder.OpenElement(51, "div");
+                builder.AddAttribute(52, "class", "invoice-container");
+                builder.AddAttribute(53, ScopeAttribute);
+                builder.OpenComponent<EditForm>(54);
+                builder.AddAttribute(55, "Model", ReservationDTO);
+                builder.AddAttribute(56, "ChildContent", (RenderFragment<EditContext>)(context => new RenderFragment(RenderSettledServices)));
                 builder.CloseComponent();
                 builder.CloseElement();
             }
