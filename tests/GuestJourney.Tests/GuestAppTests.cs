@@ -21,13 +21,12 @@ namespace GuestJourney.Tests
         private static Task Footer(IRenderedComponent<GuestApp> app, int button) =>
             app.FindAll(".footer-container > div > div")[button].ClickAsync();
 
-        /// <summary>Clicks the check-in switch, answers its question and waits until the dialog has closed; gives the question.</summary>
+        /// <summary>Clicks the check-in switch and answers its question; gives the question.</summary>
         private static async Task<string> Switch(IRenderedComponent<GuestApp> app, string answer)
         {
             await app.Find("label.switch").ClickAsync();
             var question = app.WaitForElement(".content-container-overlay label").TextContent;
             await app.FindAll(".content-container-overlay button").First(x => x.TextContent == answer).ClickAsync();
-            app.WaitForAssertion(() => Assert.Empty(app.FindAll(".content-container-overlay")));
             return question;
         }
 

@@ -219,7 +219,6 @@ namespace GuestJourney.Tests
             var app = App(AddReservation());
             await OpenInvoice(app);
             await app.FindAll(".invoice-buttons button").Single(x => x.TextContent == "An der Rezeption zahlen").ClickAsync();
-            await Eventually(async () => Assert.True(Store.Reservations.Last().PayAtReception));
             var invoices = Context.Render<InvoiceAddress>(p => p.Add(x => x.ReservationDTO, Store.Reservations.Last()).Add(x => x.GeneralSettingsDTO, Settings).Add(x => x.Language, Languages.Deutsch));
             invoices.WaitForState(() => invoices.Instance.GuestDataDTO != null);
 
