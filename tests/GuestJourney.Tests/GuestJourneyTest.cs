@@ -39,7 +39,7 @@ namespace GuestJourney.Tests
 
         /// <summary>Where the stand-in delivers the mail that this test sends.</summary>
         protected readonly string MailFolder = Path.Combine(Path.GetTempPath(), "guestjourney-mail-" + Guid.NewGuid());
-        private readonly HeldAnswers requests = new();
+        private readonly HeldAnswers heldAnswers = new();
 
         /// <summary>Holds back the answers that a test holds.</summary>
         private sealed class HeldAnswers : DelegatingHandler
@@ -61,8 +61,8 @@ namespace GuestJourney.Tests
         /// <summary>Holds back the answers to the requests whose path starts with the text until the test completes the source.</summary>
         protected TaskCompletionSource HoldAnswers(string path)
         {
-            requests.Path = path;
-            return requests.Release;
+            heldAnswers.Path = path;
+            return heldAnswers.Release;
         }
 
         static GuestJourneyTest()
@@ -78,7 +78,7 @@ namespace GuestJourney.Tests
             Server = new WebApplicationFactory<Program>().WithWebHostBuilder(host => host
                 .UseSetting("SeedFile", Path.Combine(AppContext.BaseDirectory, "seed.json"))
                 .UseSetting("MailPickupFolder", MailFolder));
-            Http = Server.CreateDefaultClient(new CookieContainerHandler(), requests);
+            Http = Server.CreateDefaultClient(new CookieContainerHandler(), heldAnswers);
             Context.JSInterop.Mode = JSRuntimeMode.Loose;
             GuestJourney.Client.Program.AddServices(Context.Services);
             Context.Services.AddSingleton(Http);
@@ -250,7 +250,7 @@ namespace GuestJourney.Tests
 
         public void Dispose()
         {
-            requests.Release.TrySetResult();
+            heldAnswers.Release.TrySetResult();
             Context.Dispose();
             Http.Dispose();
             Server.Dispose();

@@ -279,7 +279,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 builder.AddAttribute(32, ScopeAttribute);
                 if (IsEditingServices)
                 {
-                    AddButton(builder, 32, "text-uppercase",
+                    AddButton(builder, 33, "text-uppercase",
                         EventCallback.Factory.Create<MouseEventArgs>(this, InvoiceAddress),
                         Localizer["WeiterZuRechnungsadressen"]);
                 }
@@ -287,17 +287,17 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 {
                     if (GeneralSettingsDTO.SplitInvoice)
                     {
-                        AddButton(builder, 33, "text-uppercase invoice-button-dark",
+                        AddButton(builder, 34, "text-uppercase invoice-button-dark",
                             EventCallback.Factory.Create<MouseEventArgs>(this, () => IsEditingServices = true),
                             Localizer["RechnungAufteilen"]);
                     }
                     if (ShowOnlinePayment)
                     {
-                        AddButton(builder, 34, "text-uppercase",
+                        AddButton(builder, 35, "text-uppercase",
                             EventCallback.Factory.Create<MouseEventArgs>(this, Payment),
                             Localizer["WeiterZurZahlungsart"]);
                     }
-                    AddButton(builder, 35, "text-uppercase",
+                    AddButton(builder, 36, "text-uppercase",
                         EventCallback.Factory.Create<MouseEventArgs>(this, PayAtReception),
                         Localizer["AnRezeptionZahlen"]);
                 }
@@ -326,7 +326,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             if ((servicesAbgerechnet != null && servicesAbgerechnet.Count > 0)
                 || (ReservationDTO.Payments != null && ReservationDTO.Payments.Count > 0))
             {
-                AddRule(builder, 49);
+                AddRule(builder, 50);
                 builder.OpenElement(51, "div");
                 builder.AddAttribute(52, "class", "invoice-container");
                 builder.AddAttribute(53, ScopeAttribute);
