@@ -109,10 +109,10 @@ window.Helper = (function () {
     return { InitCarousel, DrawMap, InitSignature, GetSignature, ClearSignature, InitializeAdyen };
 })();
 
-// Collapsible groups and drop-down menus marked up with data-toggle.
+// Collapsible groups and drop-down menus marked up with data-toggle (the chat list's filter menu with data-bs-toggle).
 document.addEventListener('click', event => {
-    const toggle = event.target.closest('[data-toggle]');
-    const kind = toggle ? toggle.dataset.toggle : null;
+    const toggle = event.target.closest('[data-toggle], [data-bs-toggle]');
+    const kind = toggle ? toggle.dataset.toggle || toggle.dataset.bsToggle : null;
     document.querySelectorAll('.dropdown-menu.show').forEach(menu => {
         if (kind !== 'dropdown' || menu.parentElement !== toggle.parentElement) {
             menu.classList.remove('show');
