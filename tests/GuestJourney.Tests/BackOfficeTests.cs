@@ -28,6 +28,7 @@ namespace GuestJourney.Tests
 
             await Input(page, "Hotelname").ChangeAsync("Hotel Sonne");
             await Input(page, "Englisch anzeigen").ChangeAsync(true);
+            await Input(page, "Homepage").ChangeAsync("http://www.hotel-sonne.example");
             await Edit(page, "<p>Kostenlos bis 24 Stunden vorher</p>", 0);
             page.FindComponents<InputFile>()[1].UploadFiles(InputFileContent.CreateFromBinary(Png, "logo.png", contentType: "image/png"));
             await Save(page);
@@ -38,6 +39,7 @@ namespace GuestJourney.Tests
             var settings = (await Service<IGeneralSettingsProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
             Assert.Equal("Hotel Sonne", settings.HotelName);
             Assert.True(settings.DisplayEnglischLanguage);
+            Assert.Equal("http://www.hotel-sonne.example", settings.HotelHomepage);
             Assert.Equal("<p>Kostenlos bis 24 Stunden vorher</p>", settings.CancellationPolicyDE);
             Assert.Equal(Png, settings.Logo);
             Assert.Equal("image/png", settings.LogoType);

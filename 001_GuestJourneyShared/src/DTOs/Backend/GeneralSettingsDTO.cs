@@ -47,7 +47,7 @@ namespace GuestJourney.Shared.DTOs.Backend
             set
             {
                 _HotelHomepage = value;
-                if (_HotelHomepage != null && _HotelHomepage != "" && !_HotelHomepage.ToUpper().Contains("HTTPS://"))
+                if (_HotelHomepage != null && _HotelHomepage != "" && !_HotelHomepage.ToUpper().Contains("HTTPS://") && !_HotelHomepage.ToUpper().Contains("HTTP://"))
                 {
                     _HotelHomepage = "https://" + value;
                 }
