@@ -6,7 +6,10 @@ using GuestJourney.Shared.Enums;
 using GuestJourney.Shared.Interfaces;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -17,6 +20,15 @@ namespace GuestJourney.Tests
     {
         private static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4YWQERAwQCgAjNgSxRnwWMwAAAABJRU5ErkJggg==");
+
+        /// <summary>A photo of over 500 KB, small enough to be stored as it is.</summary>
+        private static byte[] Photo()
+        {
+            using var image = new Image<Rgb24>(500, 400);
+            using var content = new MemoryStream();
+            image.SaveAsBmp(content);
+            return content.ToArray();
+        }
 
         [Fact]
         public async Task GeneralSettingsAreSavedAndTheMenuLinksThePreview()
@@ -31,6 +43,8 @@ namespace GuestJourney.Tests
             await Input(page, "Homepage").ChangeAsync("http://www.hotel-sonne.example");
             await Edit(page, "<p>Kostenlos bis 24 Stunden vorher</p>", 0);
             page.FindComponents<InputFile>()[1].UploadFiles(InputFileContent.CreateFromBinary(Png, "logo.png", contentType: "image/png"));
+            var photo = Photo();
+            page.FindComponents<InputFile>()[0].UploadFiles(InputFileContent.CreateFromBinary(photo, "hotel.bmp", contentType: "image/bmp"));
             await Save(page);
 
             AssertSaved(page);
@@ -43,6 +57,7 @@ namespace GuestJourney.Tests
             Assert.Equal("<p>Kostenlos bis 24 Stunden vorher</p>", settings.CancellationPolicyDE);
             Assert.Equal(Png, settings.Logo);
             Assert.Equal("image/png", settings.LogoType);
+            Assert.Equal(photo, settings.Picture);
             Assert.Equal("Hotel Sonne", (await Service<IGeneralSettingsProxy>().GetItem(settings.Id, Languages.Deutsch, HotelId)).HotelName);
         }
 
@@ -88,6 +103,36 @@ namespace GuestJourney.Tests
             await Save(page);
 
             AssertSaved(page, false);
+        }
+
+        [Fact]
+        public async Task ASaveTheStandInRefusesKeepsTheInputAndStaysOnThePage()
+        {
+            await SignInAsHotel();
+            var widget = (await Service<IWidgetsProxy>().GetItems(Languages.Deutsch, HotelId)).Single(x => x.WidgetType == WidgetType.InformationHome);
+            var question = Context.Render<AdditionalQuestionDetails>(p => p.Add(x => x.id, Guid.Empty));
+            var template = Context.Render<TextTemplateDetails>(p => p.Add(x => x.id, Guid.Empty));
+            var entry = Context.Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
+            var widgetPage = Context.Render<WidgetDetails>(p => p.Add(x => x.id, widget.WidgetId));
+            await Input(question, "Bezeichnung").ChangeAsync("Anreise");
+            await Input(template, "Bezeichnung").ChangeAsync("Willkommen");
+            await Input(entry, "Bezeichnung").ChangeAsync("WLAN");
+            await Input(widgetPage, "Titel").ChangeAsync("Willkommen");
+            await Service<IAccountProxy>().Logout();
+
+            async Task Refused<T>(IRenderedComponent<T> page, string label, string value, Action hideNotice) where T : class, IComponent
+            {
+                await Save(page, 1);
+                AssertSaved(page, false);
+                Assert.Equal(value, Input(page, label).GetAttribute("value"));
+                // The notice's time is up.
+                await page.InvokeAsync(hideNotice);
+                Assert.Equal(Navigation.BaseUri, Navigation.Uri);
+            }
+            await Refused(question, "Bezeichnung", "Anreise", () => question.Instance.TimerEvent(null, null));
+            await Refused(template, "Bezeichnung", "Willkommen", () => template.Instance.TimerEvent(null, null));
+            await Refused(entry, "Bezeichnung", "WLAN", () => entry.Instance.TimerEvent(null, null));
+            await Refused(widgetPage, "Titel", "Willkommen", () => widgetPage.Instance.TimerEvent(null, null));
         }
 
         [Fact]
@@ -138,7 +183,8 @@ namespace GuestJourney.Tests
             await Input(details, "Bezeichnung").ChangeAsync("WLAN");
             await Input(details, "Titel").ChangeAsync("Internet");
             await Input(details, "Highlight").ChangeAsync(true);
-            details.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "wlan.png", contentType: "image/png"));
+            var photo = Photo();
+            details.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(photo, "wlan.bmp", contentType: "image/bmp"));
             await Edit(details, "<p>Passwort: gast</p>");
             await Save(details);
             AssertSaved(details);
@@ -147,7 +193,7 @@ namespace GuestJourney.Tests
             list.WaitForAssertion(() => Assert.Contains(list.FindAll(".content-list-sortable label"), x => x.TextContent == "WLAN"));
             var stored = (await Service<IGuestInformationProxy>().GetItems(Languages.Deutsch, HotelId)).Single();
             Assert.True(stored.IsHighlight);
-            Assert.Equal(Png, stored.Picture);
+            Assert.Equal(photo, stored.Picture);
 
             // The guest folder's own widget is edited from here.
             await list.Find("a:not(.btn-new)").ClickAsync();

@@ -51,6 +51,38 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
+        public async Task NewEntriesKeepTheirInputWhenTheLanguageChangesBeforeTheFirstSave()
+        {
+            await SignInAsHotel();
+            var template = await AddTextTemplate("Willkommen");
+            var question = Context.Render<AdditionalQuestionDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(question, "Bezeichnung").ChangeAsync("Anreise");
+            await Input(question, "Art der Frage").ChangeAsync("Time");
+            await Input(question, "Pflichtfeld").ChangeAsync(true);
+            var message = Context.Render<AutoMessageDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await message.WaitForElement("input:not([type=number])").ChangeAsync("Begrüßung");
+            await message.Find("input[type=number]").ChangeAsync("2");
+            await message.FindAll("select")[1].ChangeAsync("BeforeArrival");
+            await message.FindAll("select")[3].ChangeAsync(template.TextTemplateId.ToString());
+            var guide = Context.Render<GuestGuideDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(guide, "Bezeichnung").ChangeAsync("Willkommen");
+            var entry = Context.Render<GuestInformationDetails>(p => p.Add(x => x.id, Guid.Empty));
+            await Input(entry, "Bezeichnung").ChangeAsync("WLAN");
+            await Input(entry, "Highlight").ChangeAsync(true);
+
+            await ToEnglish(question);
+            await ToEnglish(message);
+            await ToEnglish(guide);
+            await ToEnglish(entry);
+
+            Assert.Equal(("Anreise", "Time", true), (Input(question, "Bezeichnung").GetAttribute("value"), Input(question, "Art der Frage").GetAttribute("value"), Input(question, "Pflichtfeld").HasAttribute("checked")));
+            Assert.Equal(new[] { "Englisch", "BeforeArrival", template.TextTemplateId.ToString() }, new[] { 0, 1, 3 }.Select(x => message.FindAll("select")[x].GetAttribute("value")));
+            Assert.Equal(("Begrüßung", "2"), (message.Find("input:not([type=number])").GetAttribute("value"), message.Find("input[type=number]").GetAttribute("value")));
+            Assert.Equal("Willkommen", Input(guide, "Bezeichnung").GetAttribute("value"));
+            Assert.Equal(("WLAN", true), (Input(entry, "Bezeichnung").GetAttribute("value"), Input(entry, "Highlight").HasAttribute("checked")));
+        }
+
+        [Fact]
         public async Task QuestionDroppedOnTheEndMovesToTheEnd()
         {
             await SignInAsHotel();

@@ -195,6 +195,20 @@ namespace GuestJourney.Tests
         }
 
         [Fact]
+        public async Task ACheckOutThatIsNotSavedCanBeTriedAgain()
+        {
+            GrantLicence(x => x.GuestApp = true);
+            var reservation = AddReservation(x => { x.ReservationStatus = "1"; x.Arrival = DateTime.Today.AddDays(-2); x.Departure = DateTime.Today; });
+            var app = App(reservation);
+            Store.Reservations.Remove(reservation);
+            await Switch(app, "Ja");
+            Store.Reservations.Add(reservation);
+
+            Assert.Equal("Möchten Sie jetzt abreisen?", await Switch(app, "Ja"));
+            Assert.Equal("3", Store.Reservations.Single(x => x.Id == reservation.Id).ReservationStatus);
+        }
+
+        [Fact]
         public void SwitchesAreOfferedOnlyWhenTheDayAndTheSettingsAllowThem()
         {
             GrantLicence(x => x.GuestApp = true);

@@ -102,7 +102,7 @@ namespace GuestJourney.Tests
             await Field(app, "E-Mail").ChangeAsync("anna@example.org");
             await Refused();
             await Field(app, "Geburtstag").ChangeAsync("1980-04-12");
-            foreach (var (label, n, value) in new[] { ("E-Mail", 0, "anna@example.org"), ("Nachname", 1, "Berger"), ("Land", 0, "DE") })
+            foreach (var (label, n, value) in new[] { ("E-Mail", 0, "anna@example.org"), ("Nachname", 1, "Berger"), ("Land", 0, "DE"), ("Geburtstag", 0, "1980-04-12") })
             {
                 await Field(app, label, n).ChangeAsync("");
                 await Refused();
@@ -233,6 +233,29 @@ namespace GuestJourney.Tests
             await invoices.FindAll(".invoice-container-address button").Single().ClickAsync();
             Assert.Empty(invoices.FindAll(".text-danger"));
             Assert.Contains("Huber GmbH", invoices.Find(".dropdown-toggle").TextContent);
+        }
+
+        [Fact]
+        public async Task PayingAtReceptionNeedsNoInvoiceDataForAStayWithoutServices()
+        {
+            var reservation = AddReservation(x => x.Services.Clear());
+            var invoices = Context.Render<InvoiceAddress>(p => p.Add(x => x.ReservationDTO, GuestJourney.Server.Store.Copy(reservation)).Add(x => x.GeneralSettingsDTO, Settings).Add(x => x.Language, Languages.Deutsch));
+
+            await invoices.FindAll("button").Single(x => x.TextContent == "An der Rezeption zahlen").ClickAsync();
+
+            Assert.True(Store.Reservations.Single(x => x.Id == reservation.Id).PayAtReception);
+        }
+
+        [Fact]
+        public async Task ThePaymentFormIsSetUpOnceTheSettingsAndTheReservationArrive()
+        {
+            Settings.IsAdyenActive = true;
+            Settings.AdyenMerchantId = "HotelSonne";
+            var payment = Context.Render<InvoicePayment>(p => p.Add(x => x.HotelId, HotelId));
+
+            payment.Render(p => p.Add(x => x.GeneralSettingsDTO, Settings).Add(x => x.ReservationDTO, AddReservation()));
+
+            await Eventually(async () => Context.JSInterop.VerifyInvoke("Helper.InitializeAdyen"));
         }
 
         [Fact]

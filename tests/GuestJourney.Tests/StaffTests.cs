@@ -4,6 +4,7 @@ using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.Frontend;
 using GuestJourney.Shared.Enums;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -165,6 +166,12 @@ namespace GuestJourney.Tests
             Guest("Carla", "Neu", 5, 6);
             await page.FindAll("button").First(x => x.TextContent == "Aktualisieren").ClickAsync();
             page.WaitForElements("tbody tr", 3);
+
+            // A date is found as the list shows it, in any culture.
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+            await page.Find("input").InputAsync(anna.Arrival.ToString("dd.MM.yyyy"));
+            await page.Find("input").KeyDownAsync(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Code = "Enter" });
+            Assert.Single(page.FindAll("tbody tr"));
 
             var row = page.FindAll("tbody tr").Single(x => x.Children[0].TextContent.StartsWith("Anna"));
             await row.QuerySelectorAll("button")[0].ClickAsync();

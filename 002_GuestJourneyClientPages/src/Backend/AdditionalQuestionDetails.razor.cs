@@ -18,7 +18,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(GuestJourney.Client.Shared.MainLayoutLoggedIn))]
     [Route("/additionalquestions/{id:guid}")]
-    public class AdditionalQuestionDetails : ComponentBase
+    public class AdditionalQuestionDetails : ComponentBase, IDisposable
     {
         private const string CssScope = "additionalQuestionDetails";
 
@@ -73,6 +73,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
 
         /// <summary>
@@ -98,13 +99,18 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 additionalQuestion.Id = Guid.NewGuid();
                 isSaved = await AdditionalQuestionsProxy.PostItem(additionalQuestion);
+                if (!isSaved)
+                    additionalQuestion.Id = Guid.Empty;
             }
             else
             {
                 isSaved = await AdditionalQuestionsProxy.PutItem(additionalQuestion.Id, additionalQuestion);
             }
-            var t = await AdditionalQuestionsProxy.GetItem(additionalQuestionId, language, account.Id);
-            additionalQuestion = t;
+            if (isSaved)
+            {
+                var t = await AdditionalQuestionsProxy.GetItem(additionalQuestionId, language, account.Id);
+                additionalQuestion = t;
+            }
             showInfoSave = true;
             timer.Enabled = true;
         }        
@@ -140,7 +146,7 @@ namespace GuestJourney.Client.Pages.Backend
             var sorting = additionalQuestion.Sorting;
             if (id == Guid.Empty)
             {
-                additionalQuestion = new() { HotelId = account.Id, Language = _language, AdditionalQuestionId = additionalQuestionId };
+                additionalQuestion = new() { HotelId = account.Id, Language = _language, AdditionalQuestionId = additionalQuestionId, Name = name, AdditionalQuestionType = additionalQuestionType, IsMandatory = isMandatory, Link = link, Sorting = sorting };
             }
             else
             {
@@ -151,6 +157,11 @@ namespace GuestJourney.Client.Pages.Backend
                 additionalQuestion.Link = link;
                 additionalQuestion.Sorting = sorting;
             }
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         /// <summary>

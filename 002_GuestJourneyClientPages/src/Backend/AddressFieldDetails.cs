@@ -4,9 +4,9 @@
  * unauthenticated visitors to the login page; otherwise it loads the field list and creates the
  * timer. Text inputs and checkboxes write straight into the loaded DTOs, and nothing reaches the
  * server until Save sends every item back one by one. After saving, a success or error notice
- * stays up until the timer fires, and TimerEvent then hides it and, when SaveBack started the
- * save, navigates back to the list. Switching language reloads the list and replaces any unsaved
- * edits.
+ * stays up until the timer fires, and TimerEvent then hides it and, when SaveBack started a
+ * save that succeeded, navigates back to the list. Switching language reloads the list and
+ * replaces any unsaved edits.
  */
 using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.User;
@@ -25,7 +25,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(Shared.MainLayoutLoggedIn))]
     [Route("/addressfields/{isEditing:bool}")]
-    public class AddressFieldDetails : ComponentBase
+    public class AddressFieldDetails : ComponentBase, IDisposable
     {
         #region Variables
         #region Inject
@@ -101,12 +101,13 @@ namespace GuestJourney.Client.Pages.Backend
 
         /// <summary>
         /// Setting the flag before saving lets TimerEvent leave the page only after the notice has
-        /// been shown.
+        /// been shown; a failed save stays on the page.
         /// </summary>
         private async Task SaveBack()
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
 
         private async Task Save()
@@ -144,6 +145,11 @@ namespace GuestJourney.Client.Pages.Backend
             timer.Enabled = false;
             if(returnToList)
                 navigationManager.NavigateTo("/addressfields");
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(MainLayoutLoggedIn))]
     [Route("/automessages/{id:guid}")]
-    public partial class AutoMessageDetails : ComponentBase
+    public partial class AutoMessageDetails : ComponentBase, IDisposable
     {
         [Parameter]
         public Guid id { get; set; }
@@ -82,6 +82,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
 
 
@@ -108,13 +109,18 @@ namespace GuestJourney.Client.Pages.Backend
                 {
                     autoMessage.Id = Guid.NewGuid();
                     isSaved = await AutoMessagesProxy.PostItem(autoMessage);
+                    if (!isSaved)
+                        autoMessage.Id = Guid.Empty;
                 }
                 else
                     isSaved = await AutoMessagesProxy.PutItem(autoMessage.Id, autoMessage);
             }
 
-            AutoMessagesDTO result = await AutoMessagesProxy.GetItem(autoMessageId, language, account.Id);
-            autoMessage = result;
+            if (isSaved)
+            {
+                AutoMessagesDTO result = await AutoMessagesProxy.GetItem(autoMessageId, language, account.Id);
+                autoMessage = result;
+            }
 
 
 
@@ -151,6 +157,11 @@ namespace GuestJourney.Client.Pages.Backend
                     HotelId = account.Id,
                     Language = _language,
                     AutoMessageId = autoMessageId,
+                    Name = name,
+                    Time = time,
+                    Timing = timing,
+                    TimeToSent = timeToSent,
+                    TextTemplateId = textTemplateId
                 };
             }
             else
@@ -162,6 +173,11 @@ namespace GuestJourney.Client.Pages.Backend
                 autoMessage.TimeToSent = timeToSent;
                 autoMessage.TextTemplateId = textTemplateId;
             }
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
     }
 }

@@ -4,8 +4,8 @@
  * the template for that user, type and language, and prepares a five-second timer. The render tree
  * is built by hand: an EditForm wraps a language selector, subject and link inputs, placeholder
  * buttons that insert tokens into a Radzen HTML editor, and a save button. Saving posts or puts
- * the template, reloads it from the proxy and shows a success or failure notice, which the timer
- * then hides.
+ * the template, reloads it from the proxy once it is stored and shows a success or failure notice,
+ * which the timer then hides.
  */
 using GuestJourney.Shared.DTOs.Backend;
 using GuestJourney.Shared.DTOs.User;
@@ -27,7 +27,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(GuestJourney.Client.Shared.MainLayoutLoggedIn))]
     [Route("/emailtemplates/{type:int}")]
-    public class EmailTemplateDetails : ComponentBase
+    public class EmailTemplateDetails : ComponentBase, IDisposable
     {
         /// <summary>
         /// Valueless attribute added to nearly every element so that stylesheet rules keyed on this
@@ -151,13 +151,14 @@ namespace GuestJourney.Client.Pages.Backend
             else
                 emailTemplateId = emailTemplate.EmailTemplateId;
             // Elapses once after 5000 ms when enabled; Save enables it and TimerEvent turns it off
-            // again, so each save yields exactly one hide.
+            // again, so each save yields exactly one hide. The previous template's timer goes.
+            timer?.Dispose();
             timer = new System.Timers.Timer(5000);
             timer.Elapsed += TimerEvent;
         }
         /// <summary>
-        /// Chooses between create and update by the template's Id, then always reloads from the
-        /// proxy, so the form shows the stored state whether the save succeeded or not.
+        /// Chooses between create and update by the template's Id, then reloads from the proxy once
+        /// the save succeeded, so a failed save keeps the user's input.
         /// </summary>
         async Task Save()
         {
@@ -167,17 +168,25 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 emailTemplate.Id = Guid.NewGuid();
                 isSaved = await EmailTemplateProxy.PostItem(emailTemplate);
+                if (!isSaved)
+                    emailTemplate.Id = Guid.Empty;
             }
             else
                 isSaved = await EmailTemplateProxy.PutItem(emailTemplate.Id, emailTemplate);
-            // The reload replaces emailTemplate wholesale, discarding any unsaved client-side
-            // values in favour of what the proxy returns.
-            if (type == (int)EmailTemplateType.Chat)
-                emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.Chat);
-            else
-                emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.InitialEmail);
+            // The reload replaces emailTemplate wholesale with what the proxy returns.
+            if (isSaved)
+            {
+                if (type == (int)EmailTemplateType.Chat)
+                    emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.Chat);
+                else
+                    emailTemplate = await EmailTemplateProxy.GetItem(language, account.Id, EmailTemplateType.InitialEmail);
+            }
             showInfoSave = true;
             timer.Enabled = true;
+        }
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
         /// <summary>
         /// Runs on the timer's thread when five seconds have passed, hides the notice, requests a

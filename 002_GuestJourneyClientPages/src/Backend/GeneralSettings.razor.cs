@@ -23,7 +23,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(Shared.MainLayoutLoggedIn))]
     [Route("/settings")]
-    public class GeneralSettings : ComponentBase
+    public class GeneralSettings : ComponentBase, IDisposable
     {
         private const string Scope = "generalSettings";
         private const string InfoIcon = "<span class=\"oi oi-info\" generalSettings></span>";
@@ -139,7 +139,8 @@ namespace GuestJourney.Client.Pages.Backend
                     if (file.ContentType.ToUpper().Contains("IMAGE"))
                     {
                         var resizedFile = file;
-                        var image = await Image.LoadAsync(file.OpenReadStream(512000));
+                        using var original = file.OpenReadStream(file.Size);
+                        using var image = await Image.LoadAsync(original);
                         if (image.Height > 480 && image.Width > 854 || image.Height > 854 && image.Width > 480)
                         {
                             if (image.Height > image.Width)
@@ -153,7 +154,7 @@ namespace GuestJourney.Client.Pages.Backend
 
                         var buf = new byte[resizedFile.Size];
 
-                        using (var stream = resizedFile.OpenReadStream(512000))
+                        using (var stream = resizedFile.OpenReadStream(resizedFile.Size))
                         {                            
                             await ReadFully(stream, buf);
                         }
@@ -181,7 +182,8 @@ namespace GuestJourney.Client.Pages.Backend
                     if (file.ContentType.ToUpper().Contains("IMAGE"))
                     {
                         var resizedFile = file;
-                        var image = await Image.LoadAsync(file.OpenReadStream(512000));
+                        using var original = file.OpenReadStream(file.Size);
+                        using var image = await Image.LoadAsync(original);
                         if (image.Height > 720 && image.Width > 1280 || image.Height > 1280 && image.Width > 720)
                         {
                             if (image.Height > image.Width)
@@ -196,7 +198,7 @@ namespace GuestJourney.Client.Pages.Backend
 
                         var buf = new byte[resizedFile.Size];
 
-                        using (var stream = resizedFile.OpenReadStream(512000))
+                        using (var stream = resizedFile.OpenReadStream(resizedFile.Size))
                         {
                             await ReadFully(stream, buf);
                         }
@@ -212,6 +214,11 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 throw;
             }
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         private static async Task ReadFully(Stream stream, byte[] buffer)

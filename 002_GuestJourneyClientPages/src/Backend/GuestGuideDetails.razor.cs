@@ -17,7 +17,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(Shared.MainLayoutLoggedIn))]
     [Route("/guestguides/{id:guid}")]
-    public class GuestGuideDetails : ComponentBase
+    public class GuestGuideDetails : ComponentBase, IDisposable
     {
         const string CssScope = "guestGuideDetails";
 
@@ -85,6 +85,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
         async Task Save()
         {
@@ -106,14 +107,19 @@ namespace GuestJourney.Client.Pages.Backend
                 {
                     guestGuide.Id = Guid.NewGuid(); ;
                     isSaved = await GuestGuidesProxy.PostItem(guestGuide);
+                    if (!isSaved)
+                        guestGuide.Id = Guid.Empty;
                 }
                 else 
                 { 
                     isSaved = await GuestGuidesProxy.PutItem(guestGuide.Id, guestGuide); 
                 }
             }
-            var s = await GuestGuidesProxy.GetItem(guestGuideId, language, account.Id);
-            guestGuide = s;
+            if (isSaved)
+            {
+                var s = await GuestGuidesProxy.GetItem(guestGuideId, language, account.Id);
+                guestGuide = s;
+            }
             showInfoSave = true;
             timer.Enabled = true;
         }
@@ -138,7 +144,9 @@ namespace GuestJourney.Client.Pages.Backend
                 {
                     HotelId = account.Id,
                     Language = _language,
-                    GuestGuideId = guestGuideId
+                    GuestGuideId = guestGuideId,
+                    Name = name,
+                    GuestGuideType = guestGuideType
                 };
             }
             else
@@ -148,6 +156,11 @@ namespace GuestJourney.Client.Pages.Backend
                 guestGuide.GuestGuideType = guestGuideType;
             }
         }
+        public void Dispose()
+        {
+            timer?.Dispose();
+        }
+
         public async Task InsertHtml(string html)
         {
             await myHtmlEditor.ExecuteCommandAsync("insertHTML", html);

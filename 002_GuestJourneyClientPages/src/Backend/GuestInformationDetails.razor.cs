@@ -19,7 +19,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(GuestJourney.Client.Shared.MainLayoutLoggedIn))]
     [Route("/guestinformation/{id:guid}")]
-    public class GuestInformationDetails : ComponentBase
+    public class GuestInformationDetails : ComponentBase, IDisposable
     {
         [Inject] private IGuestInformationProxy GuestInformationProxy { get; set; }
         [Inject] private IAccountProxy AccountProxy { get; set; }
@@ -68,6 +68,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();            
+            returnToList = isSaved;
         }
 
         private async Task Save()
@@ -87,13 +88,18 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 guestInformation.Id = Guid.NewGuid();
                 isSaved = await GuestInformationProxy.PostItem(guestInformation);
+                if (!isSaved)
+                    guestInformation.Id = Guid.Empty;
             }
             else
             {
                 isSaved = await GuestInformationProxy.PutItem(guestInformation.Id, guestInformation);
             }
-            GuestInformationDTO reloadData = await GuestInformationProxy.GetItem(guestInformationId, language, account.Id);
-            guestInformation = reloadData;
+            if (isSaved)
+            {
+                GuestInformationDTO reloadData = await GuestInformationProxy.GetItem(guestInformationId, language, account.Id);
+                guestInformation = reloadData;
+            }
             showInfoSave = true;
             timer.Enabled = true;
         }
@@ -118,7 +124,7 @@ namespace GuestJourney.Client.Pages.Backend
             language = _language;
             if (id == Guid.Empty)
             {
-                guestInformation = new GuestInformationDTO{ HotelId = account.Id, Language= _language, GuestInformationId = guestInformationId };
+                guestInformation = new GuestInformationDTO{ HotelId = account.Id, Language= _language, GuestInformationId = guestInformationId, Name = name, Order = order, IsHighlight = highlight, Picture = picture, PictureType = pictureType };
             }
             else
             {
@@ -142,7 +148,8 @@ namespace GuestJourney.Client.Pages.Backend
                     if (file.ContentType.ToUpper().Contains("IMAGE"))
                     {
                         IBrowserFile resizedFile = file;
-                        var image = await Image.LoadAsync(file.OpenReadStream(512000));
+                        using var original = file.OpenReadStream(file.Size);
+                        using var image = await Image.LoadAsync(original);
                         if (image.Height > 480 && image.Width > 854 || image.Height > 854 && image.Width > 480)
                         {
                             if (image.Height > image.Width)
@@ -156,7 +163,7 @@ namespace GuestJourney.Client.Pages.Backend
                         }
 
                         byte[] buf = new byte[resizedFile.Size];
-                        using (var stream = resizedFile.OpenReadStream(512000))
+                        using (var stream = resizedFile.OpenReadStream(resizedFile.Size))
                         {
                             int read = 0;
                             while (read < buf.Length)
@@ -179,6 +186,11 @@ namespace GuestJourney.Client.Pages.Backend
                 throw;
             }
         }
+        public void Dispose()
+        {
+            timer?.Dispose();
+        }
+
         public async Task OnPaste(HtmlEditorPasteEventArgs args)
         {
             args.Html = Functions.OnPasteText(args.Html);

@@ -16,7 +16,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(MainLayoutLoggedIn))]
     [Route("/houseinformation/{id:guid}")]
-    public partial class HouseInformationDetails
+    public partial class HouseInformationDetails : IDisposable
     {
         [Inject] private IHouseInformationProxy HouseInformationProxy { get; set; }
         [Inject] private IAccountProxy AccountProxy { get; set; }
@@ -59,6 +59,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
 
         private async Task Save()
@@ -75,12 +76,19 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 houseInformation.Id = Guid.NewGuid();
                 isSaved = await HouseInformationProxy.PostItem(houseInformation);
+                if (!isSaved)
+                {
+                    houseInformation.Id = Guid.Empty;
+                }
             }
             else
             {
                 isSaved = await HouseInformationProxy.PutItem(houseInformation.Id, houseInformation);
             }
-            await Load(language);
+            if (isSaved)
+            {
+                await Load(language);
+            }
             showInfoSave = true;
             timer.Enabled = true;
         }
@@ -120,7 +128,8 @@ namespace GuestJourney.Client.Pages.Backend
                     continue;
                 }
                 var resizedFile = file;
-                var image = await Image.LoadAsync(file.OpenReadStream(512000));
+                using var original = file.OpenReadStream(file.Size);
+                using var image = await Image.LoadAsync(original);
                 if (image.Height > 480 && image.Width > 854 || image.Height > 854 && image.Width > 480)
                 {
                     resizedFile = image.Height > image.Width
@@ -128,7 +137,7 @@ namespace GuestJourney.Client.Pages.Backend
                         : await file.RequestImageFileAsync(file.ContentType, 854, 480);
                 }
                 var buf = new byte[resizedFile.Size];
-                using (var stream = resizedFile.OpenReadStream(512000))
+                using (var stream = resizedFile.OpenReadStream(resizedFile.Size))
                 {
                     var read = 0;
                     int count;
@@ -139,6 +148,11 @@ namespace GuestJourney.Client.Pages.Backend
                 }
                 houseInformation.Pictures.Add(new HouseInformationPictureDTO { Picture = buf, PictureType = file.ContentType });
             }
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         public async Task OnPaste(HtmlEditorPasteEventArgs args)

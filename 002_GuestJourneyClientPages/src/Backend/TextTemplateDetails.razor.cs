@@ -19,7 +19,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Route("/texttemplates/{id:guid}")]
     [Layout(typeof(MainLayoutLoggedIn))]
-    public class TextTemplateDetails : ComponentBase
+    public class TextTemplateDetails : ComponentBase, IDisposable
     {
         private const string CssScope = "textTemplateDetails";
 
@@ -89,6 +89,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
 
         private async Task Save()
@@ -112,14 +113,19 @@ namespace GuestJourney.Client.Pages.Backend
                 {
                     textTemplate.Id = Guid.NewGuid();
                     isSaved = await TextTemplatesProxy.PostItem(textTemplate);
+                    if (!isSaved)
+                        textTemplate.Id = Guid.Empty;
                 }
                 else
                 {
                     isSaved = await TextTemplatesProxy.PutItem(textTemplate.Id, textTemplate);
                 }
             }
-            var x = await TextTemplatesProxy.GetItem(textTemplateId, language, account.Id);
-            textTemplate = x;
+            if (isSaved)
+            {
+                var x = await TextTemplatesProxy.GetItem(textTemplateId, language, account.Id);
+                textTemplate = x;
+            }
             showInfoSave = true;
             timer.Enabled = true;
         }
@@ -144,7 +150,8 @@ namespace GuestJourney.Client.Pages.Backend
                 {
                     HotelId = account.Id,
                     Language = _language,
-                    TextTemplateId = textTemplateId
+                    TextTemplateId = textTemplateId,
+                    Name = ss
                 };
 
             }
@@ -154,6 +161,11 @@ namespace GuestJourney.Client.Pages.Backend
                 textTemplate.Name = ss;
             }
         }
+        public void Dispose()
+        {
+            timer?.Dispose();
+        }
+
         public async Task InsertHtml(string html)
         {
             await myHtmlEditor.ExecuteCommandAsync("insertHTML", html);

@@ -20,7 +20,7 @@ namespace GuestJourney.Client.Pages.Backend
 {
     [Layout(typeof(MainLayoutLoggedIn))]
     [Route("/widgets/{id:guid}")]
-    public class WidgetDetails : ComponentBase
+    public class WidgetDetails : ComponentBase, IDisposable
     {
         private const string ScopeAttribute = "widgetDetails";
 
@@ -76,6 +76,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             returnToList = true;
             await Save();
+            returnToList = isSaved;
         }
         private async Task Save()
         {
@@ -95,13 +96,18 @@ namespace GuestJourney.Client.Pages.Backend
             {
                 widget.Id = Guid.NewGuid();
                 isSaved = await WidgetsProxy.PostItem(widget);
+                if (!isSaved)
+                    widget.Id = Guid.Empty;
             }
             else
             {
                 isSaved = await WidgetsProxy.PutItem(widget.Id, widget);
             }
-            var lWidget = await WidgetsProxy.GetItem(widgetId, language, account.Id);
-            widget = lWidget;
+            if (isSaved)
+            {
+                var lWidget = await WidgetsProxy.GetItem(widgetId, language, account.Id);
+                widget = lWidget;
+            }
             showInfoSave = true;
             timer.Enabled = true;
         }
@@ -125,12 +131,17 @@ namespace GuestJourney.Client.Pages.Backend
             language = _language;
             if (id == Guid.Empty)
             {
-                widget = new WidgetsDTO() { HotelId = account.Id, Language = _language, WidgetId = widgetId };
+                widget = new WidgetsDTO() { HotelId = account.Id, Language = _language, WidgetId = widgetId, Id = widget.Id, Name = name, WidgetType = widget.WidgetType };
                 return;
             }
 
             widget = await WidgetsProxy.GetItem(id, _language, account.Id);
             widget.Name = name;
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         public async Task OnPaste(HtmlEditorPasteEventArgs args)

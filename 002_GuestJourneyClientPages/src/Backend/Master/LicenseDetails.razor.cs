@@ -18,7 +18,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
 {
     [Route("/master/account/license/{hotelId}")]
     [Layout(typeof(MainLayoutMaster))]
-    public class LicenseDetails : ComponentBase
+    public class LicenseDetails : ComponentBase, IDisposable
     {
         bool showInfoSave;
         bool isSaved;
@@ -42,6 +42,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
             else
             {
                 license = await LicenseProxy.GetItem(hotelId);
+                timer?.Dispose();
                 timer = new System.Timers.Timer(5000);
                 timer.Elapsed += new System.Timers.ElapsedEventHandler(TimerEvent);
             }
@@ -63,6 +64,10 @@ namespace GuestJourney.Client.Pages.Backend.Master
             timer.Enabled = true;
         }
         private System.Timers.Timer timer;
+        public void Dispose()
+        {
+            timer?.Dispose();
+        }
         public void TimerEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
             showInfoSave = false;

@@ -56,7 +56,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
 
             set
             {
-                if (CultureInfo.CurrentCulture != value)
+                if (!CultureInfo.CurrentCulture.Equals(value))
                 {
                     // This cast only succeeds with an in-process JS runtime, as in Blazor
                     // WebAssembly. The synchronous InvokeVoid below depends on it.

@@ -23,7 +23,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
     [Route("/Home/{HotelId}/{ReservationId:guid}/Payment/{DisplayPayment:bool}")]
     [Route("/Home/{HotelId}/{ReservationId:guid}/Payment/{DisplayPayment:bool}/{PaymentMethod}")]
     [Route("/Home/{HotelId}/{ReservationId:guid}/Payment/{DisplayPayment:bool}/{PaymentMethod}/{PaymentResponseType}")]
-    public partial class Index : ComponentBase
+    public partial class Index : ComponentBase, IDisposable
     {
         [Parameter]
         public string HotelId { get; set; }
@@ -121,7 +121,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
             //set language
             Culture = System.Globalization.CultureInfo.CurrentCulture.Name;
 
-            if (Culture.Trim().ToUpper().Contains("DE"))
+            if (Culture.Trim().ToUpper().StartsWith("DE"))
             {
                 Language = Languages.Deutsch;
             }
@@ -198,8 +198,8 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                         if (redirectResult != "")
                         {
                             bool isTest = false;
-                            if (GeneralSettingsDTO.Username.ToUpper().Contains("TEST") || GeneralSettingsDTO.Username.ToUpper().Contains("DEMO")
-                                || GeneralSettingsDTO.Username.ToUpper().Contains("MESSEDEMO"))
+                            if (GeneralSettingsDTO?.Username?.ToUpper().Contains("TEST") == true || GeneralSettingsDTO?.Username?.ToUpper().Contains("DEMO") == true
+                                || GeneralSettingsDTO?.Username?.ToUpper().Contains("MESSEDEMO") == true)
                             {
                                 isTest = true;
                             }
@@ -249,6 +249,11 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
         public void TimerEvent(Object source, ElapsedEventArgs e)
         {
             GetChatMessages();
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
         }
 
         private async Task LoadReservationData()
@@ -362,7 +367,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                     {
                         if (this.ReservationDTO != null)
                         {
-                            if (GeneralSettingsDTO.Latitude != null && GeneralSettingsDTO.Latitude != ""
+                            if (GeneralSettingsDTO?.Latitude != null && GeneralSettingsDTO.Latitude != ""
                                     && GeneralSettingsDTO.Longitude != null && GeneralSettingsDTO.Longitude != "")
                             {
                                 var weatherData = await this.WeatherProxy.GetWeather(Language, GeneralSettingsDTO.Latitude, GeneralSettingsDTO.Longitude);
@@ -416,7 +421,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
             Step = step;
         }
 
-        private void OnStepChanged(GuestAppStep step)
+        private async Task OnStepChanged(GuestAppStep step)
         {
             if (Step == GuestAppStep.GuestData && isPreview == false)
             {
@@ -428,7 +433,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
             {
                 if (step == GuestAppStep.Invoice)
                 {
-                    LoadReservationData();
+                    await LoadReservationData();
 
                     Step = step;
                 }

@@ -66,6 +66,10 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             {
                 await SendMessage.InvokeAsync(NewChatMessage);
             }
+            else
+            {
+                return;
+            }
 
             NewChatMessage = new ChatMessageDTO { HotelId = HotelId, Sender = "Hotel", ReservationId = ReservationChatMessageDTO.ReservationId };
         }

@@ -17,7 +17,7 @@ using System.Timers;
 namespace GuestJourney.Client.Pages.Frontend.Hotel
 {
     [Route("/Hotel/{HotelId}")]
-    public class ChatIndex : ComponentBase
+    public class ChatIndex : ComponentBase, IDisposable
     {
         String currentLanguage = "en";
 
@@ -98,6 +98,11 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             Refresh();
         }
 
+        public void Dispose()
+        {
+            timer?.Dispose();
+        }
+
         private async Task OnChangeLanguage(string newLanguage)
         {
             if (currentLanguage != newLanguage)
@@ -112,6 +117,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
                 CultureInfo.DefaultThreadCurrentCulture = culture;
                 CultureInfo.DefaultThreadCurrentUICulture = culture;
                 Language = language;
+                currentLanguage = newLanguage;
                 StateHasChanged();
             }
         }

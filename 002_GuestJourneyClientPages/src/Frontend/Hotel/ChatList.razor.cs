@@ -106,13 +106,14 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         #region methods
         /// <summary>
         /// Runs whenever the parent passes parameters, e.g. after a refresh or filter change. It
-        /// discards any search result and clears the box, but keeps the chosen sort column and
-        /// direction.
+        /// discards any search result and clears the box and its highlighting, but keeps the chosen
+        /// sort column and direction.
         /// </summary>
         protected override void OnParametersSet()
         {
             ReservationChatMessageDTOsToShow = ReservationChatMessageDTOs; // initializing the dtos needed for the search field
             SearchValue = "";
+            SearchedValue = "";
             OrderColumn();
         }
         #endregion

@@ -46,8 +46,8 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         {
             Culture = CultureInfo.CurrentCulture.Name;
             // Upper-casing makes the test case-insensitive, so "de-DE" becomes "DE-DE" and selects
-            // German, while "en-US" keeps the English default.
-            if (Culture.Trim().ToUpper().Contains("DE"))
+            // German, while "en-US" and "en-DE" keep the English default.
+            if (Culture.Trim().ToUpper().StartsWith("DE"))
             {
                 Language = Languages.Deutsch;
             }

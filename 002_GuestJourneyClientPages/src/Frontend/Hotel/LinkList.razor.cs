@@ -166,21 +166,22 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
 
         /// <summary>
         /// Reloads from the server, makes the shown list the full list again and clears the search
-        /// box; rows come back in server order because no sort is reapplied here.
+        /// box and its highlighting; rows come back in server order because no sort is reapplied here.
         /// </summary>
         private async Task Refresh()
         {
             ReservationLinkDTOs = await LinksProxy.GetReservationItems(HotelId);
             ReservationLinkDTOsToShow = ReservationLinkDTOs;
             SearchValue = "";
+            SearchedValue = "";
             StateHasChanged();
         }
 
         /// <summary>
         /// Filters the full loaded set, not the current view, so a new term never narrows an
         /// earlier result. Email is matched case-sensitively, the reservation number
-        /// case-insensitively by upper-casing both sides, and arrival and departure through their
-        /// ToString form. Does nothing while the list is still null.
+        /// case-insensitively by upper-casing both sides, and arrival and departure in the
+        /// dd.MM.yyyy form they are shown in. Does nothing while the list is still null.
         /// </summary>
         private void Search()
         {
@@ -188,8 +189,8 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             {
                 ReservationLinkDTOsToShow = ReservationLinkDTOs.Where(x =>
                     (x.Email != null && x.Email.ToString().Contains(SearchValue)) ||
-                    x.Arrival.ToString().Contains(SearchValue) ||
-                    x.Departure.ToString().Contains(SearchValue) ||
+                    x.Arrival.ToString("dd.MM.yyyy").Contains(SearchValue) ||
+                    x.Departure.ToString("dd.MM.yyyy").Contains(SearchValue) ||
                     (x.ReservationNumber != null && x.ReservationNumber.ToUpper().Contains(SearchValue.ToUpper()))).ToList();
 
                 // Recording the term only here means highlighting changes when a search is run,
@@ -215,7 +216,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
         /// Asks the proxy to resend the invitation for one reservation; the table is not reloaded
         /// afterwards.
         /// </summary>
-        private async void SendMail(Guid reservationId)
+        private async Task SendMail(Guid reservationId)
         {
             await LinksProxy.SendMail(reservationId);
         }

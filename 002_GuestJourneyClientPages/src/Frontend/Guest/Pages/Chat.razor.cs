@@ -103,6 +103,10 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             {
                 ChatMessages.Add(NewChatMessage);
             }
+            else
+            {
+                return;
+            }
 
             NewChatMessage = new ChatMessageDTO
             {

@@ -377,7 +377,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     (registrationField.IsMandatory && isInvoiceAddress && !isInvoiceAddressEmpty)
                 )
                 {
-                    if (registrationField.Date != null &&
+                    if (registrationField.Date == null ||
                         registrationField.Date.Value.Date == DateTime.MinValue.Date
                     )
                     {

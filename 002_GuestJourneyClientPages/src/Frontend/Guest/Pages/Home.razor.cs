@@ -54,7 +54,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
 
         /// <summary>
         /// Time of day from which the markup offers the check-in switch. It keeps TimeSpan.Zero
-        /// when no picture is set, because it is only parsed inside that branch.
+        /// until the settings are there.
         /// </summary>
         TimeSpan ArrivalTime;
         protected override async Task OnParametersSetAsync()
@@ -65,13 +65,13 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 {
                     dataSourcePicture = "data:" + GeneralSettingsDTO.PictureType + ";base64, " +
                     Convert.ToBase64String(GeneralSettingsDTO.Picture);
-                    // The hour is read from the two characters at index 1 and 2 of the arrival
-                    // time's string form, and the minute from index 3 to the end; Convert.ToInt32
-                    // throws if either part is not numeric.
-                    var Stunde = GeneralSettingsDTO.ArrivalTime.ToString().Substring(1, 2);
-                    var Minute = GeneralSettingsDTO.ArrivalTime.ToString().Substring(3);
-                    ArrivalTime = new TimeSpan(Convert.ToInt32(Stunde), Convert.ToInt32(Minute), 0);
                 }
+                // The hour is read from the two characters at index 1 and 2 of the arrival
+                // time's string form, and the minute from index 3 to the end; Convert.ToInt32
+                // throws if either part is not numeric.
+                var Stunde = GeneralSettingsDTO.ArrivalTime.ToString().Substring(1, 2);
+                var Minute = GeneralSettingsDTO.ArrivalTime.ToString().Substring(3);
+                ArrivalTime = new TimeSpan(Convert.ToInt32(Stunde), Convert.ToInt32(Minute), 0);
             }
             if(ReservationDTO != null)
             {
@@ -167,6 +167,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         /// </summary>
         private async Task SaveDialogAction()
         {
+            var status = ReservationDTO.ReservationStatus;
             if (DialogAction == "Checkin")
             {
                 if (ReservationDTO.GuestDataReady || GeneralSettingsDTO.GuestDataMandatoryForCheckin == false)
@@ -192,10 +193,11 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 IsCheckout = true;
             }
 
-            // A failed save goes through Cancel, which puts the toggle flags back for the current
-            // DialogAction and closes the dialog.
+            // A failed save puts the status back and goes through Cancel, which puts the toggle
+            // flags back for the current DialogAction and closes the dialog.
             if (!await ReservationProxy.PutItem(ReservationDTO.Id, ReservationDTO, true))
             {
+                ReservationDTO.ReservationStatus = status;
                 Cancel();
 
             }

@@ -213,7 +213,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         {
             bool valid = true;
 
-            if (this.GuestDataDTO.InvoiceRecipientAccount1_Address != null && this.AddressForInvoice1 == "1-NewAddress")
+            if (this.GuestDataDTO?.InvoiceRecipientAccount1_Address != null && this.AddressForInvoice1 == "1-NewAddress")
             {
                 if (this.ReservationDTO.GroupBooking != true && this.GuestDataDTO.InvoiceRecipientAccount1_Address.RegistrationFields != null)
                 {
@@ -227,7 +227,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 }
             }
 
-            if (this.GuestDataDTO.InvoiceRecipientAccount2_Address != null && this.AddressForInvoice2 == "2-NewAddress" && this.GuestDataDTO.InvoiceRecipientAccount2_Address.RegistrationFields != null)
+            if (this.GuestDataDTO?.InvoiceRecipientAccount2_Address != null && this.AddressForInvoice2 == "2-NewAddress" && this.GuestDataDTO.InvoiceRecipientAccount2_Address.RegistrationFields != null)
             {
                 foreach (var registrationField in this.GuestDataDTO.InvoiceRecipientAccount2_Address.RegistrationFields)
                 {

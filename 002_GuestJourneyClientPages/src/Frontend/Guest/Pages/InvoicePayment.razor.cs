@@ -27,11 +27,13 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
         public Languages Language { get; set; }
 
         private string paymentMethods = "";
+        private bool initialized;
 
         protected async override Task OnAfterRenderAsync(bool firstRender)
         {
-            if (firstRender && this.GeneralSettingsDTO.IsAdyenActive && this.GeneralSettingsDTO.AdyenMerchantId != null && GeneralSettingsDTO.AdyenMerchantId != "")
+            if (!initialized && this.GeneralSettingsDTO != null && this.ReservationDTO != null && this.GeneralSettingsDTO.IsAdyenActive && this.GeneralSettingsDTO.AdyenMerchantId != null && GeneralSettingsDTO.AdyenMerchantId != "")
             {
+                initialized = true;
                 string local = "DE";
                 string languagePaymentPage = "de-DE";
                 string currency = "EUR";
@@ -45,7 +47,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                     languagePaymentPage = "en-US";
                 }
                 bool TestAccount = false;
-                if (this.GeneralSettingsDTO.Username.ToUpper().Contains("TEST") || this.GeneralSettingsDTO.Username.ToUpper().Contains("DEMO") || this.GeneralSettingsDTO.Username.ToUpper().Contains("MESSEDEMO"))
+                if (this.GeneralSettingsDTO.Username?.ToUpper().Contains("TEST") == true || this.GeneralSettingsDTO.Username?.ToUpper().Contains("DEMO") == true || this.GeneralSettingsDTO.Username?.ToUpper().Contains("MESSEDEMO") == true)
                 {
                     TestAccount = true;
                 }
