@@ -151,7 +151,8 @@ namespace GuestJourney.Client.Pages.Backend
             else
                 emailTemplateId = emailTemplate.EmailTemplateId;
             // Elapses once after 5000 ms when enabled; Save enables it and TimerEvent turns it off
-            // again, so each save yields exactly one hide. The previous template's timer goes.
+            // again, so each save yields exactly one hide. The previous template's timer is
+            // disposed.
             timer?.Dispose();
             timer = new System.Timers.Timer(5000);
             timer.Elapsed += TimerEvent;

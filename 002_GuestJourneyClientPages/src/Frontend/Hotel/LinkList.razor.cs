@@ -166,7 +166,8 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
 
         /// <summary>
         /// Reloads from the server, makes the shown list the full list again and clears the search
-        /// box and its highlighting; rows come back in server order because no sort is reapplied here.
+        /// box and its highlighting; rows come back in server order because no sort is reapplied
+        /// here.
         /// </summary>
         private async Task Refresh()
         {
