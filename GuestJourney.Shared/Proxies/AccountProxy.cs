@@ -23,9 +23,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                var teste = await httpClient.GetFromJsonAsync<CurrentUserDTO>($"/api/Account/GetCurrentUser");
-
-                return teste;
+                return await httpClient.GetFromJsonAsync<CurrentUserDTO>($"/api/Account/GetCurrentUser");
             }
             catch (Exception ex)
             {

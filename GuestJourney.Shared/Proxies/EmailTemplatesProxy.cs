@@ -31,11 +31,11 @@ namespace GuestJourney.Shared.Proxies
         }
 
 
-        public async Task<bool> PostItem(EmailTemplateDTO TextTemplate)
+        public async Task<bool> PostItem(EmailTemplateDTO emailTemplateDTO)
         {
             try
             {
-                var response = await httpClient.PostAsJsonAsync($"/api/settings/EmailTemplate", TextTemplate);
+                var response = await httpClient.PostAsJsonAsync($"/api/settings/EmailTemplate", emailTemplateDTO);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
@@ -49,11 +49,11 @@ namespace GuestJourney.Shared.Proxies
             return false;
         }
 
-        public async Task<bool> PutItem(Guid id, EmailTemplateDTO TextTemplate)
+        public async Task<bool> PutItem(Guid id, EmailTemplateDTO emailTemplateDTO)
         {
             try
             {
-                var response = await httpClient.PutAsJsonAsync($"/api/settings/EmailTemplate/{id}", TextTemplate);
+                var response = await httpClient.PutAsJsonAsync($"/api/settings/EmailTemplate/{id}", emailTemplateDTO);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;

@@ -28,10 +28,10 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync($"/api/user/GuestData/invoice/{id}/{hotelId}/{language}", reservationDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync($"/api/user/GuestData/invoice/{id}/{hotelId}/{language}", reservationDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    return JsonConvert.DeserializeObject<GuestDataDTO>(await content.Content.ReadAsStringAsync());
+                    return JsonConvert.DeserializeObject<GuestDataDTO>(await response.Content.ReadAsStringAsync());
                 }
                 return null;
             }
@@ -51,8 +51,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/user/GuestData/invoice/{reservationId}", guestDataDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/user/GuestData/invoice/{reservationId}", guestDataDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -73,10 +73,10 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync($"/api/user/GuestData/{id}/{hotelId}/{language}", reservationDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync($"/api/user/GuestData/{id}/{hotelId}/{language}", reservationDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    return JsonConvert.DeserializeObject<GuestDataDTO>(await content.Content.ReadAsStringAsync());
+                    return JsonConvert.DeserializeObject<GuestDataDTO>(await response.Content.ReadAsStringAsync());
                 }
                 return null;
             }
@@ -96,8 +96,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/user/GuestData/{reservationId}/{guestDataReady}/{updateAfterSubmit}", guestDataDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/user/GuestData/{reservationId}/{guestDataReady}/{updateAfterSubmit}", guestDataDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

@@ -29,8 +29,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                List<GuestGuidesDTO> guestGuidesDTOs = await httpClient.GetFromJsonAsync<List<GuestGuidesDTO>>($"/api/settings/GuestGuides/{hotelId}/{language}");
-                return guestGuidesDTOs;
+                return await httpClient.GetFromJsonAsync<List<GuestGuidesDTO>>($"/api/settings/GuestGuides/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -49,8 +48,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                GuestGuidesDTO guestGuidesDTO = await httpClient.GetFromJsonAsync<GuestGuidesDTO>($"/api/settings/GuestGuides/{id}/{hotelId}/{language}");
-                return guestGuidesDTO;
+                return await httpClient.GetFromJsonAsync<GuestGuidesDTO>($"/api/settings/GuestGuides/{id}/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -67,8 +65,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync("/api/settings/GuestGuides", guestGuidesDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync("/api/settings/GuestGuides", guestGuidesDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -90,8 +88,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/settings/GuestGuides/{id}", guestGuidesDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/settings/GuestGuides/{id}", guestGuidesDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -112,8 +110,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.DeleteAsync($"/api/settings/GuestGuides/{id}");
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.DeleteAsync($"/api/settings/GuestGuides/{id}");
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

@@ -29,8 +29,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                List<GuestInformationDTO> GuestInformationDTOs = await httpClient.GetFromJsonAsync<List<GuestInformationDTO>>($"/api/settings/GuestInformation/{hotelId}/{language}");
-                return GuestInformationDTOs;
+                return await httpClient.GetFromJsonAsync<List<GuestInformationDTO>>($"/api/settings/GuestInformation/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -49,8 +48,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                GuestInformationDTO GuestInformationDTO = await httpClient.GetFromJsonAsync<GuestInformationDTO>($"/api/settings/GuestInformation/{id}/{hotelId}/{language}");
-                return GuestInformationDTO;
+                return await httpClient.GetFromJsonAsync<GuestInformationDTO>($"/api/settings/GuestInformation/{id}/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -67,8 +65,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync("/api/settings/GuestInformation", GuestInformation);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync("/api/settings/GuestInformation", GuestInformation);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -90,8 +88,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/settings/GuestInformation/{id}", GuestInformation);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/settings/GuestInformation/{id}", GuestInformation);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -112,8 +110,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.DeleteAsync($"/api/settings/GuestInformation/{id}");
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.DeleteAsync($"/api/settings/GuestInformation/{id}");
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

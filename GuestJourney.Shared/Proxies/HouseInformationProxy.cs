@@ -29,8 +29,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                List<HouseInformationDTO> HouseInformationDTOs = await httpClient.GetFromJsonAsync<List<HouseInformationDTO>>($"/api/settings/HouseInformation/{hotelId}/{language}");
-                return HouseInformationDTOs;
+                return await httpClient.GetFromJsonAsync<List<HouseInformationDTO>>($"/api/settings/HouseInformation/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -49,8 +48,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HouseInformationDTO HouseInformationDTO = await httpClient.GetFromJsonAsync<HouseInformationDTO>($"/api/settings/HouseInformation/{id}/{hotelId}/{language}");
-                return HouseInformationDTO;
+                return await httpClient.GetFromJsonAsync<HouseInformationDTO>($"/api/settings/HouseInformation/{id}/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -67,8 +65,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync("/api/settings/HouseInformation", HouseInformation);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync("/api/settings/HouseInformation", HouseInformation);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -90,8 +88,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/settings/HouseInformation/{id}", HouseInformation);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/settings/HouseInformation/{id}", HouseInformation);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -112,8 +110,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.DeleteAsync($"/api/settings/HouseInformation/{id}");
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.DeleteAsync($"/api/settings/HouseInformation/{id}");
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

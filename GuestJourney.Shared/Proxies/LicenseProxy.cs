@@ -29,8 +29,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                LicenseDTO licenseDTO = await httpClient.GetFromJsonAsync<LicenseDTO>($"/api/settings/License/{hotelId}");
-                return licenseDTO;
+                return await httpClient.GetFromJsonAsync<LicenseDTO>($"/api/settings/License/{hotelId}");
             }
             catch (Exception)
             {
@@ -47,8 +46,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync($"/api/settings/License", licenseDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync($"/api/settings/License", licenseDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -70,9 +69,9 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/settings/License/{id}", licenseDTO);
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/settings/License/{id}", licenseDTO);
 
-                if (content.StatusCode == HttpStatusCode.OK)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

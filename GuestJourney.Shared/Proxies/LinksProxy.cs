@@ -21,8 +21,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                List<ReservationLinkDTO> reservationLinkDTOs = await httpClient.GetFromJsonAsync<List<ReservationLinkDTO>>($"/api/user/Link/{hotelId}");
-                return reservationLinkDTOs;
+                return await httpClient.GetFromJsonAsync<List<ReservationLinkDTO>>($"/api/user/Link/{hotelId}");
             }
             catch (Exception)
             {
@@ -34,8 +33,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                bool result = await httpClient.GetFromJsonAsync<bool>($"/api/services/MailService/{reservationId}");
-                return result;
+                return await httpClient.GetFromJsonAsync<bool>($"/api/services/MailService/{reservationId}");
             }
             catch (Exception)
             {

@@ -22,8 +22,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                List<PaymentMappingDTO> paymentMappingDTOs = await httpClient.GetFromJsonAsync<List<PaymentMappingDTO>>($"/api/settings/PaymentMappings/Adyen/{hotelId}");
-                return paymentMappingDTOs;
+                return await httpClient.GetFromJsonAsync<List<PaymentMappingDTO>>($"/api/settings/PaymentMappings/Adyen/{hotelId}");
             }
             catch (Exception)
             {
@@ -35,8 +34,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/settings/PaymentMappings", paymentMappingDTOs);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/settings/PaymentMappings", paymentMappingDTOs);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

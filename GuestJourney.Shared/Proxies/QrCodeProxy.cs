@@ -19,8 +19,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                byte[] imgQr = await httpClient.GetFromJsonAsync<byte[]>($"/api/user/QrCode/{reservationNumber}");
-                return imgQr;
+                return await httpClient.GetFromJsonAsync<byte[]>($"/api/user/QrCode/{reservationNumber}");
             }
             catch (Exception)
             {

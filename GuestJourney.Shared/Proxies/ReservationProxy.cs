@@ -54,8 +54,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                ReservationDTO reservationDTO = await httpClient.GetFromJsonAsync<ReservationDTO>($"/api/user/Reservation/{id}/{hotelId}/{language}");
-                return reservationDTO;
+                return await httpClient.GetFromJsonAsync<ReservationDTO>($"/api/user/Reservation/{id}/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -73,8 +72,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/user/Reservation/{id}/{updateLastChange}", reservationDTO);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/user/Reservation/{id}/{updateLastChange}", reservationDTO);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

@@ -29,8 +29,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                List<TextTemplatesDTO> TextTemplateDTOs = await httpClient.GetFromJsonAsync<List<TextTemplatesDTO>>($"/api/settings/TextTemplates/{hotelId}/{language}");
-                return TextTemplateDTOs;
+                return await httpClient.GetFromJsonAsync<List<TextTemplatesDTO>>($"/api/settings/TextTemplates/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -49,8 +48,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                TextTemplatesDTO TextTemplateDTO = await httpClient.GetFromJsonAsync<TextTemplatesDTO>($"/api/settings/TextTemplates/{id}/{hotelId}/{language}");
-                return TextTemplateDTO;
+                return await httpClient.GetFromJsonAsync<TextTemplatesDTO>($"/api/settings/TextTemplates/{id}/{hotelId}/{language}");
             }
             catch (Exception)
             {
@@ -67,8 +65,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PostAsJsonAsync("/api/settings/TextTemplates", TextTemplate);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync("/api/settings/TextTemplates", TextTemplate);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -90,8 +88,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.PutAsJsonAsync($"/api/settings/TextTemplates/{id}", TextTemplate);
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.PutAsJsonAsync($"/api/settings/TextTemplates/{id}", TextTemplate);
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }
@@ -112,8 +110,8 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                HttpResponseMessage content = await httpClient.DeleteAsync($"/api/settings/TextTemplates/{id}");
-                if (content.StatusCode == HttpStatusCode.OK)
+                HttpResponseMessage response = await httpClient.DeleteAsync($"/api/settings/TextTemplates/{id}");
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     return true;
                 }

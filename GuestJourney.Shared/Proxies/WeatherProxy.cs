@@ -31,8 +31,7 @@ namespace GuestJourney.Shared.Proxies
         {
             try
             {
-                WeatherDTO weatherDTO = await httpClient.GetFromJsonAsync<WeatherDTO>($"/api/user/WeatherData/{latitude}/{longitude}/{language}");
-                return weatherDTO;
+                return await httpClient.GetFromJsonAsync<WeatherDTO>($"/api/user/WeatherData/{latitude}/{longitude}/{language}");
             }
             catch (Exception)
             {
