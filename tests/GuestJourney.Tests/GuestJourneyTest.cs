@@ -69,6 +69,11 @@ namespace GuestJourney.Tests
         {
             // The pages wait for the stand-in, which shares the machine with the other tests.
             BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30);
+            // The guest app offers the check-in from the hotel's arrival time (14:00) on: the tests run in the
+            // time zone where it is now about 18:00, whenever they run.
+            var offset = (18 - DateTime.UtcNow.Hour + 36) % 24 - 12;
+            Environment.SetEnvironmentVariable("TZ", offset == 0 ? "Etc/UTC" : $"Etc/GMT{(offset > 0 ? "-" : "+")}{Math.Abs(offset)}");
+            TimeZoneInfo.ClearCachedData();
         }
 
         protected GuestJourneyTest()
