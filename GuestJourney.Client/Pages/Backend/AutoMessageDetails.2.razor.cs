@@ -1,6 +1,0 @@
-namespace GuestJourney.Client.Pages.Backend
-{
-    public partial class AutoMessageDetails
-    {
-    }
-}
