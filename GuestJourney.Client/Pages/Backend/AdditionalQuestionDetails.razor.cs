@@ -108,8 +108,7 @@ namespace GuestJourney.Client.Pages.Backend
             }
             if (isSaved)
             {
-                var t = await AdditionalQuestionsProxy.GetItem(additionalQuestionId, language, account.Id);
-                additionalQuestion = t;
+                additionalQuestion = await AdditionalQuestionsProxy.GetItem(additionalQuestionId, language, account.Id);
             }
             showInfoSave = true;
             timer.Enabled = true;

@@ -116,11 +116,10 @@ namespace GuestJourney.Client.Pages.Backend
             // fields where the second PUT returns false, the third is still sent and the notice
             // turns red.
             isSaved = true;
-            // The loop variable shares the property's name but holds a single DTO, which is sent
-            // under its own Id.
-            foreach (AddressFieldsDTO addressFields in addressFields)
+            // Each field is sent under its own Id.
+            foreach (AddressFieldsDTO addressField in addressFields)
             {
-                if (!await AddressFieldsProxy.PutItem(addressFields.Id, addressFields))
+                if (!await AddressFieldsProxy.PutItem(addressField.Id, addressField))
                     isSaved = false;
             }
             showInfoSave = true;
@@ -218,7 +217,7 @@ namespace GuestJourney.Client.Pages.Backend
                 builder.OpenElement(26, "select");
                 // The enum value is written as the select's value so that the matching option
                 // shows as selected.
-                builder.AddAttribute(27, "value", (object)Language);
+                builder.AddAttribute(27, "value", Language);
                 builder.AddAttribute(28, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, ChangeLanguage));
                 builder.AddAttribute(29, CssScope);
                 // One option is rendered per enum member, labelled with the localizer entry for

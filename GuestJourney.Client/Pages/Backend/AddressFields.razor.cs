@@ -102,11 +102,11 @@ namespace GuestJourney.Client.Pages.Backend
 
             builder.OpenElement(6, "label");
             builder.AddAttribute(7, ScopeAttribute);
-            builder.AddContent(8, (string)Localizer["Adressfelder"]);
+            builder.AddContent(8, Localizer["Adressfelder"]);
             builder.AddContent(9, " ");
 
             builder.OpenElement(10, "span");
-            builder.AddAttribute(11, "data-tooltip", (string)Localizer["HilfeAdressfelder"]);
+            builder.AddAttribute(11, "data-tooltip", Localizer["HilfeAdressfelder"]);
             builder.AddAttribute(12, "data-tooltip-position", "bottom");
             builder.AddAttribute(13, ScopeAttribute);
             builder.AddMarkupContent(14, "<span class=\"oi oi-info\" addressFields></span>");
@@ -129,7 +129,7 @@ namespace GuestJourney.Client.Pages.Backend
             builder.AddAttribute(22, "class", "btn-new bold content-header");
             builder.AddAttribute(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Edit));
             builder.AddAttribute(24, ScopeAttribute);
-            builder.AddContent(25, (string)Localizer["Bearbeiten"]);
+            builder.AddContent(25, Localizer["Bearbeiten"]);
             builder.CloseElement();
             builder.CloseElement();
 

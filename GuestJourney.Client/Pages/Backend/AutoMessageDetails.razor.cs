@@ -118,8 +118,7 @@ namespace GuestJourney.Client.Pages.Backend
 
             if (isSaved)
             {
-                AutoMessagesDTO result = await AutoMessagesProxy.GetItem(autoMessageId, language, account.Id);
-                autoMessage = result;
+                autoMessage = await AutoMessagesProxy.GetItem(autoMessageId, language, account.Id);
             }
 
 

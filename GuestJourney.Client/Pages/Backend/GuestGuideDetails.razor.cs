@@ -91,8 +91,7 @@ namespace GuestJourney.Client.Pages.Backend
         {
             if (id == Guid.Empty)
             {
-                var test = await GuestGuidesProxy.GetItem (guestGuideId, language, account.Id);
-                if (test.Id != Guid.Empty)
+                if ((await GuestGuidesProxy.GetItem(guestGuideId, language, account.Id)).Id != Guid.Empty)
                 { 
                     guestGuideId = Guid.NewGuid();
                     guestGuide.Id = guestGuideId;
@@ -117,8 +116,7 @@ namespace GuestJourney.Client.Pages.Backend
             }
             if (isSaved)
             {
-                var s = await GuestGuidesProxy.GetItem(guestGuideId, language, account.Id);
-                guestGuide = s;
+                guestGuide = await GuestGuidesProxy.GetItem(guestGuideId, language, account.Id);
             }
             showInfoSave = true;
             timer.Enabled = true;
@@ -195,7 +193,7 @@ namespace GuestJourney.Client.Pages.Backend
             AddClassAndScope(builder, 11, "header-fixed");
             builder.OpenElement(13, "label");
             AddClassAndScope(builder, 14, null);
-            builder.AddContent(16, (string)Localizer["GaesteGuide"]);
+            builder.AddContent(16, Localizer["GaesteGuide"]);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -222,7 +220,7 @@ namespace GuestJourney.Client.Pages.Backend
             AddClassAndScope(builder, 61, "content-container");
             builder.OpenElement(63, "label");
             AddClassAndScope(builder, 64, "bold content-header");
-            builder.AddContent(66, (string)Localizer["Einstellungen"]);
+            builder.AddContent(66, Localizer["Einstellungen"]);
             builder.CloseElement();
 
             builder.OpenElement(70, "div");
@@ -250,7 +248,7 @@ namespace GuestJourney.Client.Pages.Backend
                 builder.AddAttribute(154, "class", "mb-2");
                 builder.AddAttribute(155, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => InsertHtml(placeholder)));
                 builder.AddAttribute(156, CssScope);
-                builder.AddContent(157, (string)Localizer[label]);
+                builder.AddContent(157, Localizer[label]);
                 builder.CloseElement();
                 builder.AddMarkupContent(158, "\r\n");
             }
@@ -278,14 +276,14 @@ namespace GuestJourney.Client.Pages.Backend
             builder.AddAttribute(177, "type", "submit");
             builder.AddAttribute(178, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Save));
             builder.AddAttribute(179, CssScope);
-            builder.AddContent(180, (string)Localizer["Speichern"]);
+            builder.AddContent(180, Localizer["Speichern"]);
             builder.CloseElement();
             builder.AddMarkupContent(181, "\r\n");
             builder.OpenElement(182, "button");
             builder.AddAttribute(183, "type", "submit");
             builder.AddAttribute(184, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, SaveBack));
             builder.AddAttribute(185, CssScope);
-            builder.AddContent(186, (string)Localizer["SpeichernZurueck"]);
+            builder.AddContent(186, Localizer["SpeichernZurueck"]);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
@@ -296,7 +294,7 @@ namespace GuestJourney.Client.Pages.Backend
                 AddClassAndScope(builder, 191, "save-dialog " + (isSaved ? "bg-success" : "bg-danger"));
                 builder.OpenElement(193, "label");
                 AddClassAndScope(builder, 194, null);
-                builder.AddContent(196, (string)(isSaved ? Localizer["SpeichernErfolgreich"] : Localizer["SpeichernFehler"]));
+                builder.AddContent(196, isSaved ? Localizer["SpeichernErfolgreich"] : Localizer["SpeichernFehler"]);
                 builder.CloseElement();
                 builder.CloseElement();
             }
@@ -310,7 +308,7 @@ namespace GuestJourney.Client.Pages.Backend
                 builder.OpenElement(0, "option");
                 builder.AddAttribute(1, "value", value.ToString());
                 builder.AddAttribute(2, CssScope);
-                builder.AddContent(3, (string)Localizer[value.ToString()]);
+                builder.AddContent(3, Localizer[value.ToString()]);
                 builder.CloseElement();
             }
         }
@@ -350,10 +348,10 @@ namespace GuestJourney.Client.Pages.Backend
         {
             builder.OpenElement(sequence, "label");
             AddClassAndScope(builder, sequence + 1, cssClass);
-            builder.AddContent(sequence + 3, (string)Localizer[textKey]);
+            builder.AddContent(sequence + 3, Localizer[textKey]);
             builder.AddContent(sequence + 4, " ");
             builder.OpenElement(sequence + 5, "span");
-            builder.AddAttribute(sequence + 6, "data-tooltip", (string)Localizer[helpKey]);
+            builder.AddAttribute(sequence + 6, "data-tooltip", Localizer[helpKey]);
             builder.AddAttribute(sequence + 7, "data-tooltip-position", "bottom");
             builder.AddAttribute(sequence + 8, CssScope);
             builder.AddMarkupContent(sequence + 9, "<span class=\"oi oi-info\" " + CssScope + "></span>");

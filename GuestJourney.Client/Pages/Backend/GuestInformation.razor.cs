@@ -76,8 +76,7 @@ namespace GuestJourney.Client.Pages.Backend
         }
         private async Task Delete()
         {
-            var result = await GuestInformationProxy.DeleteItem(guestInformationDelete.GuestInformationId);
-            if (result)
+            if (await GuestInformationProxy.DeleteItem(guestInformationDelete.GuestInformationId))
             {
                 guestInformation = await GuestInformationProxy.GetItems(Languages.Deutsch, account.Id);
             }
@@ -148,9 +147,8 @@ namespace GuestJourney.Client.Pages.Backend
                 builder.OpenElement(22, "div");
                 builder.AddAttribute(23, "class", "content-list");
                 builder.AddAttribute(24, CssScope);
-                foreach (var widget in widgets.OrderBy(x => x.Order))
+                foreach (var item in widgets.OrderBy(x => x.Order))
                 {
-                    var item = widget;
                     builder.OpenElement(25, "div");
                     builder.AddAttribute(26, "class", "d-flex");
                     builder.AddAttribute(27, CssScope);
@@ -207,9 +205,8 @@ namespace GuestJourney.Client.Pages.Backend
             builder.AddAttribute(59, "ondragover", "event.preventDefault();");
             builder.AddAttribute(60, "ondragstart", "event.dataTransfer.setData('', event.target.id);");
             builder.AddAttribute(61, CssScope);
-            foreach (var entry in guestInformation.OrderBy(x => x.Order))
+            foreach (var item in guestInformation.OrderBy(x => x.Order))
             {
-                var item = entry;
                 builder.OpenElement(62, "div");
                 builder.AddAttribute(63, "class", "d-flex");
                 builder.AddAttribute(64, "ondrop", EventCallback.Factory.Create<DragEventArgs>(this, () => HandleDrop(item.Order)));

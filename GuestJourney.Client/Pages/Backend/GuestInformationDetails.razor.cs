@@ -97,8 +97,7 @@ namespace GuestJourney.Client.Pages.Backend
             }
             if (isSaved)
             {
-                GuestInformationDTO reloadData = await GuestInformationProxy.GetItem(guestInformationId, language, account.Id);
-                guestInformation = reloadData;
+                guestInformation = await GuestInformationProxy.GetItem(guestInformationId, language, account.Id);
             }
             showInfoSave = true;
             timer.Enabled = true;

@@ -65,8 +65,7 @@ namespace GuestJourney.Client.Pages.Backend
 
         private async Task Delete()
         {
-            var temp = await HouseInformationProxy.DeleteItem(houseInformationDelete.HouseInformationId);
-            if (temp == true)
+            if (await HouseInformationProxy.DeleteItem(houseInformationDelete.HouseInformationId))
             {
                 houseInformation = await HouseInformationProxy.GetItems(Languages.Deutsch, account.Id);
             }

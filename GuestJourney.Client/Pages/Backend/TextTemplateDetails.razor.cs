@@ -123,8 +123,7 @@ namespace GuestJourney.Client.Pages.Backend
             }
             if (isSaved)
             {
-                var x = await TextTemplatesProxy.GetItem(textTemplateId, language, account.Id);
-                textTemplate = x;
+                textTemplate = await TextTemplatesProxy.GetItem(textTemplateId, language, account.Id);
             }
             showInfoSave = true;
             timer.Enabled = true;
@@ -143,7 +142,7 @@ namespace GuestJourney.Client.Pages.Backend
         public async Task ChangeLanguage(Languages _language)
         {
             language = _language;
-            var ss = textTemplate.Name;
+            var name = textTemplate.Name;
             if (id == Guid.Empty)
             {
                 textTemplate = new TextTemplatesDTO
@@ -151,14 +150,14 @@ namespace GuestJourney.Client.Pages.Backend
                     HotelId = account.Id,
                     Language = _language,
                     TextTemplateId = textTemplateId,
-                    Name = ss
+                    Name = name
                 };
 
             }
             else
             {
                 textTemplate = await TextTemplatesProxy.GetItem(id, _language, account.Id);
-                textTemplate.Name = ss;
+                textTemplate.Name = name;
             }
         }
         public void Dispose()

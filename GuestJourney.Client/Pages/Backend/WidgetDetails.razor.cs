@@ -105,8 +105,7 @@ namespace GuestJourney.Client.Pages.Backend
             }
             if (isSaved)
             {
-                var lWidget = await WidgetsProxy.GetItem(widgetId, language, account.Id);
-                widget = lWidget;
+                widget = await WidgetsProxy.GetItem(widgetId, language, account.Id);
             }
             showInfoSave = true;
             timer.Enabled = true;

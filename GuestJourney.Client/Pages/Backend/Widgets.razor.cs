@@ -58,11 +58,11 @@ namespace GuestJourney.Client.Pages.Backend
             }
             this.widgets.Where(x => x.Order >= sorting).ToList().ForEach(x => x.Order++);
             widgetDragDrop.Order = sorting;
-            var j = 0;
-            foreach (var i in this.widgets.OrderBy(x => x.Order).ToList())
+            var i = 0;
+            foreach (var widget in this.widgets.OrderBy(x => x.Order).ToList())
             {
-                i.Order = j++;
-                await WidgetsProxy.PutItem(i.Id, i);
+                widget.Order = i++;
+                await WidgetsProxy.PutItem(widget.Id, widget);
             }
 
             DragOverId = null;
@@ -86,10 +86,10 @@ namespace GuestJourney.Client.Pages.Backend
             __builder.AddAttribute(5, "widgets");
             __builder.OpenElement(6, "label");
             __builder.AddAttribute(7, "widgets");
-            __builder.AddContent(8, (string)Localizer["Widget"]);
+            __builder.AddContent(8, Localizer["Widget"]);
             __builder.AddContent(9, " ");
             __builder.OpenElement(10, "span");
-            __builder.AddAttribute(11, "data-tooltip", (string)Localizer["HilfeWidget"]);
+            __builder.AddAttribute(11, "data-tooltip", Localizer["HilfeWidget"]);
             __builder.AddAttribute(12, "data-tooltip-position", "bottom");
             __builder.AddAttribute(13, "widgets");
             __builder.AddMarkupContent(14, "<span class=\"oi oi-info\" widgets></span>");
@@ -125,13 +125,13 @@ namespace GuestJourney.Client.Pages.Backend
                 __builder.OpenElement(37, "label");
                 __builder.AddAttribute(38, "ondblclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Edit(item)));
                 __builder.AddAttribute(39, "widgets");
-                __builder.AddContent(40, item.IsVisible ? item.Name + " (" + (string)Localizer["Sichtbar"] + ")" : item.Name);
+                __builder.AddContent(40, item.IsVisible ? item.Name + " (" + Localizer["Sichtbar"] + ")" : item.Name);
                 __builder.CloseElement();
                 __builder.AddMarkupContent(41, "\r\n                            ");
                 __builder.OpenElement(42, "a");
                 __builder.AddAttribute(43, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Edit(item)));
                 __builder.AddAttribute(44, "widgets");
-                __builder.AddContent(45, (string)Localizer["Bearbeiten"]);
+                __builder.AddContent(45, Localizer["Bearbeiten"]);
                 __builder.CloseElement();
                 __builder.CloseElement();
             }

@@ -38,7 +38,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<EditForm>(0);
-            __builder.AddAttribute(1, "Model", (object)currentUser);
+            __builder.AddAttribute(1, "Model", currentUser);
             __builder.AddAttribute(2, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, Submit));
             __builder.AddAttribute(3, "ChildContent", (RenderFragment<EditContext>)(context => __builder2 =>
             {
@@ -54,7 +54,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
                 __builder2.AddAttribute(12, "delete");
                 __builder2.OpenElement(13, "label");
                 __builder2.AddAttribute(14, "delete");
-                __builder2.AddContent(15, (string)Localizer["AccountLoeschen"]);
+                __builder2.AddContent(15, Localizer["AccountLoeschen"]);
                 __builder2.CloseElement();
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(16, "\r\n            ");
@@ -66,7 +66,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
                 __builder2.AddAttribute(22, "delete");
                 __builder2.OpenElement(23, "label");
                 __builder2.AddAttribute(24, "delete");
-                __builder2.AddContent(25, (string)Localizer["Benutzername"]);
+                __builder2.AddContent(25, Localizer["Benutzername"]);
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(26, "\r\n                    ");
                 __builder2.OpenComponent<InputText>(27);
@@ -84,7 +84,7 @@ namespace GuestJourney.Client.Pages.Backend.Master
                 __builder2.AddAttribute(37, "value", "Suchen");
                 __builder2.AddAttribute(38, "class", "btn btn-default btn-delete");
                 __builder2.AddAttribute(39, "delete");
-                __builder2.AddContent(40, (string)Localizer["Loeschen"]);
+                __builder2.AddContent(40, Localizer["Loeschen"]);
                 __builder2.CloseElement();
                 __builder2.CloseElement();
                 if (message != "")

@@ -115,7 +115,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                 {
                     builder.OpenElement(13, "label");
                     builder.AddAttribute(14, "footer");
-                    builder.AddContent(15, (string)Localizer["Gaestedaten"]);
+                    builder.AddContent(15, Localizer["Gaestedaten"]);
                     builder.CloseElement();
                 }
                 builder.CloseElement();
@@ -135,7 +135,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                 {
                     builder.OpenElement(23, "label");
                     builder.AddAttribute(24, "footer");
-                    builder.AddContent(25, (string)Localizer["HausZimmer"]);
+                    builder.AddContent(25, Localizer["HausZimmer"]);
                     builder.CloseElement();
                 }
                 builder.CloseElement();
@@ -154,7 +154,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
             {
                 builder.OpenElement(33, "label");
                 builder.AddAttribute(34, "footer");
-                builder.AddContent(35, (string)Localizer["Home"]);
+                builder.AddContent(35, Localizer["Home"]);
                 builder.CloseElement();
             }
             builder.CloseElement();
@@ -174,7 +174,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                 {
                     builder.OpenElement(43, "label");
                     builder.AddAttribute(44, "footer");
-                    builder.AddContent(45, (string)Localizer["Rechnung"]);
+                    builder.AddContent(45, Localizer["Rechnung"]);
                     builder.CloseElement();
                 }
                 builder.CloseElement();
@@ -196,7 +196,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest
                 {
                     builder.OpenElement(53, "label");
                     builder.AddAttribute(54, "footer");
-                    builder.AddContent(55, (string)Localizer["Gaestemappe"]);
+                    builder.AddContent(55, Localizer["Gaestemappe"]);
                     builder.CloseElement();
                 }
                 builder.CloseElement();

@@ -90,7 +90,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             builder.OpenElement(6, "label");
             builder.AddAttribute(7, "class", "font-bold d-block");
             builder.AddAttribute(8, ScopeAttribute);
-            builder.AddContent(9, (string)Localizer["Direktchat"]);
+            builder.AddContent(9, Localizer["Direktchat"]);
             builder.CloseElement();
             builder.CloseElement();
             builder.AddMarkupContent(10, "\r\n    ");
@@ -175,7 +175,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
                 formBuilder.AddAttribute(60, ScopeAttribute);
                 formBuilder.OpenComponent<InputTextArea>(61);
                 formBuilder.AddAttribute(62, "chat", true);
-                formBuilder.AddAttribute(63, "placeholder", (string)Localizer["Antworten"]);
+                formBuilder.AddAttribute(63, "placeholder", Localizer["Antworten"]);
                 formBuilder.AddAttribute(64, "class", "font-regular font-size11");
                 formBuilder.AddAttribute(65, "Value", NewChatMessage.Text);
                 formBuilder.AddAttribute(66, "ValueChanged", EventCallback.Factory.Create<string>(this, value => { NewChatMessage.Text = value; }));
@@ -193,14 +193,14 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
                 formBuilder.AddAttribute(73, "class", "text-uppercase");
                 formBuilder.AddAttribute(74, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnShowList));
                 formBuilder.AddAttribute(75, ScopeAttribute);
-                formBuilder.AddContent(76, (string)Localizer["ZurueckListe"]);
+                formBuilder.AddContent(76, Localizer["ZurueckListe"]);
                 formBuilder.CloseElement();
                 formBuilder.AddMarkupContent(77, "\r\n            ");
                 formBuilder.OpenElement(78, "button");
                 formBuilder.AddAttribute(79, "class", "text-uppercase");
                 formBuilder.AddAttribute(80, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnSendMessage));
                 formBuilder.AddAttribute(81, ScopeAttribute);
-                formBuilder.AddContent(82, (string)Localizer["Senden"]);
+                formBuilder.AddContent(82, Localizer["Senden"]);
                 formBuilder.CloseElement();
                 formBuilder.CloseElement();
 

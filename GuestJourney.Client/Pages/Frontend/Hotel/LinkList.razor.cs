@@ -334,7 +334,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             builder.OpenElement(2, "button");
             builder.AddAttribute(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Refresh));
             builder.AddAttribute(4, ScopeAttribute);
-            builder.AddContent(5, (string)Localizer["Aktualisieren"]);
+            builder.AddContent(5, Localizer["Aktualisieren"]);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -426,7 +426,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SortColumn(nextSorting)));
             builder.AddAttribute(3, ScopeAttribute);
             // titleKey is a localizer key, not display text.
-            builder.AddContent(4, (string)Localizer[titleKey]);
+            builder.AddContent(4, Localizer[titleKey]);
             builder.CloseElement();
             builder.CloseRegion();
         }
@@ -456,7 +456,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             builder.AddAttribute(12, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
                 () => JSHelperProxy.CopyToClipboard($"{navigationManager.BaseUri}Home/{HotelId}/{reservation.ReservationId}")));
             builder.AddAttribute(13, ScopeAttribute);
-            builder.AddContent(14, (string)Localizer["LinkKopieren"]);
+            builder.AddContent(14, Localizer["LinkKopieren"]);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -467,7 +467,7 @@ namespace GuestJourney.Client.Pages.Frontend.Hotel
             // invitation.
             builder.AddAttribute(18, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SendMail(reservation.ReservationId)));
             builder.AddAttribute(19, ScopeAttribute);
-            builder.AddContent(20, (string)Localizer["EmailErneutSenden"]);
+            builder.AddContent(20, Localizer["EmailErneutSenden"]);
             builder.CloseElement();
             builder.CloseElement();
 

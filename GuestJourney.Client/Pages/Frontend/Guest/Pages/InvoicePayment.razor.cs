@@ -34,7 +34,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
             if (!initialized && this.GeneralSettingsDTO != null && this.ReservationDTO != null && this.GeneralSettingsDTO.IsAdyenActive && this.GeneralSettingsDTO.AdyenMerchantId != null && GeneralSettingsDTO.AdyenMerchantId != "")
             {
                 initialized = true;
-                string local = "DE";
+                string language = "DE";
                 string languagePaymentPage = "de-DE";
                 string currency = "EUR";
                 if (this.GeneralSettingsDTO.Currency == Currency.CHF)
@@ -43,7 +43,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 }
                 if (this.Language == Languages.Englisch)
                 {
-                    local = "EN";
+                    language = "EN";
                     languagePaymentPage = "en-US";
                 }
                 bool TestAccount = false;
@@ -51,7 +51,7 @@ namespace GuestJourney.Client.Pages.Frontend.Guest.Pages
                 {
                     TestAccount = true;
                 }
-                this.paymentMethods = await this.AdyenProxy.GetPaymentMethods(this.ReservationDTO, this.HotelId, local, TestAccount);
+                this.paymentMethods = await this.AdyenProxy.GetPaymentMethods(this.ReservationDTO, this.HotelId, language, TestAccount);
                 await this.JSHelperProxy.InitializeAdyenAsync(TestAccount, this.paymentMethods, this.ReservationDTO.Id, this.GeneralSettingsDTO.HotelId, languagePaymentPage, (System.Convert.ToInt32(this.ReservationDTO.OutstandingAmount*100)).ToString(), currency);
             }
         }
